@@ -1,0 +1,20 @@
+using System;
+
+namespace FENRATRA.Weather.Models.StormWarnings
+{
+	/// <summary>
+	/// Type is a Flags enum, so one warning can carry several combined types.
+	/// </summary>
+	public class StormWarning
+	{
+        public StormWarningType Type { get; set; }
+        public StormWarningLevel Level { get; set; }
+        public string Headline { get; set; }
+        public string Description { get; set; }
+        public DateTime DateTime { get; set; }
+        public DateTime ValidFrom { get; set; }
+        public DateTime ValidTo { get; set; }
+        public int Distance { get; set; }
+        
+    }
+}

@@ -1,0 +1,16 @@
+using FreshMvvm;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ELNORO.RalnoRo.Pages.More.Warnings
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class LocationsPage : BasePage
+	{
+		public LocationsPage()
+		{
+			// Loads the XAML layout; its bindings resolve against the BindingContext.
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,17 @@
+#pragma warning disable 1591
+
+namespace ELNORO.RalnoRo.Droid {
+    
+    
+    /// <summary>
+    ///  Wrapper class for the static Resource members
+    ///  This class is for internal use only.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.0.93")]
+    public partial class Resource {
+        static Resource() {
+            global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+        }
+    }
+}
+#pragma warning restore 1591
