@@ -7,7 +7,6 @@ using Mapsui.Projection;
 using Mapsui.Providers;
 using Mapsui.Styles;
 using MR.Gestures;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
