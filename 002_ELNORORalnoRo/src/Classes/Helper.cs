@@ -399,7 +399,7 @@ namespace ELNORO.RalnoRo.Classes
 	        }
         }
 
-        public static bool RegisterPushEvvevik(string token)
+        public static bool RegisterPushWebwo(string token)
         {
             Console.WriteLine("RegisterPushEvvevik");
             // the url you are posting to

@@ -2,7 +2,6 @@ using System;
 using FreshMvvm;
 using Xamarin.Forms;
 using ELNORO.RalnoRo.Pages;
-using ELNORO.RalnoRo.ViewModels;
 
 namespace ELNORO.RalnoRo.Classes
 {

@@ -17,7 +17,7 @@ namespace ELNORO.RalnoRo.Classes
         {
             NormalTemplate = new DataTemplate(typeof(Controls.StormWarning));
             PushTemplate = new DataTemplate(typeof(StormWarningPush));
-            HeaderTemplate = new DataTemplate(typeof(StormWarningHeader));
+            HeaderTemplate = new DataTemplate(typeof(WarningHeader));
         }
 
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)

@@ -209,7 +209,7 @@ namespace ELNORO.RalnoRo.Classes
             string url = $"User/UserAndToken/";
             try
             {
-                var login = new Login() { CardNum = user, Password = pw, LoginStats = new LoginStats() { AppType = _appType, AppVersion = _appVersion, Device = _device, OperatingSystem = _operatingSystem } };
+                var login = new Models.Login() { CardNum = user, Password = pw, LoginStats = new LoginStats() { AppType = _appType, AppVersion = _appVersion, Device = _device, OperatingSystem = _operatingSystem } };
                 return await PostFromService<UserAndToken>(url, login);
             }
             catch (Exception)

@@ -5,8 +5,6 @@ using System.Windows.Input;
 using ELNORO.RalnoRo.Classes;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
-using ELNORO.RalnoRo.Services;
-using ELNORO.RalnoRo.PageModels.Pages;
 using FreshMvvm;
 using Xamarin.Forms;
 using Xamarin.Essentials;

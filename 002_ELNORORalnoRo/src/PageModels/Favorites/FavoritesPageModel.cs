@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Input;
 using FENRATRA.Weather.Models;
 using ELNORO.RalnoRo.Classes;
-using ELNORO.RalnoRo.Helpers;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.Models.StormWarning;

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using Xamarin.Forms;
 
 using FENRATRA.Weather.Models;
-using ELNORO.RalnoRo.Helpers;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.Models.Maps;

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using ELNORO.RalnoRo.AppServices;
-using ELNORO.RalnoRo.InitModels;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
 using Xamarin.Essentials;

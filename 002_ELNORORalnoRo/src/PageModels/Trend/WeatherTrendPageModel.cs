@@ -1516,7 +1516,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
         /// </summary>
         private List<DateValueSerie> GetGustsValues(List<DateTime> dates, out double maxGustsValue)
         {
-            maxGustsValue = Settings.WindType == WindType.KmH ? 50 : Settings.WindType == WindType.Ms ? 15 : 8;
+            maxGustsValue = Settings.WindType == WindType.Kmh ? 50 : Settings.WindType == WindType.Ms ? 15 : 8;
 
             var series = new List<DateValueSerie>();
 
@@ -1598,7 +1598,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
         /// </summary>
         private List<DateValueSerie> GetWindValues(List<DateTime> dates, out double maxWindSpeedValue)
         {
-            maxWindSpeedValue = Settings.WindType == WindType.KmH ? 50 : Settings.WindType == WindType.Ms ? 15 : 8;
+            maxWindSpeedValue = Settings.WindType == WindType.Kmh ? 50 : Settings.WindType == WindType.Ms ? 15 : 8;
 
             var series = new List<DateValueSerie>();
 

@@ -3486,7 +3486,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         ICommand _switchToGraphTapped;
         public ICommand SwitchToGraphTapped => _switchToGraphTapped ??= new Command(() =>
         {
-            var v = WeatherDetailViewType.graph;
+            var v = WeatherDetailViewType.Graph;
             // The choice is stored in Settings as well, so ViewIsAppearing restores the same view
             // next time.
             Settings.ShowType = v;
@@ -3496,7 +3496,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         ICommand _switchToTableTapped;
         public ICommand SwitchToTableTapped => _switchToTableTapped ??= new Command(() =>
         {
-            var v = WeatherDetailViewType.table;
+            var v = WeatherDetailViewType.Table;
             Settings.ShowType = v;
             ShowType = v;
         });

@@ -1,5 +1,4 @@
 using ELNORO.RalnoRo.Models;
-using ELNORO.RalnoRo.ViewModels.Maps;
 using Xamarin.Forms.Xaml;
 
 namespace ELNORO.RalnoRo.Pages.Maps

@@ -1,19 +1,8 @@
-using ELNORO.RalnoRo.Common.Api;
-using ELNORO.RalnoRo.Common.Model;
-using ELNORO.RalnoRo.Common.Utils;
-using ELNORO.RalnoRo.Services;
 using FreshMvvm;
 using Plugin.PushNotification;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using ELNORO.RalnoRo.ViewModels;
-using ELNORO.RalnoRo.Common.Config;
-using ELNORO.RalnoRo.Services.Utils;
-using ELNORO.RalnoRo.Common.Api.V2;
-using static ELNORO.RalnoRo.Services.ConnectionServices;
-using ELNORO.RalnoRo.Common.Api.V2.Coupons;
-using ELNORO.RalnoRo.Common.Api.V2.Gps;
 
 namespace ELNORO.RalnoRo.Pages.More
 {

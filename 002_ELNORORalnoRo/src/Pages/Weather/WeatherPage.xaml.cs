@@ -1,5 +1,3 @@
-using ELNORO.RalnoRo.Infrastructure.Contracts;
-using ELNORO.RalnoRo.Tracking;
 using CarouselView.FormsPlugin.Abstractions;
 using Mapsui;
 using Mapsui.Geometries;

@@ -8,7 +8,6 @@ using ELNORO.RalnoRo.Classes;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.Models.StormWarning;
-using ELNORO.RalnoRo.PageModels.Base;
 using ELNORO.RalnoRo.Pages.More.Warnings;
 using Plugin.PushNotification;
 using Xamarin.Forms;

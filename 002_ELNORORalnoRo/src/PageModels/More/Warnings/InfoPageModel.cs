@@ -1,9 +1,7 @@
-using FENRATRA.Helper;
 using FENRATRA.Weather.Models;
 using FENRATRA.Weather.Models.StormWarnings;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
-using ELNORO.RalnoRo.PageModels.Base;
 using Xamarin.Forms;
 using StormWarningType = ELNORO.RalnoRo.Models.StormWarning.StormWarningType;
 
