@@ -5,9 +5,7 @@ using System.Windows.Input;
 using ELNORO.RalnoRo.AppServices;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
-using ELNORO.RalnoRo.PageModels.Base;
-using ELNORO.RalnoRo.PageModels.Search;
-using ELNORO.RalnoRo.Pages.Main;
+using ELNORO.RalnoRo.PageModels.Weather;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

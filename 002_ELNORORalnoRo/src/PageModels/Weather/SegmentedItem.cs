@@ -1,5 +1,6 @@
 using PropertyChanged;
 using System.ComponentModel;
+using ELNORO.RalnoRo.Models;
 
 namespace ELNORO.RalnoRo.PageModels.Weather
 {
@@ -8,6 +9,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         #region Public Properties
 
         public string Date { get; set; }
+        public string Name { get; set; }
+        public WindType Type { get; set; }
         public int Index { get; set; }
         public bool IsSelected { get; set; }
 

@@ -1,0 +1,17 @@
+using System;
+using System.Globalization;
+using System.IO;
+using Xamarin.Forms;
+
+namespace ELNORO.RalnoRo.Converters
+{
+    public class ByteArrayToImageSourceConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is byte[] bytes ? ImageSource.FromStream(() => new MemoryStream(bytes)) : null;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+}
