@@ -1,6 +1,4 @@
 // Stands in for LibVLCSharp.Forms' PlaybackControls: a plain templated view with the properties its control template binds.
-using System;
-using System.Globalization;
 using LibVLCSharp.Shared;
 using Xamarin.Forms;
 
@@ -9,18 +7,6 @@ namespace LibVLCSharp.Forms.Shared
     public class PlaybackControls : TemplatedView
     {
         public static readonly BindableProperty MediaPlayerProperty = BindableProperty.Create(nameof(MediaPlayer), typeof(MediaPlayer), typeof(PlaybackControls));
-
-        /// <summary>
-        /// The converters its control template names.
-        /// </summary>
-        public PlaybackControls()
-        {
-            Resources = new ResourceDictionary
-            {
-                { "ObjectToBoolConverter", new ObjectToBoolConverter() },
-                { "BufferingProgressToBoolConverter", new BufferingProgressToBoolConverter() }
-            };
-        }
 
         public MediaPlayer MediaPlayer
         {
@@ -74,20 +60,5 @@ namespace LibVLCSharp.Forms.Shared
         public Style AspectRatioButtonStyle { get; set; }
 
         public Style CastButtonStyle { get; set; }
-
-        private class ObjectToBoolConverter : IValueConverter
-        {
-            public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value != null;
-
-            public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
-        }
-
-        // Shown while buffering, hidden before and after.
-        private class BufferingProgressToBoolConverter : IValueConverter
-        {
-            public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value is float progress && progress > 0 && progress < 1;
-
-            public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
-        }
     }
 }
