@@ -6,11 +6,16 @@ namespace FENRATRA.Weather.Models
     /// <remarks>
     /// Angabe laut ISO-Norm ISO 3166-1-Alpha-2 
     /// </remarks>
+    [Newtonsoft.Json.JsonConverter(typeof(TolerantEnumConverter))]
     public enum CountryCode
     {
         /// <summary>
         /// Unknown is the converter's fallback for unmatched country codes.
         /// </summary>
-        DE, AT, CH, NL, Unknown
+        DE, AT, CH, NL, Unknown,
+        /// <summary>
+        /// No country known, the same as Unknown.
+        /// </summary>
+        InvalidCountry = Unknown
     }
 }

@@ -6,6 +6,7 @@ namespace FENRATRA.Weather.Models
     /// <remarks>
     /// Im OutputJson als String
     /// </remarks>
+    [Newtonsoft.Json.JsonConverter(typeof(TolerantEnumConverter))]
     public enum MapType
     { 
         /// <summary>
@@ -100,6 +101,20 @@ namespace FENRATRA.Weather.Models
         POTEVP24h = 29,
         /// <summary>
         /// </summary>
-        TMP2m = 30             
+        TMP2m = 30,
+        /// <summary>
+        /// Precipitation radar, zoomable, for Germany, Austria and Switzerland.
+        /// </summary>
+        WetterRadar = 31,
+        /// <summary>
+        /// </summary>
+        WetterRadarAT = 32,
+        /// <summary>
+        /// </summary>
+        WetterRadarCH = 33,
+        /// <summary>
+        /// No map chosen.
+        /// </summary>
+        InvalidMapType = Undefined
     }
 }

@@ -9,6 +9,7 @@ namespace FENRATRA.Weather.Models
     /// Ist als Flags-Enum auch als  Sammelmodell verwendbar 
     /// </remarks>
     [Flags]
+    [Newtonsoft.Json.JsonConverter(typeof(TolerantEnumConverter))]
     public enum ModelType
     {
         /// <summary>
@@ -59,6 +60,22 @@ namespace FENRATRA.Weather.Models
         /// <summary>
         /// </summary>
         DUTCH = 32768,
+        /// <summary>
+        /// The app's names for the models above, with the same values.
+        /// </summary>
+        AUS1 = AUSTRALIA,
+        Can1 = CANADA,
+        Us1 = GFS,
+        Eum1 = MOS,
+        Mosdwd = MOSDWD,
+        Chsmos = MOSJK,
+        Gbe1 = UKMO,
+        Dus1 = ICONWORLD,
+        Ewe1 = ECMWF,
+        DusE = ICON00625,
+        DusHD = EURO4,
+        Chs2 = WRFALPS,
+        Chs3 = SWISS4X4,
 
     }
 }

@@ -3,6 +3,7 @@ namespace FENRATRA.Weather.Models
     /// <summary>
     /// Herkunft von Unwetterwarnungen
     /// </summary>
+    [Newtonsoft.Json.JsonConverter(typeof(TolerantEnumConverter))]
     public enum StormWarningSource
     {
         /// <summary>
@@ -13,6 +14,10 @@ namespace FENRATRA.Weather.Models
         DWD,
         /// <summary>
         /// </summary>
-        Undefined=99
+        Undefined=99,
+        /// <summary>
+        /// The app's name for the premium source.
+        /// </summary>
+        WelvaZo = Kachelmann
     }
 }

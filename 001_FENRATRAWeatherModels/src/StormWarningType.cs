@@ -9,6 +9,7 @@ namespace FENRATRA.Weather.Models
     /// Im OutputJson als numerischer Int
     /// </remarks>
     [Flags]
+    [Newtonsoft.Json.JsonConverter(typeof(TolerantEnumConverter))]
     public enum StormWarningType
     {
         /// <summary>
@@ -79,6 +80,31 @@ namespace FENRATRA.Weather.Models
         snow = 1048576,
         /// <summary>
         /// </summary>
-        flashflood = 2097152
+        flashflood = 2097152,
+        /// <summary>
+        /// The app's German names for the types above, with the same values.
+        /// </summary>
+        Unwetter = dwd_thunderstorm,
+        Windboen = dwd_wind,
+        Tornado = dwd_tornado,
+        Starkregen = dwd_rain,
+        Hagel = dwd_hail,
+        Schneefall = dwd_snowfall,
+        Schneeverwehung = dwd_snowdrift,
+        Nebel = dwd_fog,
+        Frost = dwd_frost,
+        Glatteisbildung = dwd_glaze,
+        Tauwetter = dwd_thaw,
+        Leitungsschwingung = dwd_powerlinevibration,
+        UV = dwd_uv,
+        Hitze = dwd_heat,
+        Gewitter = wind,
+        Regen = rainfall,
+        BlitzZug = stormtracking,
+        Reif = frost_2m,
+        Glatteis = frost_ground,
+        Extremhitze = heat,
+        Schneelast = snow,
+        Hochwasser = flashflood
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 using FreshMvvm;
 using FENRATRA.Weather.Models;
 using ELNORO.RalnoRo.AppServices;

@@ -6,7 +6,7 @@ namespace FENRATRA.Weather.Models.Forecast
     /// <summary>
     /// Ein Forecast-Tag bestehend aus Basisdaten, Tageszusammenfassungen und Stundends
     /// </summary>	
-    public class Day
+    public class Day : ICloneable
     {
         /// <summary>
         /// </summary>	
@@ -32,6 +32,12 @@ namespace FENRATRA.Weather.Models.Forecast
         /// <summary>
         /// </summary>	
         public List<Data> Forecast { get; set; }
+
+        /// <summary>
+        /// Shallow copy: the lists and the overviews are shared with the source, so assign a new
+        /// Forecast list to the clone rather than changing the shared one.
+        /// </summary>
+        public object Clone() => MemberwiseClone();
 
     }
 }

@@ -12,6 +12,10 @@ namespace FENRATRA.Weather.Models.Maps
 	    /// </summary>
 	    public MapType MapType { get; set; }
 	    public List<MapData> MapData { get; set; }
+	    /// <summary>
+	    /// Index of the frame in MapData that is shown.
+	    /// </summary>
+	    public int Index { get; set; }
 
     }
 }

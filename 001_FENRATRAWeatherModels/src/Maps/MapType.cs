@@ -37,5 +37,12 @@ namespace FENRATRA.Weather.Models.Maps
         /// <summary>
         /// </summary>
         public Dictionary<CountryCode, VideoData> VideoData { get; set; }
+        /// <summary>
+        /// The map opens a list of regional videos rather than the map itself.
+        /// </summary>
+        public bool Children { get; set; }
+        /// <summary>
+        /// </summary>
+        public string GroupName { get; set; }
     }
 }

@@ -15,6 +15,13 @@ namespace FENRATRA.Weather.Models.StormWarnings
         public DateTime ValidFrom { get; set; }
         public DateTime ValidTo { get; set; }
         public int Distance { get; set; }
+        /// <summary>
+        /// The place the warnings were asked for; the app fills these from its warning config.
+        /// </summary>
+        public string Name { get; set; }
+        public string AdminName { get; set; }
+        public string CountryCode { get; set; }
+        public string PostalCode { get; set; }
         
     }
 }

@@ -32,6 +32,14 @@ namespace FENRATRA.Weather.Models.XL
         public Models.ModelType Type { get; set; }
         public string Name { get; set; }
         public bool WelvaZo { get; set; }
+        /// <summary>
+        /// The user's choice to draw this model in the trend graph.
+        /// </summary>
+        public bool ShowGraph { get; set; }
+        /// <summary>
+        /// The model is offered in the trend settings.
+        /// </summary>
+        public bool Show { get; set; }
     }
 
 }

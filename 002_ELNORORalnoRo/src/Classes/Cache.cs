@@ -6,6 +6,8 @@ using ELNORO.RalnoRo.Models.StormWarning;
 using ELNORO.RalnoRo.Models.WeatherStations;
 using ELNORO.RalnoRo.Models.XlForecast;
 using FENRATRA.Weather.Models;
+using StormWarningType = ELNORO.RalnoRo.Models.StormWarning.StormWarningType;
+using MapType = ELNORO.RalnoRo.Models.Maps.MapType;
 using Newtonsoft.Json;
 using SQLite;
 using System;
@@ -241,12 +243,12 @@ namespace ELNORO.RalnoRo.Classes
         }
 
         //Apps
-        public CacheData<List<App>> GetAppList()
+        public CacheData<List<Models.App>> GetAppList()
         {
-            return GetCacheData<List<App>>(AppListDocumentId);
+            return GetCacheData<List<Models.App>>(AppListDocumentId);
         }
 
-        public bool SaveAppList(List<App> appList)
+        public bool SaveAppList(List<Models.App> appList)
         {
             // Passing true removes the image rows of the previously stored apps and then downloads
             // the images of the new list.

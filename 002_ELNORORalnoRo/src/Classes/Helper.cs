@@ -13,6 +13,8 @@ using FreshMvvm;
 using Plugin.PushNotification;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
+using Location = Xamarin.Essentials.Location;
 
 namespace ELNORO.RalnoRo.Classes
 {

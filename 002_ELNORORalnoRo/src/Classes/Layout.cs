@@ -1,7 +1,6 @@
 using ELNORO.RalnoRo.Models.Maps;
 using FENRATRA.Weather.Models;
 using Xamarin.Forms;
-using FENRATRA.Weather.DataExchange.Models;
 
 namespace ELNORO.RalnoRo.Classes
 {

@@ -27,11 +27,11 @@ namespace ELNORO.RalnoRo.Classes
 
             switch (warning.LayoutType)
             {
-                case UnwetterwarnungenLayoutType.PushNotification:
+                case StormWarningLayoutType.Layout:
                     return PushTemplate;
-                case UnwetterwarnungenLayoutType.Normal:
+                case StormWarningLayoutType.CellType:
                     return NormalTemplate;
-                case UnwetterwarnungenLayoutType.Header:
+                case StormWarningLayoutType.SectionHeader:
                     return HeaderTemplate;
                 // An unrecognised layout type yields no template.
                 default:

@@ -1,4 +1,5 @@
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using System;

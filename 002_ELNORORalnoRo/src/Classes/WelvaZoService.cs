@@ -14,6 +14,9 @@ using ELNORO.RalnoRo.Models.XlForecast;
 using FreshMvvm;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
+using Map = ELNORO.RalnoRo.Models.Maps.Map;
+using StormWarningType = ELNORO.RalnoRo.Models.StormWarning.StormWarningType;
 
 namespace ELNORO.RalnoRo.Classes
 {

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using ELNORO.RalnoRo.Models.XlForecast;
 using ELNORO.RalnoRo.Models.Maps;
 using FENRATRA.Weather.Models;
+using StormWarningType = ELNORO.RalnoRo.Models.StormWarning.StormWarningType;
 
 namespace ELNORO.RalnoRo.Interfaces
 {
@@ -53,8 +54,8 @@ namespace ELNORO.RalnoRo.Interfaces
         /// Clears only the XL forecast data.
         /// </summary>
         bool DeleteXLCache();
-        CacheData<List<App>> GetAppList();
-        bool SaveAppList(List<App> appList);
+        CacheData<List<Models.App>> GetAppList();
+        bool SaveAppList(List<Models.App> appList);
         CacheData<List<Terms>> GetTermsAndConditions();
         bool SaveTermsAndConditions(List<Terms> termsAndConditions);
         CacheData<List<AppContentPage>> GetAppContentPages();

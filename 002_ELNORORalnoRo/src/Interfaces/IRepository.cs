@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using ELNORO.RalnoRo.Models.XlForecast;
 using ELNORO.RalnoRo.Models.Maps;
 using FENRATRA.Weather.Models;
+using StormWarningType = ELNORO.RalnoRo.Models.StormWarning.StormWarningType;
 
 namespace ELNORO.RalnoRo.Interfaces
 {
@@ -73,7 +74,7 @@ namespace ELNORO.RalnoRo.Interfaces
         Task<bool> PostSupportRequest(SupportData data);
         Task<bool> RegisterPush(string deviceId);
         Task<bool> UnRegisterPush(string deviceId);
-        CacheData<List<App>> GetAppList();
+        CacheData<List<Models.App>> GetAppList();
         void UpdateAppList(bool forceUpdate);
         CacheData<List<Terms>> GetTermsAndConditions();
         void UpdateTermsAndConditions(bool forceUpdate);

@@ -7,6 +7,7 @@ using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.Models.XlForecast;
 using ELNORO.RalnoRo.Models.Maps;
 using FENRATRA.Weather.Models;
+using StormWarningType = ELNORO.RalnoRo.Models.StormWarning.StormWarningType;
 
 namespace ELNORO.RalnoRo.Interfaces
 {
@@ -39,7 +40,7 @@ namespace ELNORO.RalnoRo.Interfaces
         /// </summary>
         Task<UserAndToken> GetUserAndToken(string user, string pw);
         Task<bool> PostSupportRequest(SupportData data);
-        Task<List<App>> GetApps();
+        Task<List<Models.App>> GetApps();
         Task<List<Terms>> GetTermsAndConditions();
         Task<List<AppContentPage>> GetAppContentPages();
         /// <summary>

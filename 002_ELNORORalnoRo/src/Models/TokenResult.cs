@@ -1,5 +1,3 @@
-using FENRATRA.PortableTypes.Enums;
-
 namespace ELNORO.RalnoRo.Models
 {
     /// <summary>

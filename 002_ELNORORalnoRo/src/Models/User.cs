@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using ELNORO.RalnoRo.Classes;
 using ELNORO.RalnoRo.Interfaces;
 
@@ -18,5 +19,16 @@ namespace ELNORO.RalnoRo.Models {
         /// Has no initializer and stays null until assigned, so check it before iterating.
         /// </summary>
         public List<UserRole> Roles { get; set; }
+
+        /// <summary>
+        /// Sets the field and tells listeners, when the value changed.
+        /// </summary>
+        protected void SetProperty<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+                return;
+            field = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
     }
 }

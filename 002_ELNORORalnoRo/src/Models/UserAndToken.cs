@@ -1,5 +1,3 @@
-using FENRATRA.PortableTypes.Models;
-
 namespace ELNORO.RalnoRo.Models
 {
     /// <summary>

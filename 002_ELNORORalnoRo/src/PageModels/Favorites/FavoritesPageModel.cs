@@ -12,6 +12,7 @@ using ELNORO.RalnoRo.Models.StormWarning;
 using Mapsui.Geometries;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 
 namespace ELNORO.RalnoRo.PageModels.Favorites
 {

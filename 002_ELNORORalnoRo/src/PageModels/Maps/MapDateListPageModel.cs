@@ -1,4 +1,3 @@
-using FENRATRA.Weather.Models.Maps;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models.Maps;
 using FreshMvvm;

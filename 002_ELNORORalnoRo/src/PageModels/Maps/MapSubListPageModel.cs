@@ -9,6 +9,7 @@ using ELNORO.RalnoRo.Helpers;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.Models.Maps;
+using MapType = ELNORO.RalnoRo.Models.Maps.MapType;
 
 
 namespace ELNORO.RalnoRo.PageModels.Maps

@@ -8,6 +8,7 @@ namespace ELNORO.RalnoRo.PageModels.More
     using Interfaces;
     using Models;
     using Xamarin.Forms;
+    using Device = Xamarin.Forms.Device;
 
     /// <summary>
     /// Shows the bundled help images as a list of web pages, one page per numbered image.

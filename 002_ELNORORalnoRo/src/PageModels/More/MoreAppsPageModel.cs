@@ -9,6 +9,7 @@ namespace ELNORO.RalnoRo.PageModels.More
     using Interfaces;
     using Models;
     using Xamarin.Forms;
+    using Device = Xamarin.Forms.Device;
 
     /// <summary>
     /// Lists related apps from the repository; tapping one opens its store page, and the list

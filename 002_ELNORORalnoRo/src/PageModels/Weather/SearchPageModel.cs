@@ -13,6 +13,8 @@ using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.Models.AndroidWidget;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
+using Location = Xamarin.Essentials.Location;
 
 namespace ELNORO.RalnoRo.PageModels.Weather
 {

@@ -15,6 +15,7 @@ using SkiaSharp;
 using SkiaSharp.Extended.Svg;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 using Color = Xamarin.Forms.Color;
 using Layout = ELNORO.RalnoRo.Classes.Layout;
 

@@ -13,6 +13,7 @@ using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models.Forecast;
 
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 using Forecast = ELNORO.RalnoRo.Models.Forecast.Forecast;
 using Plugin.PushNotification;
 using System;
