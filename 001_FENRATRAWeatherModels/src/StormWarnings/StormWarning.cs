@@ -16,7 +16,7 @@ namespace FENRATRA.Weather.Models.StormWarnings
         public DateTime ValidTo { get; set; }
         public int Distance { get; set; }
         /// <summary>
-        /// The place the warnings were asked for; the app fills these from its warning config.
+        /// The place the warning is for; the app fills these from its warning config or a push.
         /// </summary>
         public string Name { get; set; }
         public string AdminName { get; set; }

@@ -8,6 +8,12 @@ namespace ELNORO.RalnoRo.Models
         Unknown,
         Low,
         Medium,
-        High
+        High,
+        /// <summary>
+        /// The names the Android display service uses, with the same values.
+        /// </summary>
+        Small = Low,
+        Middle = Medium,
+        Large = High
     }
 }
