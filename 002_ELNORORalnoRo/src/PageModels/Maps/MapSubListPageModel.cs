@@ -8,6 +8,7 @@ using FENRATRA.Weather.Models;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.Models.Maps;
+using MapType = ELNORO.RalnoRo.Models.Maps.MapType;
 
 
 namespace ELNORO.RalnoRo.PageModels.Maps
