@@ -1,6 +1,6 @@
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.L10n;
-using FreshMvvm.FreshIOC;
+using static FreshMvvm.FreshIOC;
 
 namespace ELNORO.RalnoRo.Classes
 {

@@ -1,0 +1,7 @@
+// Stands in for the Android platform (Mono.Android): saved state handed to OnCreate.
+namespace Android.OS
+{
+    public class Bundle
+    {
+    }
+}

@@ -1,0 +1,124 @@
+// Stands in for the Android platform (Xamarin.Forms.Platform.Android): Forms.Init, and the screen the renderers would draw.
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.OS;
+using Xamarin.Forms.Internals;
+
+namespace Xamarin.Forms
+{
+    /// <summary>
+    /// Besides Android's Init it gives the phone and tests what they need to act as its user: run
+    /// code on the UI thread with Device.BeginInvokeOnMainThread or Device.InvokeOnMainThreadAsync,
+    /// WaitIdle, and the Dialog on screen to Answer.
+    /// </summary>
+    public static class Forms
+    {
+        private static readonly List<object> Dialogs = new List<object>();
+        private static readonly HashSet<Page> Watched = new HashSet<Page>();
+        private static UiThread _uiThread;
+        private static Application _application;
+        private static List<Page> _shown = new List<Page>();
+        private static bool _updatePosted;
+
+        public static bool IsInitialized { get; private set; }
+
+        /// <summary>The alert (AlertArguments) or action sheet (ActionSheetArguments) on top of the screen, or null.</summary>
+        public static object Dialog
+        {
+            get
+            {
+                lock (Dialogs)
+                    return Dialogs.LastOrDefault();
+            }
+        }
+
+        /// <summary>Installs the phone's platform services, with its UI thread.</summary>
+        public static void Init(Context context, Bundle bundle)
+        {
+            if (IsInitialized)
+                return;
+            _uiThread = new UiThread();
+            Device.PlatformServices = new AndroidPlatformServices(_uiThread);
+            Device.Info = new AndroidDeviceInfo();
+            Device.SetIdiom(TargetIdiom.Phone);
+            DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResourcesProvider());
+            MessagingCenter.Subscribe<Page, AlertArguments>(Dialogs, Page.AlertSignalName, (page, alert) => Show(alert));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(Dialogs, Page.ActionSheetSignalName, (page, actionSheet) => Show(actionSheet));
+            IsInitialized = true;
+        }
+
+        /// <summary>
+        /// Waits until the UI thread has run all work that is due and the async work started there
+        /// has ended or waits for a dialog (async work that stood still for 10 seconds is taken to
+        /// wait for what never comes); throws what that work failed with.
+        /// </summary>
+        public static void WaitIdle() => _uiThread.WaitIdle(() => Dialog != null);
+
+        /// <summary>Taps a button of the Dialog: an alert answers whether it is its accept button, an action sheet the button's text.</summary>
+        public static void Answer(string button)
+        {
+            object dialog;
+            lock (Dialogs)
+            {
+                dialog = Dialogs.Last();
+                Dialogs.Remove(dialog);
+            }
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                if (dialog is AlertArguments alert)
+                    alert.SetResult(button == alert.Accept);
+                else
+                    ((ActionSheetArguments)dialog).SetResult(button);
+            });
+        }
+
+        /// <summary>
+        /// Shows the application as FormsAppCompatActivity.LoadApplication does: the pages on screen
+        /// (the top modal page or the main page, down through the current pages of tabs and
+        /// navigation stacks) get their platform and Appearing, those that leave it Disappearing.
+        /// </summary>
+        public static void LoadApplication(Application application)
+        {
+            _application = application;
+            application.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(Application.MainPage)) PostUpdate(); };
+            application.ModalPushed += (sender, e) => PostUpdate();
+            application.ModalPopped += (sender, e) => PostUpdate();
+            PostUpdate();
+        }
+
+        private static void Show(object dialog)
+        {
+            lock (Dialogs)
+                Dialogs.Add(dialog);
+        }
+
+        private static void PostUpdate()
+        {
+            if (_updatePosted)
+                return;
+            _updatePosted = true;
+            Device.BeginInvokeOnMainThread(UpdateScreen);
+        }
+
+        private static void UpdateScreen()
+        {
+            _updatePosted = false;
+            var shown = new List<Page>();
+            for (var page = _application.NavigationProxy.ModalStack.LastOrDefault() ?? _application.MainPage; page != null; page = (page as IPageContainer<Page>)?.CurrentPage)
+            {
+                shown.Add(page);
+                if (page is IPageContainer<Page> && Watched.Add(page))
+                    page.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(NavigationPage.CurrentPage)) PostUpdate(); };
+            }
+            foreach (var page in _shown.Except(shown).Reverse())
+                page.SendDisappearing();
+            _shown = shown;
+            foreach (var page in shown)
+            {
+                page.IsPlatformEnabled = true;
+                page.SendAppearing();
+            }
+        }
+    }
+}
