@@ -1,4 +1,4 @@
-// Stands in for Xamarin.Essentials AppInfo: the installed version is the version of the program that runs the app.
+// Stands in for Xamarin.Essentials AppInfo: the installed version and package are those of the program that runs the app.
 using System;
 using System.Reflection;
 
@@ -9,5 +9,7 @@ namespace Xamarin.Essentials
         public static string VersionString => (Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly).GetName().Version.ToString(3);
 
         public static Version Version => Version.Parse(VersionString);
+
+        public static string PackageName => (Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly).GetName().Name;
     }
 }

@@ -69,7 +69,7 @@ namespace ELNORO.RalnoRo.Interfaces
         /// Needs both the local id and the geo id of the location.
         /// </summary>
         bool DeleteFavorite(int locationId, int locationGeoId, bool message = true);
-        Task<CacheData<byte[]>> GetImage(string imageId, string url, System.DateTime cacheDate);
+        Task<CacheData<byte[]>> GetImage(string imageId, string url, System.DateTime cacheDate = default);
         CacheData<User> GetUser();
         Task<bool> PostSupportRequest(SupportData data);
         Task<bool> RegisterPush(string deviceId);

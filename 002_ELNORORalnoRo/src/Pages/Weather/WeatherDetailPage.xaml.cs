@@ -1,6 +1,4 @@
 using FENRATRA.Weather.Models;
-using ELNORO.RalnoRo.Models.Weather;
-using ELNORO.Weather.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
