@@ -70,14 +70,14 @@ namespace ELNORO.RalnoRo.Behaviors
         }
 
         void OnPaintSurface(object sender, SKPaintSurfaceEventArgs e) {
-            // CanExecute receives the raw SKPaintSurfaceEventArgs, while Execute gets the wrapper.
-            // Nothing is drawn when Command is null or refuses.
-            if (Command?.CanExecute(e) == true) {
-                var args = new SurfaceEventArgsWithParameter
-                {
-                    EventArgs = e,
-                    Sender = sender
-                };
+            // CanExecute and Execute both get the wrapper. Nothing is drawn when Command is null
+            // or refuses.
+            var args = new SurfaceEventArgsWithParameter
+            {
+                EventArgs = e,
+                Sender = sender
+            };
+            if (Command?.CanExecute(args) == true) {
                 Command.Execute(args);
             }
         }

@@ -3370,8 +3370,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         /// The country code is appended in brackets only when it is present.
         /// </summary>
         public string CurrentLocationState =>
-            string.IsNullOrWhiteSpace(_forecast.CountryCode)
-                ? _forecast.AdminName
+            string.IsNullOrWhiteSpace(_forecast?.CountryCode)
+                ? _forecast?.AdminName
                 : _forecast.AdminName + " (" + _forecast.CountryCode + ")";
 
         public string CurrentLocationCountry => _forecast.CountryCode;
