@@ -1,4 +1,3 @@
-using ELNORO.RalnoRo.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
