@@ -1,4 +1,4 @@
-// Stands in for SkiaSharp.Views.Forms' SKCanvasView: invalidating paints into a raster surface of the view's size.
+// Stands in for SkiaSharp.Views.Forms' SKCanvasView: invalidating paints, on the next turn of the UI thread, into a raster surface of the view's size in pixels.
 using System;
 using System.IO;
 using System.Threading;
@@ -9,15 +9,26 @@ namespace SkiaSharp.Views.Forms
     public class SKCanvasView : View
     {
         private static int _paintCount;
+        private bool _paintPending;
 
         public event EventHandler<SKPaintSurfaceEventArgs> PaintSurface;
 
         /// <summary>
-        /// Paints at once: the laid-out size, else the requested size, else a phone's. With the
-        /// environment variable SKCANVAS_DIR set, each paint is saved there as a PNG.
+        /// Paints on the next turn of the UI thread, as a frame would: the laid-out size, else the
+        /// requested size, else a phone's, times the screen density. With the environment variable
+        /// SKCANVAS_DIR set, each paint is saved there as a PNG.
         /// </summary>
         public void InvalidateSurface()
         {
+            if (_paintPending)
+                return;
+            _paintPending = true;
+            Device.BeginInvokeOnMainThread(Paint);
+        }
+
+        private void Paint()
+        {
+            _paintPending = false;
             var info = new SKImageInfo(Pixels(Width, WidthRequest, 360), Pixels(Height, HeightRequest, 640));
             using (var surface = SKSurface.Create(info))
             {
@@ -43,6 +54,6 @@ namespace SkiaSharp.Views.Forms
         }
 
         private static int Pixels(double laidOut, double requested, int phone)
-            => (int)Math.Ceiling(laidOut > 0 ? laidOut : requested > 0 ? requested : phone);
+            => (int)Math.Ceiling((laidOut > 0 ? laidOut : requested > 0 ? requested : phone) * Device.Info.ScalingFactor);
     }
 }

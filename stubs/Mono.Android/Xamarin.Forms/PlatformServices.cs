@@ -113,7 +113,7 @@ namespace Xamarin.Forms
 
         public override Size ScaledScreenSize => new Size(1080 / ScalingFactor, 2400 / ScalingFactor);
 
-        public override double ScalingFactor => 2.75;
+        public override double ScalingFactor => 2.625;
     }
 
     internal class SystemResourcesProvider : ISystemResourcesProvider
