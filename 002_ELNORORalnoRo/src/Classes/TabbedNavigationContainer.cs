@@ -374,7 +374,7 @@ namespace ELNORO.RalnoRo.Classes
             // pushing a second screen.
             if (!appNewsPageIsShown)
             {
-                pageModel.CoreMethods.PushPageModel<AppNewsPageModel>(appNewsPage);
+                pageModel.CoreMethods.PushPageModel<AppNewsPageModel>(appNewsPage, true);
             }
             else
             {

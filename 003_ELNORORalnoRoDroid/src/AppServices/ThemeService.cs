@@ -31,14 +31,14 @@ namespace ELNORO.RalnoRo.Droid.AppServices
 
 
                         case UiMode.NightNo:
-                            return Task.FromResult(AppTheme.Default);
+                            return Task.FromResult(AppTheme.Light);
                     }
 
                    // An undefined night mode throws rather than falling back to a default theme.
                    throw new NotSupportedException($"UiMode {uiMode} not supported");
                 }
 
-            return Task.FromResult(AppTheme.Default);
+            return Task.FromResult(AppTheme.Light);
         }
     }
 }

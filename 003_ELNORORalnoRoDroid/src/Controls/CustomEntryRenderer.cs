@@ -6,6 +6,8 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using Android.Runtime;
 
+[assembly: ExportRenderer(typeof(Entry), typeof(ELNORO.RalnoRo.Droid.Controls.CustomEntryRenderer))]
+
 namespace ELNORO.RalnoRo.Droid.Controls
 {
     public class CustomEntryRenderer : EntryRenderer

@@ -7,6 +7,8 @@ using ELNORO.RalnoRo.Classes;
 using Color = Xamarin.Forms.Color;
 using SearchBarRenderer = Xamarin.Forms.Platform.Android.SearchBarRenderer;
 
+[assembly: ExportRenderer(typeof(SearchBar), typeof(ELNORO.RalnoRo.Droid.Controls.CustomSearchbarRenderer))]
+
 namespace ELNORO.RalnoRo.Droid.Controls
 {
     public class CustomSearchbarRenderer : SearchBarRenderer

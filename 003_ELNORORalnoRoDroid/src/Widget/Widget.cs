@@ -9,13 +9,9 @@ using Android.Graphics;
 using Android.OS;
 
 
-using Android.Text;
-using Android.Text.Style;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using ELNORO.RalnoRo.Droid.Extensions;
-using ELNORO.RalnoRo.Interfaces.AndroidWidget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Essentials;

@@ -15,7 +15,7 @@ using AndroidNet = Android.Net;
 namespace ELNORO.RalnoRo.Droid.Widget
 {
 	[BroadcastReceiver(Exported = true, Label = "Agrar Wetter (Detailansicht)")]
-	[IntentFilter(new[] { AppWidgetManager.ActionAppwidgetUpdate, AppWidgetManager.ActionAppwidgetUpdateOptions, AppWidgetManager.ActionAppwidgetConfigure, AppWidgetManager.ActionAppwidgetEnabled, AppWidgetManager.ActionAppwidgetDisabled, AppWidgetManager.ActionAppwidgetDeleted })]
+	[IntentFilter(new[] { AppWidgetManager.ActionAppwidgetUpdate, AppWidgetManager.ActionAppwidgetOptionsChanged, AppWidgetManager.ActionAppwidgetConfigure, AppWidgetManager.ActionAppwidgetEnabled, AppWidgetManager.ActionAppwidgetDisabled, AppWidgetManager.ActionAppwidgetDeleted })]
 	[MetaData(AppWidgetManager.MetaDataAppwidgetProvider, Resource = "@xml/widget_provider_detail")]
 	public class WidgetDetail : Widget
 	{

@@ -16,7 +16,6 @@ using ELNORO.RalnoRo.Models.Forecast;
 using ELNORO.RalnoRo.PageModels.Favorites;
 using ELNORO.RalnoRo.L10n;
 using FreshMvvm;
-using Java.Nio;
 using Plugin.CurrentActivity;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -50,7 +49,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 				Forms.Init(context, null);
 				FreshMvvm.FreshIOC.Container.Register<IWelvaZoService, WelvaZoService>();
 				FreshMvvm.FreshIOC.Container.Register<ICache, Cache>();
-				FreshMvvm.FreshIOC.Container.Register<ILogin, Login>();
+				FreshMvvm.FreshIOC.Container.Register<ILogin, Classes.Login>();
 				FreshMvvm.FreshIOC.Container.Register<ISettings, Settings>();
 				FreshMvvm.FreshIOC.Container.Register<IResources, Resources>();
 				FreshMvvm.FreshIOC.Container.Register<IRepository, Repository>();

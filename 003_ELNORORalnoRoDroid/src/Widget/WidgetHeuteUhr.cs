@@ -6,8 +6,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using ELNORO.RalnoRo.Classes;
-using ELNORO.RalnoRo.Droid.Platform;
-using ELNORO.RalnoRo.Droid.Widget.WidgetService;
 using ELNORO.RalnoRo.Interfaces;
 using FreshMvvm;
 using System;

@@ -16,7 +16,8 @@ namespace Xamarin.Forms
     {
         private static readonly List<object> Dialogs = new List<object>();
         private static readonly HashSet<Page> Watched = new HashSet<Page>();
-        private static UiThread _uiThread;
+        /// <summary>The phone's main thread: Android runs the app's lifecycle, broadcasts and UI on it.</summary>
+        internal static readonly UiThread UiThread = new UiThread();
         private static Application _application;
         private static List<Page> _shown = new List<Page>();
         private static bool _updatePosted;
@@ -38,8 +39,10 @@ namespace Xamarin.Forms
         {
             if (IsInitialized)
                 return;
-            _uiThread = new UiThread();
-            Device.PlatformServices = new AndroidPlatformServices(_uiThread);
+            // The XAML loader registers itself with DependencyService, which looks in the assemblies
+            // loaded when first used: the platform's references have it loaded by then.
+            _ = typeof(Xaml.Extensions).Assembly;
+            Device.PlatformServices = new AndroidPlatformServices(UiThread);
             Device.Info = new AndroidDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResourcesProvider());
@@ -50,10 +53,11 @@ namespace Xamarin.Forms
 
         /// <summary>
         /// Waits until the UI thread has run all work that is due and the async work started there
-        /// has ended or waits for a dialog (async work that stood still for 10 seconds is taken to
-        /// wait for what never comes); throws what that work failed with.
+        /// has ended (async work that stood still for 10 seconds, or 1 second while a dialog is
+        /// shown, is taken to wait for what never comes or for the user); throws what that work
+        /// failed with.
         /// </summary>
-        public static void WaitIdle() => _uiThread.WaitIdle(() => Dialog != null);
+        public static void WaitIdle() => UiThread.WaitIdle(() => Dialog != null);
 
         /// <summary>Taps a button of the Dialog: an alert answers whether it is its accept button, an action sheet the button's text.</summary>
         public static void Answer(string button)
@@ -87,7 +91,7 @@ namespace Xamarin.Forms
             PostUpdate();
         }
 
-        private static void Show(object dialog)
+        internal static void Show(object dialog)
         {
             lock (Dialogs)
                 Dialogs.Add(dialog);
@@ -114,6 +118,9 @@ namespace Xamarin.Forms
             foreach (var page in _shown.Except(shown).Reverse())
                 page.SendDisappearing();
             _shown = shown;
+            // A navigation page's renderer makes those of its whole stack.
+            foreach (var page in shown.OfType<NavigationPage>().SelectMany(n => n.Navigation.NavigationStack))
+                page.IsPlatformEnabled = true;
             foreach (var page in shown)
             {
                 page.IsPlatformEnabled = true;

@@ -62,17 +62,18 @@ namespace Xamarin.Forms
         }
 
         /// <summary>
-        /// Waits until no work is due and nothing started here is still running, unless what runs
-        /// waits for the user; async work that stood still for 10 seconds waits for what never
-        /// comes and is no longer waited for. Then throws the first failure of the work run since
-        /// the last call.
+        /// Waits until no work is due and nothing started here is still running; async work that
+        /// stood still for 10 seconds waits for what never comes and is no longer waited for, and
+        /// while the user is asked (waitsForUser), some of it waits for the answer, so 1 second of
+        /// standing still is enough. Then throws the first failure of the work run since the last
+        /// call.
         /// </summary>
         public void WaitIdle(Func<bool> waitsForUser)
         {
             lock (_queue)
             {
-                while (WorkDue || _pending > _stuck && !waitsForUser())
-                    if (!Monitor.Wait(_queue, TimeSpan.FromSeconds(10)))
+                while (WorkDue || _pending > _stuck)
+                    if (!Monitor.Wait(_queue, TimeSpan.FromSeconds(waitsForUser() ? 1 : 10)))
                         _stuck = _pending;
                 var fault = _fault;
                 _fault = null;

@@ -231,8 +231,10 @@ namespace ELNORO.RalnoRo.Pages.Trend
                 VerticalOptions = LayoutOptions.Start
             };
             stoerer.SetBinding(MR.Gestures.Grid.DownCommandProperty, "StoererDownCommand");
+            // TryGetValue also searches the merged theme dictionaries, which the indexer does not.
+            Application.Current.Resources.TryGetValue("InvertBooleanConverter", out var invertBoolean);
             stoerer.SetBinding(VisualElement.IsVisibleProperty, new Binding("Settings.WelvaZo",
-                converter: (IValueConverter)Application.Current.Resources["InvertBooleanConverter"]));
+                converter: (IValueConverter)invertBoolean));
             stoerer.SetBinding(MR.Gestures.Grid.TappedCommandProperty, "StoererTabbedCommand");
             stoerer.SetBinding(MR.Gestures.Grid.UpCommandProperty, "StoererUpCommand");
             contentStack.Children.Add(stoerer);
