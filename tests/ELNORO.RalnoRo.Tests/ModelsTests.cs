@@ -1,8 +1,4 @@
-using System;
-using System.Collections.Generic;
-using ELNORO.RalnoRo.Controls;
 using ELNORO.RalnoRo.Interfaces;
-using ELNORO.RalnoRo.L10n;
 using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.Models.Forecast;
 using ELNORO.RalnoRo.Models.StormWarning;
@@ -13,6 +9,7 @@ using Xunit;
 
 namespace ELNORO.RalnoRo.Tests
 {
+    [Collection("App")]
     public class ModelsTests
     {
         // A forecast and a warnings answer in the shape the backend sends them.
@@ -36,9 +33,8 @@ namespace ELNORO.RalnoRo.Tests
         [Fact]
         public void BackendJson_ReadIntoAppModels_ShowsTextsInTheUsersWindUnit()
         {
-            var settings = new TestSettings { WindType = WindType.Kmh };
-            FreshIOC.Container.Register<ISettings>(settings);
-            FreshIOC.Container.Register<IResources>(new Resources(settings));
+            var settings = FreshIOC.Container.Resolve<ISettings>();
+            settings.WindType = WindType.Kmh;
 
             // The app reads the answer with JsonConvert's defaults, and caches it the same way.
             var forecast = JsonConvert.DeserializeObject<Forecast>(ForecastJson);
@@ -59,29 +55,12 @@ namespace ELNORO.RalnoRo.Tests
             Assert.Equal("6 m/s", hour.Wind.WindSpeedText);
             Assert.Equal(10, hour.Wind.GustsVal);
             Assert.Equal("m/s", day.AllDay.Wind.WindUnitText);
+            settings.WindType = WindType.Kmh;
 
             var warning = JsonConvert.DeserializeObject<StormWarnings>(WarningsJson).Warnings[0];
             Assert.Equal(FENRATRA.Weather.Models.StormWarningType.Windboen, warning.Type.Type);
             Assert.Equal(StormWarningLevel.moderate, warning.Level);
             Assert.Equal("DWD", warning.Type.SourceName);
-        }
-
-        class TestSettings : ISettings
-        {
-            public ILogin Login { get; set; }
-            public string AppId => "test";
-            public string LastLangCode { get; set; }
-            public DateTime LastLoginCheck { get; set; }
-            public DateTime LastLoginCheckSuccess { get; set; }
-            public DateTime LastPushReg { get; set; }
-            public bool TermsAndConditions { get; set; }
-            public bool PushEnabled { get; set; }
-            public WindType WindType { get; set; }
-            public IUser User { get; set; }
-            public bool WelvaZo { get; set; }
-            public WeatherDetailViewType ShowType { get; set; }
-            public bool AppContentPages { get; set; }
-            public List<SeenAppPage> SeenAppPages { get; set; }
         }
     }
 }
