@@ -2,10 +2,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using DiagnosticListener = System.Diagnostics.DiagnosticListener;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Android.App;
 using Android.Appwidget;
 using Android.Content;
@@ -31,6 +33,7 @@ namespace Phone
             var home = Environment.GetEnvironmentVariable("PHONE_HOME") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "ELNORO.RalnoRo.Phone");
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
+            DiagnosticListener.AllListeners.Subscribe(new Requests());
 
             Run(() => ActivityThread.Launch(typeof(MainActivity).Assembly));
             Run(Print);
@@ -96,6 +99,9 @@ namespace Phone
 
         static void Print()
         {
+            // What the app fetches off the UI thread (a search) is on a phone's screen a moment later (at most 10 s).
+            for (int quiet = 0, i = 0; quiet < 2 && i < 400; quiet = Requests.Quiet ? quiet + 1 : 0, i++)
+                Thread.Sleep(25);
             OnMain(ShowScreen);
             Console.Write(Screen);
         }
@@ -301,5 +307,35 @@ namespace Phone
             Elements.Add(action);
             Screen.AppendLine($"{indent}[{Elements.Count}] {text}");
         }
+    }
+
+    /// <summary>The app's HTTP requests: quiet when no work waits for the thread pool, no request is unanswered and the last answer is 100 ms old.</summary>
+    sealed class Requests : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        static int _open;
+        static long _answered;
+
+        public static bool Quiet => ThreadPool.PendingWorkItemCount == 0 && Volatile.Read(ref _open) == 0 && Environment.TickCount64 - Interlocked.Read(ref _answered) > 100;
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listener.Subscribe(this);
+        }
+
+        public void OnNext(KeyValuePair<string, object> e)
+        {
+            if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+                Interlocked.Increment(ref _open);
+            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+            {
+                Interlocked.Exchange(ref _answered, Environment.TickCount64);
+                Interlocked.Decrement(ref _open);
+            }
+        }
+
+        public void OnCompleted() { }
+
+        public void OnError(Exception error) { }
     }
 }

@@ -50,9 +50,9 @@ public static class Backend
 
         app.MapGet("/WeatherV4/GeoSearch/{text}", (string text) => Read("places.json").AsArray()
             .Where(p => ((string)p["Name"]).Contains(text, StringComparison.OrdinalIgnoreCase) || ((string)p["PostalCode"]).StartsWith(text)));
-        app.MapGet("/WeatherV4/Forecast", (double latitude, double longitude) => Forecast(latitude, longitude, false));
+        app.MapGet("/WeatherV4/Forecast", (HttpRequest request, double latitude, double longitude) => Forecast(request, latitude, longitude, false));
         // The free forecast has 3-hourly steps only.
-        app.MapGet("/WeatherV4/FuzzyForecast", (double latitude, double longitude) => Forecast(latitude, longitude, true));
+        app.MapGet("/WeatherV4/FuzzyForecast", (HttpRequest request, double latitude, double longitude) => Forecast(request, latitude, longitude, true));
         app.MapGet("/WeatherV4/XlForecast", (double latitude, double longitude) => XlForecast(latitude, longitude, true));
         app.MapGet("/WeatherV4/XlForecastFree", (double latitude, double longitude) => XlForecast(latitude, longitude, false));
         app.MapGet("/WeatherV4/WeatherModelTypes", () => Read("modeltypes.json"));
@@ -109,8 +109,8 @@ public static class Backend
         return app;
     }
 
-    /// <summary>The forecast file of the place nearest to the point, with that place's names and days from today on.</summary>
-    static JsonNode Forecast(double latitude, double longitude, bool fuzzy)
+    /// <summary>The forecast file of the place nearest to the point, with the names the app sends (else that place's) and days from today on.</summary>
+    static JsonNode Forecast(HttpRequest request, double latitude, double longitude, bool fuzzy)
     {
         var place = Nearest(latitude, longitude);
         var forecast = Read($"forecast/{place["Id"]}.json");
@@ -119,7 +119,7 @@ public static class Backend
         forecast["Latitude"] = latitude;
         forecast["Longitude"] = longitude;
         foreach (var key in new[] { "Name", "AdminName", "CountryCode" })
-            forecast[key] = place[key].DeepClone();
+            forecast[key] = string.IsNullOrEmpty(request.Query[key]) ? place[key].DeepClone() : (string)request.Query[key];
         if (fuzzy)
             foreach (var day in days)
                 RemoveWhere(day["Forecast"].AsArray(), d => Date((string)d["Time"]).Hour % 3 != 0);
