@@ -15,7 +15,23 @@ namespace ELNORO.RalnoRo.PageModels.More
     /// </summary>
     public class HelpPageModel : BasePageModel
     {
+        int _carouselViewPosition;
         ObservableCollection<HtmlWebViewSource> _pages;
+
+        public int CarouselViewPosition
+        {
+            get => _carouselViewPosition;
+            set
+            {
+                if (_carouselViewPosition == value)
+                {
+                    return;
+                }
+
+                _carouselViewPosition = value;
+                RaisePropertyChanged();
+            }
+        }
 
         public ObservableCollection<HtmlWebViewSource> Pages
         {

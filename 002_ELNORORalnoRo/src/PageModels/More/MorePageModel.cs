@@ -123,6 +123,12 @@ namespace ELNORO.RalnoRo.PageModels.More
                         Name = lang.GetString("Weitere Apps"),
                         Image = "icon_weitere_apps.png"
                     },
+                    new NavItem
+                    {
+                        Type = NavType.Help,
+                        Name = lang.GetString("Hilfe"),
+                        Image = "icon_hilfe.png"
+                    },
                 })
             };
 
@@ -181,6 +187,9 @@ namespace ELNORO.RalnoRo.PageModels.More
                     break;
                 case NavType.More:
                     await this.CoreMethods.PushPageModel<MoreAppsPageModel>();
+                    break;
+                case NavType.Help:
+                    await this.CoreMethods.PushPageModel<HelpPageModel>();
                     break;
                 case NavType.SettingsStormWarnings:
                     await this.CoreMethods.PushPageModel<Warnings.LocationsPageModel>();
