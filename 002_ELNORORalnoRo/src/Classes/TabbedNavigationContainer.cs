@@ -378,7 +378,7 @@ namespace ELNORO.RalnoRo.Classes
             }
             else
             {
-                Xamarin.Forms.MessagingCenter.Send<TabbedNavigationContainer, ServiceResult<AppContentPage>>(this, "AppNewsPageUpdate", new ServiceResult<AppContentPage>(appNewsPage));
+                Xamarin.Forms.MessagingCenter.Send<TabbedNavigationContainer, AppContentPage>(this, "AppNewsPageUpdate", appNewsPage);
             }
         }
 
