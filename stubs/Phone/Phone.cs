@@ -37,7 +37,7 @@ namespace Phone
             for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";)
             {
                 Console.WriteLine("> " + line);
-                var words = line.Trim().Split(' ', 3);
+                var words = line.TrimStart().Split(' ', 3);
                 var print = false;
                 Run(() => print = Command(words[0], words.Skip(1).ToArray()));
                 if (print)

@@ -1,4 +1,4 @@
-// Stands in for Xamarin.Essentials AppInfo: the installed version and package are those of the program that runs the app.
+// Stands in for Xamarin.Essentials AppInfo: the installed version is that of the program that runs the app, the package that of the app on the phone.
 using System;
 using System.Reflection;
 
@@ -10,6 +10,11 @@ namespace Xamarin.Essentials
 
         public static Version Version => Version.Parse(VersionString);
 
+#if NET
+        // On the phone the package is the app's, as its context names it.
+        public static string PackageName => Android.App.Application.Context.PackageName;
+#else
         public static string PackageName => (Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly).GetName().Name;
+#endif
     }
 }
