@@ -199,7 +199,8 @@ namespace Phone
                     });
                     return;
                 case Switch toggle:
-                    Act(indent, "switch: " + (toggle.IsToggled ? "on" : "off"), _ => toggle.IsToggled = !toggle.IsToggled);
+                    // A disabled switch is shown greyed and does not move under the finger.
+                    Act(indent, "switch: " + (toggle.IsToggled ? "on" : "off") + (toggle.IsEnabled ? "" : " (disabled)"), _ => toggle.IsToggled ^= toggle.IsEnabled);
                     return;
                 case Slider slider:
                     Act(indent, $"slider: {slider.Value}", value => slider.Value = double.Parse(value, System.Globalization.CultureInfo.InvariantCulture));

@@ -1,12 +1,26 @@
 // Stands in for Plugin.PushNotification's platform client: no push service is at hand, so the phone stand-in hands out tokens (RefreshToken) and opens notifications (OpenNotification).
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace Plugin.PushNotification
 {
     public class PushNotificationManager : IPushNotification
     {
-        public string Token { get; private set; }
+        // The token outlives the app, as the push service's does: it is kept beside the app's data.
+        static readonly string TokenPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "push_token.txt");
+
+        public string Token
+        {
+            get => File.Exists(TokenPath) ? File.ReadAllText(TokenPath) : null;
+            private set
+            {
+                if (value == null)
+                    File.Delete(TokenPath);
+                else
+                    File.WriteAllText(TokenPath, value);
+            }
+        }
 
         public event EventHandler<PushNotificationTokenEventArgs> OnTokenRefresh;
 
