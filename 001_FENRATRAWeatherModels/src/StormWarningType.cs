@@ -9,7 +9,6 @@ namespace FENRATRA.Weather.Models
     /// Im OutputJson als numerischer Int
     /// </remarks>
     [Flags]
-    [Newtonsoft.Json.JsonConverter(typeof(TolerantEnumConverter))]
     public enum StormWarningType
     {
         /// <summary>

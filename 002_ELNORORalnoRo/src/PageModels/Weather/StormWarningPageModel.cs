@@ -61,7 +61,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
         public ICommand CloseCommand => _closeCommand ?? (_closeCommand = new Command(async () =>
         {
-            await CoreMethods.PopPageModel(null, true, true);
+            await CoreMethods.PopPageModel(null, false, true);
         }));
 
         private ICommand _closeCommand;
@@ -159,8 +159,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         ((Command)LevelInfoTappedCommand).ChangeCanExecute();
                         ((Command)CloseCommand).ChangeCanExecute();
 
-                        // SetData appends to _warningList, so each update adds another "Warnungen"
-                        // section instead of replacing the earlier one.
                         SetData();
                     });
 
@@ -181,6 +179,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             try
             {
                 var warningLists = Repository.GetStormWarnings()?.Value;
+                // The push section stays; the "Warnungen" section is built anew on each update.
+                _warningList?.RemoveAll(w => w.LayoutType == StormWarningLayoutType.CellType || w.LayoutType == StormWarningLayoutType.SectionHeader && w.Headline == Lang.GetString("Warnungen"));
                 if (warningLists != null && warningLists.Any())
                 {
                     if (_warningList == null)

@@ -138,14 +138,14 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
 						// never throws out of the setter.
 						try
 						{
-							if (!string.IsNullOrWhiteSpace(CrossPushNotification.Current.Token))
+							var token = CrossPushNotification.Current.Token;
+							if (!string.IsNullOrWhiteSpace(token))
 							{
 								// The unregister call runs detached while the local unregistration
-								// below runs at once, so the token may already be cleared by the
-								// plugin when the task reads it.
+								// below runs at once, so it takes the token read before.
 								new Task(async () =>
 								{
-									await Repository.UnRegisterPush(CrossPushNotification.Current.Token);
+									await Repository.UnRegisterPush(token);
 									Settings.LastPushReg = DateTime.MinValue;
 								}).Start();
 								CrossPushNotification.Current.UnregisterForPushNotifications();
