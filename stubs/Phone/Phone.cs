@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using Android.App;
 using Android.Appwidget;
 using Android.Content;
+using Android.Widget;
 using ELNORO.RalnoRo.Droid;
 using ELNORO.RalnoRo.Droid.Widget;
 using Plugin.PushNotification;
@@ -24,6 +25,7 @@ namespace Phone
         static readonly Type[] Widgets = { typeof(WidgetHeute), typeof(WidgetHeuteUhr), typeof(WidgetDetail), typeof(WidgetUebersicht) };
         static readonly List<Action<string>> Elements = new List<Action<string>>();
         static readonly StringBuilder Screen = new StringBuilder();
+        static int _widget;
 
         public static void Main()
         {
@@ -79,16 +81,19 @@ namespace Phone
                     OnMain(() => ((PushNotificationManager)CrossPushNotification.Current).RefreshToken(string.Join(" ", args)));
                     break;
                 case "widget":
-                    var id = int.Parse(args[1]);
+                    // Widgets are on the home screen, so the user leaves the app to place one.
+                    ActivityThread.Home();
+                    _widget = int.Parse(args[1]);
                     var context = Android.App.Application.Context;
                     var provider = new ComponentName(context, Java.Lang.Class.FromType(Widgets[int.Parse(args[0])]));
-                    AppWidgetManager.GetInstance(context).BindAppWidgetIdIfAllowed(id, provider);
-                    context.SendBroadcast(new Intent(context, Widgets[int.Parse(args[0])]).SetAction(AppWidgetManager.ActionAppwidgetUpdate).PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { id }));
-                    Forms.WaitIdle();
-                    ShowWidget(id);
-                    return false;
+                    AppWidgetManager.GetInstance(context).BindAppWidgetIdIfAllowed(_widget, provider);
+                    OnMain(() => context.SendBroadcast(new Intent(context, Widgets[int.Parse(args[0])]).SetAction(AppWidgetManager.ActionAppwidgetUpdate).PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { _widget })));
+                    break;
+                case "network":
+                    OnMain(() => Android.Net.ConnectivityManager.Online = args[0] == "on");
+                    break;
                 default:
-                    Console.WriteLine("commands: tap N, type N text, back, tab N, resume, push KEY=VALUE..., token TEXT, widget TYPE ID, quit");
+                    Console.WriteLine("commands: tap N, type N text, back, tab N, resume, push KEY=VALUE..., token TEXT, widget TYPE ID, network on|off, quit");
                     return false;
             }
             return true;
@@ -119,13 +124,28 @@ namespace Phone
             Forms.WaitIdle();
         }
 
-        static void ShowWidget(int id)
+        /// <summary>The views of the widget by id name, with a number on those shown that send an intent when tapped, and the rows of its lists.</summary>
+        static void ShowWidget(RemoteViews views, string indent, PendingIntent template = null)
         {
-            var views = AppWidgetManager.GetInstance(null).GetShownViews(id);
-            Console.WriteLine($"== widget {id}: " + (views == null ? "nothing shown" : Name(typeof(Resource.Layout), views.LayoutId)));
             foreach (var view in views?.Set ?? new Dictionary<int, Dictionary<string, object>>())
-                Console.WriteLine($"  {Name(typeof(Resource.Id), view.Key)}: " + string.Join(", ", view.Value.Select(v => v.Key + "=" + (v.Key == "image" ? Name(typeof(Resource.Drawable), (int)v.Value)
-                    : v.Value is PendingIntent p ? p.Intent.Action : v.Value is string s ? $"\"{s}\"" : v.Value))));
+            {
+                var text = $"{Name(typeof(Resource.Id), view.Key)}: " + string.Join(", ", view.Value.Select(v => v.Key + "=" + (v.Key == "image" ? Name(typeof(Resource.Drawable), (int)v.Value)
+                    : v.Value is PendingIntent p ? p.Intent.Action : v.Value is Intent i ? i.Component?.ClassName.Split('.').Last() ?? template?.Intent.Action : v.Value is string s ? $"\"{s}\"" : v.Value)));
+                if (Equals(view.Value.GetValueOrDefault("visibility"), Android.Views.ViewStates.Gone))
+                    Line(indent, text);
+                else if (view.Value.GetValueOrDefault("click") is PendingIntent click)
+                    Act(indent, text, _ => click.Send());
+                else if (view.Value.GetValueOrDefault("fillIn") is Intent fillIn)
+                    Act(indent, text, _ => template.Send(Android.App.Application.Context, 0, fillIn));
+                else
+                    Line(indent, text);
+                if (view.Value.ContainsKey("adapter"))
+                    foreach (var row in AppWidgetManager.GetInstance(null).GetListRows(_widget, view.Key))
+                    {
+                        Line(indent + "  ", "-");
+                        ShowWidget(row, indent + "    ", view.Value.GetValueOrDefault("template") as PendingIntent);
+                    }
+            }
         }
 
         static string Name(Type resources, int id) => resources.GetFields().FirstOrDefault(f => (int)f.GetRawConstantValue() == id)?.Name ?? id.ToString();
@@ -135,9 +155,13 @@ namespace Phone
         {
             Elements.Clear();
             Screen.Clear();
-            if (ActivityThread.Current == null)
+            if (!ActivityThread.OnScreen)
             {
                 Screen.AppendLine("(home screen)");
+                var views = AppWidgetManager.GetInstance(null).GetShownViews(_widget);
+                if (views != null)
+                    Screen.AppendLine($"== widget {_widget}: {Name(typeof(Resource.Layout), views.LayoutId)}");
+                ShowWidget(views, "  ");
                 return;
             }
             var page = Application.Current.NavigationProxy.ModalStack.LastOrDefault() ?? Application.Current.MainPage;

@@ -1,9 +1,13 @@
-// Stands in for Xamarin.Essentials Connectivity: this machine reaches the backend, so the phone is always online.
+// Stands in for Xamarin.Essentials Connectivity: on Android the phone's connection (the phone can switch it off), elsewhere this machine, which reaches the backend.
 namespace Xamarin.Essentials
 {
     public static class Connectivity
     {
+#if NET
+        public static NetworkAccess NetworkAccess => Android.Net.ConnectivityManager.Online ? NetworkAccess.Internet : NetworkAccess.None;
+#else
         public static NetworkAccess NetworkAccess => NetworkAccess.Internet;
+#endif
     }
 
     public enum NetworkAccess

@@ -29,6 +29,12 @@ namespace Android.App
             Start(_launcher);
         });
 
+        /// <summary>Whether an activity of the app is on screen (not closed, nor left for the home screen).</summary>
+        public static bool OnScreen => Current?.Stopped == false;
+
+        /// <summary>The user leaves the app for the home screen.</summary>
+        public static void Home() => Run(Leave);
+
         /// <summary>The user leaves the app and comes back to it; a closed app starts again.</summary>
         public static void Resume() => Run(() =>
         {
@@ -37,11 +43,18 @@ namespace Android.App
                 Start(_launcher);
                 return;
             }
+            Leave();
+            Start(Current.GetType());
+        });
+
+        private static void Leave()
+        {
+            if (!OnScreen)
+                return;
             Current.OnPause();
             Current.OnStop();
             Current.Stopped = true;
-            Start(Current.GetType());
-        });
+        }
 
         internal static void Post(Action action) => Forms.UiThread.Post(action);
 

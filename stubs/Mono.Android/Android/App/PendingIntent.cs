@@ -20,6 +20,9 @@ namespace Android.App
 
         public void Send() => _context.SendBroadcast(Intent);
 
+        /// <summary>Sends the intent with the extras of the fill-in intent added, as a tapped list row sends its list's template.</summary>
+        public void Send(Context context, int code, Intent intent) => context.SendBroadcast(new Intent(Intent).PutExtras(intent?.Extras));
+
         public override string ToString() => Intent.ToString();
     }
 

@@ -1,4 +1,5 @@
 // Stands in for the Android platform (Mono.Android): the widget host's manager, keeping which provider each placed widget belongs to and the views it shows, and widget providers.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
@@ -69,6 +70,16 @@ namespace Android.Appwidget
         {
             lock (_views)
                 return _views.TryGetValue(appWidgetId, out var shown) ? shown : null;
+        }
+
+        /// <summary>The rows of a list the widget shows, as the host builds them: the service its adapter intent names makes the factory that gives them.</summary>
+        public IList<RemoteViews> GetListRows(int appWidgetId, int viewId)
+        {
+            if (!(GetShownViews(appWidgetId)?.Set.GetValueOrDefault(viewId)?.GetValueOrDefault("adapter") is Intent intent))
+                return new List<RemoteViews>();
+            var factory = ((RemoteViewsService)Activator.CreateInstance(intent.Component.Type)).OnGetViewFactory(intent);
+            factory.OnCreate();
+            return Enumerable.Range(0, factory.Count).Select(factory.GetViewAt).ToList();
         }
     }
 

@@ -17,7 +17,7 @@ namespace Android.Content
         public const string TelephonyService = "phone";
         public const string JobSchedulerService = "jobscheduler";
 
-        private static readonly JobScheduler Jobs = new JobScheduler();
+        internal static readonly JobScheduler Jobs = new JobScheduler();
 
         internal static string DataDir => Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 

@@ -25,6 +25,17 @@ namespace Android.Content
 
         public Intent(Context packageContext, System.Type type) => Component = new ComponentName(packageContext, Java.Lang.Class.FromType(type));
 
+        public Intent(Intent o)
+        {
+            Action = o.Action;
+            Data = o.Data;
+            Type = o.Type;
+            Package = o.Package;
+            Flags = o.Flags;
+            Component = o.Component;
+            PutExtras(o.Extras);
+        }
+
         public string Action { get; set; }
 
         public Android.Net.Uri Data { get; set; }
@@ -63,6 +74,13 @@ namespace Android.Content
         public Intent PutExtra(string name, string value) => Put(name, value);
 
         public Intent PutExtra(string name, Intent value) => Put(name, value);
+
+        public Intent PutExtras(Bundle extras)
+        {
+            foreach (var extra in extras?.Values ?? new System.Collections.Generic.Dictionary<string, object>())
+                Put(extra.Key, extra.Value);
+            return this;
+        }
 
         public int GetIntExtra(string name, int defaultValue) => Extras?.GetInt(name, defaultValue) ?? defaultValue;
 

@@ -1,7 +1,9 @@
-// Stands in for the Android platform (Mono.Android): the job scheduler, keeping the jobs the app schedules, and job services.
+// Stands in for the Android platform (Mono.Android): the job scheduler, keeping the jobs the app schedules and running them when their network constraint is met, and job services.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
+using Android.Net;
 using Android.OS;
 
 namespace Android.App.Job
@@ -29,6 +31,7 @@ namespace Android.App.Job
                 _jobs.RemoveAll(j => j.Id == job.Id);
                 _jobs.Add(job);
             }
+            Start(new[] { job });
             return ResultSuccess;
         }
 
@@ -36,6 +39,19 @@ namespace Android.App.Job
         {
             lock (_jobs)
                 _jobs.RemoveAll(j => j.Id == jobId);
+        }
+
+        /// <summary>Runs on the main thread those of the jobs whose network constraint is met; a one-off job is done with as it starts.</summary>
+        internal void Start(IEnumerable<JobInfo> jobs)
+        {
+            List<JobInfo> ready;
+            lock (_jobs)
+            {
+                ready = jobs.Where(j => j.NetworkType == NetworkType.None || ConnectivityManager.Online).ToList();
+                _jobs.RemoveAll(j => ready.Contains(j) && !j.IsPeriodic);
+            }
+            foreach (var job in ready)
+                ActivityThread.Post(() => ((JobService)Activator.CreateInstance(job.Service.Type)).OnStartJob(new JobParameters(job)));
         }
     }
 
