@@ -151,7 +151,7 @@ namespace ELNORO.RalnoRo
             MainPage = tabBar;
         }
 
-        protected override void OnStart()
+        protected override async void OnStart()
         {
             CrossPushNotification.Current.OnTokenRefresh += (s, p) =>
             {
@@ -258,6 +258,7 @@ namespace ELNORO.RalnoRo
             _repository.UpdateTermsAndConditions(true);
             _repository.UpdateAppContentPages(true);
             _repository.UpdateStormWarnings(false);
+            await UpdateTheme();
 
             if(Device.RuntimePlatform == Device.Android)
             {
@@ -475,6 +476,7 @@ namespace ELNORO.RalnoRo
 
         protected override async void OnResume()
         {
+            await UpdateTheme();
             // Navigation home is requested before the widget location or refresh is handled.
             // StartHome is not cleared here.
             if (StartHome)
@@ -601,6 +603,20 @@ namespace ELNORO.RalnoRo
 
                 classContainer?.Dispose();
             }
+        }
+
+        /// <summary>
+        /// Follows the phone's light or dark mode (App.xaml starts light): a changed mode brings its
+        /// theme's colours and SVG icons and is told to the pages on screen.
+        /// </summary>
+        async Task UpdateTheme()
+        {
+            var theme = await DependencyService.Get<ITheme>().GetOperatingSystemTheme();
+            if (theme == AppTheme)
+                return;
+            AppTheme = theme;
+            Resources = theme == Theme.Dark ? new Styles.DarkTheme() : (ResourceDictionary)new Styles.WhiteTheme();
+            MessagingCenter.Send(this, "DarkModeUpdate", theme);
         }
 
         public void GoToHome()

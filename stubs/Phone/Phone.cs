@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -31,6 +32,8 @@ namespace Phone
             var home = Environment.GetEnvironmentVariable("PHONE_HOME") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "ELNORO.RalnoRo.Phone");
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
+            // The phone's language (as Android, it sets the culture of the app's dates and numbers): PHONE_LANGUAGE, a German phone unless set.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(Environment.GetEnvironmentVariable("PHONE_LANGUAGE") ?? "de-DE");
 
             Run(() => ActivityThread.Launch(typeof(MainActivity).Assembly));
             Run(Print);

@@ -1,12 +1,27 @@
 // Stands in for Plugin.PushNotification's platform client: no push service is at hand, so the phone stand-in hands out tokens (RefreshToken) and opens notifications (OpenNotification).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
 
 namespace Plugin.PushNotification
 {
     public class PushNotificationManager : IPushNotification
     {
-        public string Token { get; private set; }
+        // The token is kept with the app's data, so a later start still has it.
+        private static string TokenFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "push-token");
+
+        public string Token
+        {
+            get => File.Exists(TokenFile) ? File.ReadAllText(TokenFile) : null;
+            private set
+            {
+                if (value == null)
+                    File.Delete(TokenFile);
+                else
+                    File.WriteAllText(TokenFile, value);
+            }
+        }
 
         public event EventHandler<PushNotificationTokenEventArgs> OnTokenRefresh;
 
@@ -27,7 +42,8 @@ namespace Plugin.PushNotification
         {
         }
 
-        public void UnregisterForPushNotifications() => Token = null;
+        // The push service drops the token after a round trip, so it can still be read for a moment.
+        public void UnregisterForPushNotifications() => Task.Delay(500).ContinueWith(t => Token = null);
 
         public void RefreshToken(string token)
         {

@@ -213,7 +213,7 @@ namespace ELNORO.RalnoRo.Classes
                 }
             });
 
-            MessagingCenter.Subscribe<App>(this, "GoToHome", (s) =>
+            MessagingCenter.Subscribe<Xamarin.Forms.Application>(this, "GoToHome", (s) =>
             {
                 try
                 {

@@ -34,7 +34,7 @@ namespace Java.IO
 
 namespace Java.Util
 {
-    /// <summary>The phone's language and country are those of this machine's culture.</summary>
+    /// <summary>The phone's language and country: those of the culture the phone set (PHONE_LANGUAGE for the phone stand-in).</summary>
     public sealed class Locale : Java.Lang.Object
     {
         public static Locale Default => new Locale();

@@ -39,10 +39,10 @@ namespace Android.Content.Res
         }
     }
 
-    /// <summary>The phone is in day mode.</summary>
+    /// <summary>The phone is in night (dark) mode while PHONE_DARK_MODE is 1, else in day mode.</summary>
     public class Configuration : Java.Lang.Object
     {
-        public UiMode UiMode => UiMode.NightNo | UiMode.TypeNormal;
+        public UiMode UiMode => (System.Environment.GetEnvironmentVariable("PHONE_DARK_MODE") == "1" ? UiMode.NightYes : UiMode.NightNo) | UiMode.TypeNormal;
     }
 
     [System.Flags]
