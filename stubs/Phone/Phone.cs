@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DiagnosticListener = System.Diagnostics.DiagnosticListener;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -36,6 +37,8 @@ namespace Phone
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
             DiagnosticListener.AllListeners.Subscribe(new Requests());
+            // The phone's language (as Android, it sets the culture of the app's dates and numbers): PHONE_LANGUAGE, a German phone unless set.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(Environment.GetEnvironmentVariable("PHONE_LANGUAGE") ?? "de-DE");
 
             Run(() => ActivityThread.Launch(typeof(MainActivity).Assembly));
             Run(Print);

@@ -2,23 +2,24 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 
 namespace Plugin.PushNotification
 {
     public class PushNotificationManager : IPushNotification
     {
-        // The token outlives the app, as the push service's does: it is kept beside the app's data.
-        static readonly string TokenPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "push_token.txt");
+        // The token is kept with the app's data, so a later start still has it.
+        private static string TokenFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "push-token");
 
         public string Token
         {
-            get => File.Exists(TokenPath) ? File.ReadAllText(TokenPath) : null;
+            get => File.Exists(TokenFile) ? File.ReadAllText(TokenFile) : null;
             private set
             {
                 if (value == null)
-                    File.Delete(TokenPath);
+                    File.Delete(TokenFile);
                 else
-                    File.WriteAllText(TokenPath, value);
+                    File.WriteAllText(TokenFile, value);
             }
         }
 
@@ -41,7 +42,8 @@ namespace Plugin.PushNotification
         {
         }
 
-        public void UnregisterForPushNotifications() => Token = null;
+        // The push service drops the token after a round trip, so it can still be read for a moment.
+        public void UnregisterForPushNotifications() => Task.Delay(500).ContinueWith(t => Token = null);
 
         public void RefreshToken(string token)
         {
