@@ -42,8 +42,13 @@ namespace Plugin.PushNotification
         {
         }
 
-        // The push service drops the token after a round trip, so it can still be read for a moment.
-        public void UnregisterForPushNotifications() => Task.Delay(500).ContinueWith(t => Token = null);
+        // The push service drops the token after a round trip, so it can still be read for a moment;
+        // a token handed out in the meantime stays.
+        public void UnregisterForPushNotifications()
+        {
+            var token = Token;
+            Task.Delay(500).ContinueWith(t => { if (Token == token) Token = null; });
+        }
 
         public void RefreshToken(string token)
         {

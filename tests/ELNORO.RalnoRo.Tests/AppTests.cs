@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -92,6 +93,7 @@ namespace ELNORO.RalnoRo.Tests
         public void Resume_RefreshesTheData_ShowsTheNews_AndRegistersPushOnlyWhenTheLastRegistrationIsOverTwoDaysOld()
         {
             var refreshed = false;
+            Settings.SeenAppPages = new List<SeenAppPage>(); // news not yet seen, whatever other tests did with it
             MessagingCenter.Subscribe<Repository, bool>(this, "ForecastUpdate", (s, ok) => refreshed = ok);
             ActivityThread.Resume();
             MessagingCenter.Unsubscribe<Repository, bool>(this, "ForecastUpdate");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -273,7 +274,7 @@ namespace ELNORO.RalnoRo.Tests
             void Close() => OnMain(() => NewsView<ImageButton>().SendClicked());
 
             // As on a fresh install: no page seen yet, and the backend's pages come.
-            Settings.SeenAppPages = null;
+            Settings.SeenAppPages = new List<SeenAppPage>();
             OnMain(() => repository.UpdateAppContentPages(false));
             Assert.IsType<AppNewsPage>(News());
 
