@@ -75,7 +75,7 @@ namespace ELNORO.RalnoRo.PageModels.Maps
 				}
 				else
 				{
-					// The first selection after Init is swallowed; the pre-selected item stays
+					// The selection made by Init is swallowed; the pre-selected item stays
 					// highlighted.
 					_fromInit = false;
 				}
@@ -91,12 +91,13 @@ namespace ELNORO.RalnoRo.PageModels.Maps
 				// map.Index must lie inside MapData or this throws; the same index drives the
 				// scroll position.
 				SelectedItem = map.MapData[map.Index];
+				_fromInit = false;
 				ScrollToItem = map.Index;
 			}
 			else
 			{
 				// Anything other than a Map closes the page straight away.
-				await CoreMethods.PopPageModel(true);
+				await CoreMethods.PopPageModel();
 			}
 		}
 	}

@@ -45,7 +45,7 @@ namespace ELNORO.RalnoRo.PageModels.Maps
 		private ICommand _closeCommand;
 		public ICommand CloseCommand => _closeCommand ?? (_closeCommand = new Command(async () =>
 		{
-			await CoreMethods.PopPageModel(true);
+			await CoreMethods.PopPageModel();
 		}));
 
 		public override void Init(object initData)
