@@ -42,10 +42,13 @@ namespace Mapsui.Layers
     }
 
     /// <summary>
-    /// Fetches in the background, as its provider may wait on the network.
+    /// Fetches in the background, as its provider may wait on the network; one fetch at a time,
+    /// a refresh asked for meanwhile runs after it.
     /// </summary>
     public class ImageLayer : Layer
     {
+        private Task _fetch = Task.CompletedTask;
+
         public ImageLayer(string layerName)
         {
             Name = layerName;
@@ -53,7 +56,8 @@ namespace Mapsui.Layers
 
         public override void RefreshData(BoundingBox extent, double resolution, ChangeType changeType)
         {
-            Task.Run(() => base.RefreshData(extent, resolution, changeType));
+            lock (this)
+                _fetch = _fetch.ContinueWith(_ => base.RefreshData(extent, resolution, changeType));
         }
     }
 

@@ -126,6 +126,18 @@ namespace Xamarin.Forms
                 page.IsPlatformEnabled = true;
                 page.SendAppearing();
             }
+            // The page on top fills the screen: its renderer and those of its views lay it out.
+            var top = shown.LastOrDefault();
+            EnablePlatform(top);
+            top?.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+        }
+
+        private static void EnablePlatform(Element element)
+        {
+            if (element is VisualElement visual)
+                visual.IsPlatformEnabled = true;
+            foreach (var child in ((IElementController)element)?.LogicalChildren ?? Enumerable.Empty<Element>())
+                EnablePlatform(child);
         }
     }
 }
