@@ -1,73 +1,42 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
-using System.Threading;
 using Android.App;
 using ELNORO.RalnoRo.AppServices;
-using ELNORO.RalnoRo.Classes;
 using ELNORO.RalnoRo.Droid;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
-using ELNORO.RalnoRo.Models.AndroidWidget;
-using ELNORO.RalnoRo.PageModels.Favorites;
 using ELNORO.RalnoRo.PageModels.More;
-using ELNORO.RalnoRo.PageModels.Weather;
 using ELNORO.RalnoRo.Pages;
 using ELNORO.RalnoRo.Pages.More;
 using ELNORO.RalnoRo.Pages.Weather;
 using FreshMvvm;
-using Plugin.PushNotification;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
+using static ELNORO.RalnoRo.Tests.AppSteps;
 using Application = Xamarin.Forms.Application;
-using Device = Xamarin.Forms.Device;
 
 namespace ELNORO.RalnoRo.Tests
 {
     [Collection("App")]
     public class AppTests
     {
-        static TabbedNavigationContainer Tabs => (TabbedNavigationContainer)MainApplication.App.MainPage;
-
-        static NavigationPage Tab(int index) => (NavigationPage)Tabs.Children[index];
-
-        static ISettings Settings => FreshIOC.Container.Resolve<ISettings>();
-
-        static IRepository Repository => FreshIOC.Container.Resolve<IRepository>();
-
-        static void OnMain(Action action)
-        {
-            Device.InvokeOnMainThreadAsync(action).GetAwaiter().GetResult();
-            Forms.WaitIdle();
-        }
-
-        static void Until(Func<bool> done)
-        {
-            for (var watch = Stopwatch.StartNew(); !done(); Thread.Sleep(50))
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "timed out");
-        }
+        public AppTests() => Home();
 
         /// <summary>The user leaves the app and comes back; the app news this brings up is closed.</summary>
         static void Resume()
         {
             ActivityThread.Resume();
-            if (Tabs.Navigation.ModalStack.LastOrDefault() is NavigationPage { CurrentPage: AppNewsPage news })
-                OnMain(() => news.Descendants().OfType<ImageButton>().First().Command.Execute(null));
+            CloseStartScreens();
         }
 
         /// <summary>The methods of the push registrations the backend stand-in kept for this token.</summary>
-        static string[] Registrations(string token)
-        {
-            var kept = Path.Combine(typeof(Server.Backend).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "DataDir").Value, "kept", "push.jsonl");
-            return File.Exists(kept) ? File.ReadAllLines(kept).Select(l => JsonNode.Parse(l)["Entry"]).Where(e => (string)e["DeviceId"] == token).Select(e => (string)e["Method"]).ToArray() : new string[0];
-        }
+        static string[] Registrations(string token) =>
+            Kept("push").Select(l => JsonNode.Parse(l)["Entry"]).Where(e => (string)e["DeviceId"] == token).Select(e => (string)e["Method"]).ToArray();
 
         [Fact]
         public void FirstStart_KeepsTermsAndContentPages_AndAsksAnAndroidUserWithPushOffToAllowIt()
@@ -76,11 +45,10 @@ namespace ELNORO.RalnoRo.Tests
             Assert.Contains(Repository.GetTermsAndConditions().Value, t => t.ChannelType == "Imprint");
             Assert.Contains(FreshIOC.Container.Resolve<ICache>().GetAppContentPages().Value, p => p.Type == "AppNews");
 
-            // Another test may have answered the start's question already: it is asked again as the start asks it.
-            var question = FreshIOC.Container.Resolve<IResources>().GetString("Agrar Wetter möchte dir Mitteilungen senden");
-            Forms.WaitIdle();
-            if ((Forms.Dialog as AlertArguments)?.Title != question)
-                OnMain(() => MessagingCenter.Send(MainApplication.App, "GoToPushSettings"));
+            // The start asked; the fixture declined. It is asked again as the start asks it.
+            var question = Lang.GetString("Agrar Wetter möchte dir Mitteilungen senden");
+            Assert.Equal(question, AppFixture.StartAlert?.Title);
+            OnMain(() => MessagingCenter.Send(MainApplication.App, "GoToPushSettings"));
             var alert = Assert.IsType<AlertArguments>(Forms.Dialog);
             Assert.Equal(question, alert.Title);
             Forms.Answer(alert.Accept);
@@ -94,18 +62,17 @@ namespace ELNORO.RalnoRo.Tests
         {
             var refreshed = false;
             Settings.SeenAppPages = new List<SeenAppPage>(); // news not yet seen, whatever other tests did with it
-            MessagingCenter.Subscribe<Repository, bool>(this, "ForecastUpdate", (s, ok) => refreshed = ok);
+            MessagingCenter.Subscribe<Classes.Repository, bool>(this, "ForecastUpdate", (s, ok) => refreshed = ok);
             ActivityThread.Resume();
-            MessagingCenter.Unsubscribe<Repository, bool>(this, "ForecastUpdate");
+            MessagingCenter.Unsubscribe<Classes.Repository, bool>(this, "ForecastUpdate");
             Assert.True(refreshed);
             Assert.IsType<AppNewsPage>(((NavigationPage)Tabs.Navigation.ModalStack.Last()).CurrentPage);
             Resume();
 
-            var push = (PushNotificationManager)CrossPushNotification.Current;
             var kept = Registrations("token-15").Length;
             Settings.PushEnabled = true;
             Settings.LastPushReg = DateTime.Now.AddDays(-3);
-            OnMain(() => push.RefreshToken("token-15"));
+            OnMain(() => Push.RefreshToken("token-15"));
             Until(() => Settings.LastPushReg > DateTime.Now.AddMinutes(-1));
             Resume();
             Settings.LastPushReg = DateTime.Now.AddDays(-3);
@@ -113,49 +80,20 @@ namespace ELNORO.RalnoRo.Tests
             Until(() => Settings.LastPushReg > DateTime.Now.AddMinutes(-1));
             Settings.PushEnabled = false;
             Resume();
-            Until(() => Settings.LastPushReg == DateTime.MinValue && push.Token == null);
+            Until(() => Settings.LastPushReg == DateTime.MinValue && Push.Token == null);
             Assert.Equal(new[] { "RegWeatherPushAndroid", "RegWeatherPushAndroid", "UnRegWeatherPushAndroid" }, Registrations("token-15").Skip(kept));
         }
 
         [Fact]
         public void GoToHome_ShowsTheWetterTabAtItsFirstPage()
         {
-            OnMain(() => ((WeatherPageModel)Tab(0).RootPage.BindingContext).SearchTappedCommand.Execute(null));
+            OnMain(() => Weather.SearchTappedCommand.Execute(null));
             Assert.IsType<SearchPage>(Tab(0).CurrentPage);
             OnMain(() => Tabs.CurrentPage = Tab(3));
 
             OnMain(MainApplication.App.GoToHome);
             Assert.Same(Tab(0), Tabs.CurrentPage);
             Assert.IsType<WeatherPage>(Tab(0).CurrentPage);
-        }
-
-        [Fact]
-        public void WidgetHandOver_ShowsTheWidgetsPlaceOnTheWetterTab_AndItsPlaceRequestOpensTheSearchPage()
-        {
-            var weather = (WeatherPageModel)Tab(0).RootPage.BindingContext;
-            var shown = Repository.GetForecast().Value;
-            OnMain(() => Tabs.CurrentPage = Tab(2));
-            HandOver(new FavoritesWeatherLocation { Name = "München", AdminName = "Bayern", CountryCode = "DE", Latitude = 48.137, Longitude = 11.575 });
-            Assert.Same(Tab(0), Tabs.CurrentPage);
-            Assert.Equal("München", weather.CurrentLocationCity);
-            Assert.Null(MainApplication.App.WidgetLocation);
-            Assert.Null(MainApplication.WidgetWeatherLocation);
-
-            MainApplication.WidgetLocationRequest = new LocationRequest { WidgetId = 15 };
-            Resume();
-            Assert.IsType<SearchPage>(Tab(0).CurrentPage);
-            Assert.Null(MainApplication.WidgetLocationRequest);
-            OnMain(() => Tab(0).PopToRootAsync());
-
-            HandOver(new FavoritesWeatherLocation { Name = shown.Name, AdminName = shown.AdminName, CountryCode = shown.CountryCode, Latitude = shown.Latitude, Longitude = shown.Longitude });
-            Assert.Equal(shown.Name, weather.CurrentLocationCity);
-        }
-
-        /// <summary>As a tapped widget does: its place is kept for a MainActivity yet to come and given to the running app, which comes to the front.</summary>
-        static void HandOver(FavoritesWeatherLocation place)
-        {
-            MainApplication.WidgetWeatherLocation = MainApplication.App.WidgetLocation = place;
-            Resume();
         }
 
         [Fact]
@@ -210,8 +148,7 @@ namespace ELNORO.RalnoRo.Tests
             }
             Assert.Equal(Theme.Light, App.AppTheme);
             Assert.Equal(Color.FromHex("#FFFFFF"), (Color)Application.Current.Resources["SegmentBackgroundColor"]);
-            OnMain(() => Tab(4).PopToRootAsync());
-            OnMain(() => Tabs.CurrentPage = Tab(0));
+            Home();
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using ELNORO.RalnoRo.Classes;
@@ -15,11 +14,7 @@ namespace ELNORO.RalnoRo.Tests
         // and hands back the request's Authorization header.
         static (string url, Task<string> auth) Serve(int status, string body)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var url = $"http://127.0.0.1:{port}/";
+            var url = $"http://127.0.0.1:{AppSteps.FreePort()}/";
             var listener = new HttpListener();
             listener.Prefixes.Add(url);
             listener.Start();

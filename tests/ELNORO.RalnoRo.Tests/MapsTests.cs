@@ -1,59 +1,28 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Net.Http;
-using System.Threading;
 using System.Threading.Tasks;
-using ELNORO.RalnoRo.Classes;
-using ELNORO.RalnoRo.Droid;
 using ELNORO.RalnoRo.PageModels.Maps;
 using ELNORO.RalnoRo.Pages.Maps;
 using Mapsui.Geometries;
 using Mapsui.Layers;
-using Xamarin.Forms;
 using Xunit;
+using static ELNORO.RalnoRo.Tests.AppSteps;
 
 namespace ELNORO.RalnoRo.Tests
 {
     [Collection("App")]
     public class MapsTests
     {
-        static TabbedNavigationContainer Tabs => (TabbedNavigationContainer)MainApplication.App.MainPage;
-
-        static NavigationPage MapsTab => (NavigationPage)Tabs.Children[2];
-
-        static T Model<T>() => (T)MapsTab.CurrentPage.BindingContext;
-
-        static void OnMain(Action action)
-        {
-            Device.InvokeOnMainThreadAsync(action).GetAwaiter().GetResult();
-            Forms.WaitIdle();
-        }
-
-        /// <summary>Waits for what the app does off the UI thread (map layers fetch in the background).</summary>
-        static void Until(Func<bool> done)
-        {
-            for (var watch = Stopwatch.StartNew(); !done(); Thread.Sleep(50))
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "timed out");
-        }
+        public MapsTests() => Home();
 
         static MapListPageModel OpenMapList()
         {
-            // A start shows the app news over the tabs; the user closes them.
-            Forms.WaitIdle();
-            if (Tabs.Navigation.ModalStack.LastOrDefault() is NavigationPage news)
-                OnMain(() => news.CurrentPage.Descendants().OfType<ImageButton>().First().SendClicked());
-            OnMain(() => Tabs.CurrentPage = MapsTab);
-            var list = Model<MapListPageModel>();
+            OnMain(() => Tabs.CurrentPage = Tab(2));
+            var list = Model<MapListPageModel>(2);
             Until(() => list.MapList?.Count > 0);
             return list;
         }
-
-        static void Leave() => OnMain(() =>
-        {
-            MapsTab.PopToRootAsync(false);
-            Tabs.CurrentPage = Tabs.Children[0];
-        });
 
         [Fact]
         public void MapList_GroupsTheMapsOfThePlacesCountry_PremiumMapLeadsAFreeUserToThePremiumPage()
@@ -63,9 +32,9 @@ namespace ELNORO.RalnoRo.Tests
             Assert.Equal(new[] { "Niederschlagsradar Deutschland", "Temperatur 2 m", "Windböen 10 m", "Bodenfeuchte" }, list.MapList.SelectMany(g => g).Select(m => m.Name));
 
             OnMain(() => list.SelectedItem = list.MapList[2].Single());
-            Assert.Same(Tabs.Children[4], Tabs.CurrentPage);
-            Assert.IsType<MapListPage>(MapsTab.CurrentPage);
-            Leave();
+            Assert.Same(Tab(4), Tabs.CurrentPage);
+            Assert.IsType<MapListPage>(Tab(2).CurrentPage);
+            Home();
         }
 
         [Fact]
@@ -73,24 +42,24 @@ namespace ELNORO.RalnoRo.Tests
         {
             var list = OpenMapList();
             OnMain(() => list.SelectedItem = list.MapList[1].First());
-            var regions = Model<MapSubListPageModel>();
+            var regions = Model<MapSubListPageModel>(2);
             Assert.Equal(new[] { "Deutschland", "Österreich", "Schweiz" }, regions.MapList.Select(g => g.Name));
             Assert.Equal(new[] { "Deutschland", "Deutschland Nord", "Deutschland Süd" }, regions.MapList[0].Select(v => v.Name));
 
             OnMain(() => regions.SelectedItem = regions.MapList[0].ElementAt(1));
-            var video = Model<VideoPageModel>();
+            var video = Model<VideoPageModel>(2);
             Assert.Equal("Temperatur 2 m", video.Title);
             Assert.EndsWith("/files/video/tmp2m_de_nord.mp4", video.MediaPlayer.Media.Mrl);
             // The served file plays to its end.
             Until(() => video.MediaPlayer.State == LibVLCSharp.Shared.VLCState.Ended);
 
             OnMain(() => video.ShowLegendTappedCommand.Execute(null));
-            var legend = Model<MapLegendPageModel>();
+            var legend = Model<MapLegendPageModel>(2);
             Until(() => legend.Legend != null);
             Assert.Equal("Temperatur 2 m", legend.MapData.Name);
-            OnMain(() => MapsTab.PopAsync());
-            Assert.Same(video, Model<VideoPageModel>());
-            Leave();
+            OnMain(() => Tab(2).PopAsync());
+            Assert.Same(video, Model<VideoPageModel>(2));
+            Home();
         }
 
         [Fact]
@@ -98,7 +67,7 @@ namespace ELNORO.RalnoRo.Tests
         {
             var list = OpenMapList();
             OnMain(() => list.SelectedItem = list.MapList[0].Single());
-            var map = Model<MapPageModel>();
+            var map = Model<MapPageModel>(2);
             var radar = (Layer)null;
             Until(() => (radar = map.Map.Layers.OfType<ImageLayer>().FirstOrDefault())?.Features?.Any() == true);
             var http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("WELVAZO_SERVICE_URL")) };
@@ -118,23 +87,23 @@ namespace ELNORO.RalnoRo.Tests
             Assert.True(map.Forecast);
 
             OnMain(() => map.OpenDateListCommand.Execute(null));
-            var dates = Model<MapDateListPageModel>();
+            var dates = Model<MapDateListPageModel>(2);
             Assert.Same(dates.MapDateList[5], dates.SelectedItem);
             OnMain(() => dates.SelectedItem = dates.MapDateList[2]);
-            Assert.Same(map, Model<MapPageModel>());
+            Assert.Same(map, Model<MapPageModel>(2));
             Assert.Equal(2, map.MapLayerIndex);
             Assert.Equal(dates.MapDateList[2].DateText, map.DateText);
 
             OnMain(() => map.ShowLegendTappedCommand.Execute(null));
-            var legend = Model<MapLegendPageModel>();
+            var legend = Model<MapLegendPageModel>(2);
             Until(() => legend.Legend != null);
             OnMain(() => legend.CloseCommand.Execute(null));
-            Assert.Same(map, Model<MapPageModel>());
+            Assert.Same(map, Model<MapPageModel>(2));
 
             OnMain(() => map.RefreshDataCommand.Execute(null));
             Until(() => map.MapLayerIndex == 0);
             Assert.False(map.Forecast);
-            Leave();
+            Home();
         }
     }
 }

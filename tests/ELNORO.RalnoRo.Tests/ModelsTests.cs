@@ -1,11 +1,10 @@
-using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.Models.Forecast;
 using ELNORO.RalnoRo.Models.StormWarning;
 using FENRATRA.Weather.Models;
-using FreshMvvm;
 using Newtonsoft.Json;
 using Xunit;
+using static ELNORO.RalnoRo.Tests.AppSteps;
 
 namespace ELNORO.RalnoRo.Tests
 {
@@ -33,8 +32,7 @@ namespace ELNORO.RalnoRo.Tests
         [Fact]
         public void BackendJson_ReadIntoAppModels_ShowsTextsInTheUsersWindUnit()
         {
-            var settings = FreshIOC.Container.Resolve<ISettings>();
-            settings.WindType = WindType.Kmh;
+            Settings.WindType = WindType.Kmh;
 
             // The app reads the answer with JsonConvert's defaults, and caches it the same way.
             var forecast = JsonConvert.DeserializeObject<Forecast>(ForecastJson);
@@ -51,11 +49,11 @@ namespace ELNORO.RalnoRo.Tests
             Assert.Equal("20 km/h", hour.Wind.WindSpeedText);
             Assert.Equal(36, hour.Wind.GustsVal);
 
-            settings.WindType = WindType.Ms;
+            Settings.WindType = WindType.Ms;
             Assert.Equal("6 m/s", hour.Wind.WindSpeedText);
             Assert.Equal(10, hour.Wind.GustsVal);
             Assert.Equal("m/s", day.AllDay.Wind.WindUnitText);
-            settings.WindType = WindType.Kmh;
+            Settings.WindType = WindType.Kmh;
 
             var warning = JsonConvert.DeserializeObject<StormWarnings>(WarningsJson).Warnings[0];
             Assert.Equal(FENRATRA.Weather.Models.StormWarningType.Windboen, warning.Type.Type);

@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using CarouselView.FormsPlugin.Abstractions;
-using ELNORO.RalnoRo.Classes;
-using ELNORO.RalnoRo.Droid;
 using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.PageModels.Favorites;
@@ -16,11 +11,10 @@ using ELNORO.RalnoRo.PageModels.Trend;
 using ELNORO.RalnoRo.PageModels.Weather;
 using ELNORO.RalnoRo.Pages;
 using FreshMvvm;
-using Plugin.PushNotification;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
-using Device = Xamarin.Forms.Device;
+using static ELNORO.RalnoRo.Tests.AppSteps;
 using Switch = Xamarin.Forms.Switch;
 
 namespace ELNORO.RalnoRo.Tests
@@ -28,25 +22,7 @@ namespace ELNORO.RalnoRo.Tests
     [Collection("App")]
     public class MoreTests
     {
-        static TabbedNavigationContainer Tabs => (TabbedNavigationContainer)MainApplication.App.MainPage;
-
-        static NavigationPage Tab(int index) => (NavigationPage)Tabs.Children[index];
-
-        static T Model<T>(int tab) => (T)Tab(tab).CurrentPage.BindingContext;
-
-        static ISettings Settings => FreshIOC.Container.Resolve<ISettings>();
-
-        static void OnMain(Action action)
-        {
-            Device.InvokeOnMainThreadAsync(action).GetAwaiter().GetResult();
-            Forms.WaitIdle();
-        }
-
-        static void Until(Func<bool> done)
-        {
-            for (var watch = Stopwatch.StartNew(); !done(); Thread.Sleep(50))
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "timed out");
-        }
+        public MoreTests() => Home();
 
         /// <summary>Waits for the alert with this message and taps its button.</summary>
         static void Answer(string message, string button)
@@ -73,14 +49,6 @@ namespace ELNORO.RalnoRo.Tests
             return printed.ToString();
         }
 
-        /// <summary>What the backend stand-in kept of the posts to it.</summary>
-        static string Kept(string name)
-        {
-            var data = typeof(Server.Backend).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "DataDir").Value;
-            var file = Path.Combine(data, "kept", name + ".jsonl");
-            return File.Exists(file) ? File.ReadAllText(file) : "";
-        }
-
         /// <summary>Opens the Mehr tab's menu entry and returns the page model it shows.</summary>
         static T Open<T>(NavType type)
         {
@@ -94,39 +62,22 @@ namespace ELNORO.RalnoRo.Tests
 
         static T NewsView<T>() where T : View => ((Grid)News().Content).Children.OfType<StackLayout>().SelectMany(s => s.Children).OfType<T>().Single();
 
-        /// <summary>What a fresh install shows first: the news page, closed with its button, then the push question.</summary>
-        public MoreTests()
-        {
-            if (News() != null)
-                OnMain(() => NewsView<ImageButton>().SendClicked());
-            if ((Forms.Dialog as AlertArguments)?.Title == "Agrar Wetter möchte dir Mitteilungen senden")
-                OnMain(() => Forms.Answer("Nicht erlauben"));
-        }
-
-        static void Leave() => OnMain(() =>
-        {
-            Tab(4).PopToRootAsync(false);
-            Tabs.CurrentPage = Tabs.Children[0];
-        });
-
         [Fact]
         public void Favorites_SavedFromTheWetterTab_ChoosingOneShowsItsForecast_DeletingRemovesItAndRegistersPushAgain()
         {
-            OnMain(() => Tabs.CurrentPage = Tab(0));
-            var weather = Model<WeatherPageModel>(0);
+            var weather = Weather;
             Until(() => weather.CurrentLocationCity != null);
-            var home = weather.CurrentLocationCity;
+            var (home, geoId) = (weather.CurrentLocationCity, Repository.GetForecast().Value.GeoId);
             OnMain(() => weather.AddFavoriteTappedCommand.Execute(null));
             Answer("Standort wurde den Favoriten hinzugefügt.", "Okay");
             // Another place is shown, as the search shows it.
-            OnMain(() => MessagingCenter.Send((App)Application.Current, "WeatherLocationUpdate",
-                new WeatherLocation { Name = "München", AdminName = "Bayern", CountryCode = "DE", Latitude = 48.137, Longitude = 11.575 }));
+            Show(Munich);
             Until(() => weather.CurrentLocationCity == "München");
 
             OnMain(() => Tabs.CurrentPage = Tab(3));
             var favorites = Model<FavoritesPageModel>(3);
             var saved = favorites.ResultList.SelectMany(g => g).Last();
-            Assert.Equal(home, saved.Name);
+            Assert.Equal((home, geoId), (saved.Name, saved.GeoId));
             OnMain(() => favorites.SelectedItem = saved);
             Assert.Same(Tab(0), Tabs.CurrentPage);
             Until(() => weather.CurrentLocationCity == home);
@@ -134,7 +85,7 @@ namespace ELNORO.RalnoRo.Tests
             // With push on, the device is registered again with the places left.
             var token = "more-" + Guid.NewGuid().ToString("N");
             Settings.PushEnabled = false;
-            OnMain(() => ((PushNotificationManager)CrossPushNotification.Current).RefreshToken(token));
+            OnMain(() => Push.RefreshToken(token));
             Settings.PushEnabled = true;
             OnMain(() => Tabs.CurrentPage = Tab(3));
             OnMain(() => favorites.DeleteCommand.Execute(saved));
@@ -142,9 +93,9 @@ namespace ELNORO.RalnoRo.Tests
             Assert.DoesNotContain(favorites.ResultList.SelectMany(g => g), f => f.LocationId == saved.LocationId);
             // The list stays shown, so that with no favourites left its empty view says so.
             Assert.True(((ContentPage)Tab(3).CurrentPage).Content.IsVisible);
-            Until(() => Kept("push").Contains($"\"Method\":\"RegWeatherPushAndroid\",\"DeviceId\":\"{token}\""));
+            Until(() => Kept("push").Any(l => l.Contains($"\"Method\":\"RegWeatherPushAndroid\",\"DeviceId\":\"{token}\"")));
             Settings.PushEnabled = false;
-            OnMain(() => Tabs.CurrentPage = Tab(0));
+            Home();
         }
 
         [Fact]
@@ -165,7 +116,7 @@ namespace ELNORO.RalnoRo.Tests
             Until(() => trend.WindSpeedHead == "Bft");
 
             OnMain(() => settings.WindChangeCommand.Execute(settings.SegmentsSource[0]));
-            Leave();
+            Home();
         }
 
         [Fact]
@@ -189,9 +140,9 @@ namespace ELNORO.RalnoRo.Tests
                 contact.SendTabbed.Execute(null);
             });
             Answer("Ihr Anliegen ist eingegangen und wird schnellstmöglich bearbeitet.", "Okay");
-            Assert.Contains($"\"EMail\":\"max@example.org\",\"Phone\":null,\"CardNum\":null}},\"Request\":\"{request}\"", Kept("support"));
+            Assert.Contains(Kept("support"), l => l.Contains($"\"EMail\":\"max@example.org\",\"Phone\":null,\"CardNum\":null}},\"Request\":\"{request}\""));
             Assert.Equal("", contact.ErrorInput);
-            Leave();
+            Home();
         }
 
         [Fact]
@@ -202,7 +153,7 @@ namespace ELNORO.RalnoRo.Tests
             Assert.Equal(new[] { "Impressum", "Datenschutz", "AGB", "Nutzungsbedingungen", "Bildnachweise" },
                 legal.Pages.Select(p => p.Html.Split("<h1>")[1].Split("</h1>")[0]));
             Assert.Contains("#impressum\">Impressum</a>", legal.Pages[1].Html);
-            Leave();
+            Home();
         }
 
         [Fact]
@@ -214,7 +165,7 @@ namespace ELNORO.RalnoRo.Tests
             Open<MorePageModel>(NavType.Rate);
             var rate = Printed(() => Answer(FreshIOC.Container.Resolve<IBoilerPlate>().RateAppPlayStoreText, "Ja"));
             Assert.Contains("dat=market://details?id=elnoro.ralnoro.droid", rate);
-            Leave();
+            Home();
         }
 
         [Fact]
@@ -225,7 +176,7 @@ namespace ELNORO.RalnoRo.Tests
             Assert.Equal(new[] { "Garten Wetter", "Berg Wetter" }, apps.AppList.Select(a => a.Name));
             var store = Printed(() => OnMain(() => apps.SelectedItem = apps.AppList[1]));
             Assert.Contains("dat=market://details?id=" + apps.AppList[1].PlayStoreId, store);
-            Leave();
+            Home();
         }
 
         [Fact]
@@ -253,7 +204,7 @@ namespace ELNORO.RalnoRo.Tests
             }));
             Assert.Contains("[launcher] https://idp.example/federation/up/pwreset", opened);
             Assert.Contains("[launcher] https://portal.example/de-DE/Registrierung.aspx", opened);
-            Leave();
+            Home();
         }
 
         [Fact]
@@ -264,36 +215,35 @@ namespace ELNORO.RalnoRo.Tests
                 help.Pages.Select(p => p.Html.Split("<img src=\"")[1].Split('"')[0]));
             OnMain(() => ((CarouselViewControl)((ContentPage)Tab(4).CurrentPage).Content).Position = 3);
             Assert.Equal(3, help.CarouselViewPosition);
-            Leave();
+            Home();
         }
 
         [Fact]
         public void AppNews_ShownUntilDismissedForGood_AnUpdateWhileShownReachesThePage_CloseReturns()
         {
-            var repository = FreshIOC.Container.Resolve<IRepository>();
             void Close() => OnMain(() => NewsView<ImageButton>().SendClicked());
 
             // As on a fresh install: no page seen yet, and the backend's pages come.
             Settings.SeenAppPages = new List<SeenAppPage>();
-            OnMain(() => repository.UpdateAppContentPages(false));
+            OnMain(() => Repository.UpdateAppContentPages(false));
             Assert.IsType<AppNewsPage>(News());
 
             // The backend's pages come again while the news is open: it shows the newest anew.
             OnMain(() => NewsView<Switch>().IsToggled = true);
-            OnMain(() => repository.UpdateAppContentPages(false));
+            OnMain(() => Repository.UpdateAppContentPages(false));
             Assert.False(NewsView<Switch>().IsToggled);
 
             // Closed without "don't show again" it comes back; with it, it stays away.
             Close();
             Assert.Null(News());
             Assert.False(Settings.SeenAppPages.Single().DontShowAgain);
-            OnMain(() => repository.UpdateAppContentPages(false));
+            OnMain(() => Repository.UpdateAppContentPages(false));
             OnMain(() => NewsView<Switch>().IsToggled = true);
             Close();
-            OnMain(() => repository.UpdateAppContentPages(false));
+            OnMain(() => Repository.UpdateAppContentPages(false));
             Assert.Null(News());
             Assert.True(Settings.SeenAppPages.Single().DontShowAgain);
-            OnMain(() => Tabs.CurrentPage = Tabs.Children[0]);
+            Home();
         }
     }
 }

@@ -1,11 +1,8 @@
 using System.Linq;
 using Android.App;
-using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.PageModels.Weather;
-using Xamarin.Forms;
 using Xunit;
-using Application = Xamarin.Forms.Application;
-using static ELNORO.RalnoRo.Tests.WetterTests;
+using static ELNORO.RalnoRo.Tests.AppSteps;
 
 namespace ELNORO.RalnoRo.Tests
 {
@@ -16,17 +13,16 @@ namespace ELNORO.RalnoRo.Tests
         public void StationRow_ListsTheStationsNearTheNewPlace_NearestFirst_BackReturns()
         {
             Home();
-            Run(() => MessagingCenter.Send((App)Application.Current, "WeatherLocationUpdate",
-                new WeatherLocation { Name = "München", AdminName = "Bayern", CountryCode = "DE", Latitude = 48.1374, Longitude = 11.5755 }));
+            Show(Munich);
 
-            Run(() => Weather.StationsTabbedCommand.Execute(null));
-            var stations = (WeatherStationsPageModel)Wetter.CurrentPage.BindingContext;
+            OnMain(() => Weather.StationsTabbedCommand.Execute(null));
+            var stations = Model<WeatherStationsPageModel>(0);
             Assert.Equal("München-Stadt", stations.StationList[0].Name);
             Assert.Equal(stations.StationList.OrderBy(s => s.Distance), stations.StationList);
             Assert.False(stations.IsBusy || stations.IsDataRefreshing);
 
-            Run(() => ActivityThread.Current.OnBackPressed());
-            Assert.Same(Wetter.RootPage, Wetter.CurrentPage);
+            OnMain(() => ActivityThread.Current.OnBackPressed());
+            Assert.Same(Tab(0).RootPage, Tab(0).CurrentPage);
         }
     }
 }

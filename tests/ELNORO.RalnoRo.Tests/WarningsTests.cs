@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
-using ELNORO.RalnoRo.Classes;
 using ELNORO.RalnoRo.Controls;
-using ELNORO.RalnoRo.Droid;
-using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.Models.StormWarning;
 using ELNORO.RalnoRo.PageModels.More;
@@ -16,12 +10,9 @@ using ELNORO.RalnoRo.PageModels.Weather;
 using ELNORO.RalnoRo.Pages.More.Warnings;
 using ELNORO.RalnoRo.Pages.Weather;
 using FENRATRA.Weather.Models;
-using FreshMvvm;
-using Plugin.PushNotification;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xunit;
-using Device = Xamarin.Forms.Device;
+using static ELNORO.RalnoRo.Tests.AppSteps;
 using StormWarningType = FENRATRA.Weather.Models.StormWarningType;
 
 namespace ELNORO.RalnoRo.Tests
@@ -29,32 +20,9 @@ namespace ELNORO.RalnoRo.Tests
     [Collection("App")]
     public class WarningsTests
     {
-        static readonly IRepository Repository = FreshIOC.Container.Resolve<IRepository>();
-        static readonly IResources Lang = FreshIOC.Container.Resolve<IResources>();
-        static TabbedNavigationContainer Tabs => (TabbedNavigationContainer)MainApplication.App.MainPage;
-        static PushNotificationManager Push => (PushNotificationManager)CrossPushNotification.Current;
+        public WarningsTests() => Home();
 
-        // München has warnings in the backend's data, Berlin none.
-        static WeatherLocation Place(string name, string admin, double latitude, double longitude) =>
-            new WeatherLocation { Name = name, AdminName = admin, CountryCode = "DE", Latitude = latitude, Longitude = longitude };
-
-        static Page Top(int tab) => ((NavigationPage)Tabs.Children[tab]).CurrentPage;
-
-        static void Ui(Action action)
-        {
-            Device.InvokeOnMainThreadAsync(action).GetAwaiter().GetResult();
-            Forms.WaitIdle();
-        }
-
-        /// <summary>Closes what covers the tabs after the first start (the news page, the push dialog) as back does.</summary>
-        static void ShowTabs()
-        {
-            Forms.WaitIdle();
-            if (Forms.Dialog is AlertArguments alert)
-                Forms.Answer(alert.Cancel);
-            while (MainApplication.App.MainPage.Navigation.ModalStack.Count > 0)
-                Ui(() => MainApplication.App.MainPage.Navigation.PopModalAsync());
-        }
+        static Page Top(int tab) => Tab(tab).CurrentPage;
 
         static View Template(Page page, string selector, object item) =>
             (View)((DataTemplateSelector)page.Resources[selector]).SelectTemplate(item, null).CreateContent();
@@ -62,33 +30,22 @@ namespace ELNORO.RalnoRo.Tests
         /// <summary>The last registration the backend kept for the device with the text, waited for as it is sent detached.</summary>
         static string Registration(string token, string text)
         {
-            var data = typeof(Server.Backend).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "DataDir").Value;
-            var file = Path.Combine(data, "kept", "push.jsonl");
-            for (var i = 0; ; i++)
-            {
-                var kept = File.Exists(file) ? File.ReadAllLines(file).LastOrDefault(l => l.Contains($"\"DeviceId\":\"{token}\"") && l.Contains(text)) : null;
-                if (kept != null || i == 50)
-                    return kept;
-                Thread.Sleep(100);
-            }
+            string kept = null;
+            Until(() => (kept = Kept("push").LastOrDefault(l => l.Contains($"\"DeviceId\":\"{token}\"") && l.Contains(text))) != null);
+            return kept;
         }
 
         [Fact]
         public void WarningsBar_OpensTheWarningsList_RefreshKeepsOneSection_LevelInfoAndCloseReturnToTheTab()
         {
-            ShowTabs();
-            var munich = Place("München", "Bayern", 48.137, 11.575);
+            var munich = Munich;
             var config = new LocationStormWarningConfig(munich.GeoId, munich.Latitude, munich.Longitude, null, munich.Name, munich.AdminName, "DE") { WarningsEnabled = true };
             config.WarningConfig.Add(new StormWarningConfig { Enabled = true, Type = new Models.StormWarning.StormWarningType { Type = StormWarningType.Windboen } });
-            Ui(() =>
-            {
-                Tabs.CurrentPage = Tabs.Children[0];
-                Repository.SaveStormWarningConfig(config);
-            });
-            var weather = (WeatherPageModel)Top(0).BindingContext;
+            OnMain(() => Repository.SaveStormWarningConfig(config));
+            var weather = Weather;
             Assert.True(weather.Warnings);
 
-            Ui(() => weather.WarningsTapped.Execute(null));
+            OnMain(() => weather.WarningsTapped.Execute(null));
             var page = Assert.IsType<StormWarningPage>(Top(0));
             var model = (StormWarningPageModel)page.BindingContext;
             var shown = model.WarningList.ToList();
@@ -98,16 +55,16 @@ namespace ELNORO.RalnoRo.Tests
             Assert.IsType<WarningHeader>(Template(page, "StormWarningTemplateSelector", shown[0]));
             Assert.IsType<Controls.StormWarning>(Template(page, "StormWarningTemplateSelector", shown[1]));
 
-            Ui(() => model.RefreshCommand.Execute(null));
+            OnMain(() => model.RefreshCommand.Execute(null));
             Assert.Equal(shown.Select(w => w.Headline), model.WarningList.Select(w => w.Headline));
 
-            Ui(() => model.LevelInfoTappedCommand.Execute(null));
+            OnMain(() => model.LevelInfoTappedCommand.Execute(null));
             Assert.IsType<WarningLevelPage>(Top(0));
-            Ui(() => Top(0).Navigation.PopAsync());
-            Ui(() => model.CloseCommand.Execute(null));
+            OnMain(() => Top(0).Navigation.PopAsync());
+            OnMain(() => model.CloseCommand.Execute(null));
             Assert.Same(weather, Top(0).BindingContext);
 
-            Ui(() =>
+            OnMain(() =>
             {
                 Repository.SaveStormWarningConfig(Repository.GetStormWarningConfig().Value.Where(c => c.Id != config.Id).ToList());
                 Repository.UpdateStormWarnings(true);
@@ -118,13 +75,11 @@ namespace ELNORO.RalnoRo.Tests
         [Fact]
         public void WeatherWarningPush_OpensTheWarningsPageWithTheTranslatedType_OtherPushesDoNothing()
         {
-            ShowTabs();
-            Ui(() => Tabs.CurrentPage = Tabs.Children[0]);
             var root = Top(0);
-            Ui(() => Push.OpenNotification(new Dictionary<string, object> { ["pushType"] = "AppNews", ["title"] = "Neu" }));
+            OnMain(() => Push.OpenNotification(new Dictionary<string, object> { ["pushType"] = "AppNews", ["title"] = "Neu" }));
             Assert.Same(root, Top(0));
 
-            Ui(() => Push.OpenNotification(new Dictionary<string, object>
+            OnMain(() => Push.OpenNotification(new Dictionary<string, object>
             {
                 ["pushType"] = "WeatherWarning", ["warning_type"] = "Hagel", ["warning_intensity"] = "heavy",
                 ["title"] = "Hagel erwartet", ["body"] = "Körner bis 3 cm", ["warning_locName"] = "München", ["warning_end"] = "2030-01-01T12:00"
@@ -139,65 +94,64 @@ namespace ELNORO.RalnoRo.Tests
             Assert.Equal((Lang.GetString("dwd_hail_name"), Lang.GetString("dwd_hail_description"), "DWD"), (warning.Type.Name, warning.Type.Description, warning.Type.SourceName));
             Assert.NotEqual("dwd_hail_name", warning.Type.Name);
 
-            Ui(() => Top(0).Navigation.PopAsync());
+            OnMain(() => Top(0).Navigation.PopAsync());
             Assert.Same(root, Top(0));
         }
 
         [Fact]
         public void WarningSetup_RegistersThePlaceWithinTheFreeLimit_PremiumTypesLocked_PushOffUnregisters()
         {
-            ShowTabs();
             var token = "warnings-" + Guid.NewGuid().ToString("N");
-            var munich = Place("München", "Bayern", 48.137, 11.575);
-            var berlin = Place("Berlin", "Berlin", 52.52, 13.405);
-            Ui(() =>
+            var munich = Munich;
+            // München has warnings in the backend's data, Berlin none.
+            var berlin = new WeatherLocation { Name = "Berlin", AdminName = "Berlin", CountryCode = "DE", Latitude = 52.52, Longitude = 13.405 };
+            OnMain(() =>
             {
                 Repository.AddFavorite(munich);
                 Repository.AddFavorite(berlin);
-                Tabs.CurrentPage = Tabs.Children[4];
+                Tabs.CurrentPage = Tab(4);
             });
             var more = (MorePageModel)Top(4).BindingContext;
-            Ui(() => more.SelectedItem = more.ItemList.SelectMany(g => g).First(i => i.Type == NavType.SettingsStormWarnings));
+            OnMain(() => more.SelectedItem = more.ItemList.SelectMany(g => g).First(i => i.Type == NavType.SettingsStormWarnings));
             var locations = (LocationsPageModel)Top(4).BindingContext;
             // Switched on, the push service hands out a new token.
-            Ui(() => locations.PushEnabled = true);
-            Ui(() => Push.RefreshToken(token));
+            OnMain(() => locations.PushEnabled = true);
+            OnMain(() => Push.RefreshToken(token));
             Assert.True(locations.ListIsVisible);
             var rows = locations.ResultList.SelectMany(g => g).ToList();
             Assert.Equal(new[] { "München", "Berlin" }, rows.Select(r => r.Name));
 
-            Ui(() => locations.SelectedItem = rows[0]);
+            OnMain(() => locations.SelectedItem = rows[0]);
             var page = Assert.IsType<ConfigPage>(Top(4));
             var config = (ConfigPageModel)page.BindingContext;
             Assert.True(config.LocationWarningEnabled);
-            Ui(() => page.FindByName<Switch>("styleSwitch").IsToggled = true);
+            OnMain(() => page.FindByName<Switch>("styleSwitch").IsToggled = true);
             var types = config.WarningConfig.ToList();
             Assert.Equal(new[] { 1, 2, 2, 2, 2, 2, 1, 4, 4, 4 }, types.Select(t => t.LayoutType));
             var locked = Assert.IsType<WarningNoWelvaZo>(Template(page, "WarningConfigItemTemplateSelector", types.Last()));
             Assert.False(((Grid)locked.Content).Children.OfType<Switch>().Single().IsEnabled);
             Assert.IsType<WarningDwd>(Template(page, "WarningConfigItemTemplateSelector", types[2]));
             types.Single(t => t.Type?.Type == StormWarningType.Windboen).Enabled = true;
-            Ui(() => page.Navigation.PopAsync());
+            OnMain(() => page.Navigation.PopAsync());
             Assert.Contains("\"ListOfStormTypes\":[2]", Registration(token, $"\"LocationId\":\"{munich.GeoId}\""));
             Assert.True(locations.ResultList.SelectMany(g => g).First().WarningConf);
 
-            Ui(() => locations.SelectedItem = locations.ResultList.SelectMany(g => g).Last());
+            OnMain(() => locations.SelectedItem = locations.ResultList.SelectMany(g => g).Last());
             config = (ConfigPageModel)Top(4).BindingContext;
             Assert.False(config.LocationWarningEnabled);
             Assert.Equal(Lang.GetString("WeatherWarningsToManyFree"), config.InfoText);
-            Ui(() => Top(4).Navigation.PopAsync());
+            OnMain(() => Top(4).Navigation.PopAsync());
 
-            Ui(() => locations.PushEnabled = false);
+            OnMain(() => locations.PushEnabled = false);
             Assert.False(locations.ListIsVisible);
             Assert.Contains("\"Locations\":[]", Registration(token, "UnRegWeatherPushAndroid"));
 
-            Ui(() =>
+            OnMain(() =>
             {
                 Repository.DeleteFavorite(munich.LocationId, munich.GeoId);
                 Repository.DeleteFavorite(berlin.LocationId, berlin.GeoId);
-                Top(4).Navigation.PopToRootAsync();
-                Tabs.CurrentPage = Tabs.Children[0];
             });
+            Home();
         }
     }
 }

@@ -4,15 +4,13 @@ using Android.App;
 using Android.Appwidget;
 using Android.Content;
 using Android.Net;
-using Android.Widget;
 using ELNORO.RalnoRo.Droid;
 using ELNORO.RalnoRo.Droid.Widget;
-using ELNORO.RalnoRo.Interfaces;
 using ELNORO.RalnoRo.Models;
-using ELNORO.RalnoRo.PageModels.Weather;
-using FreshMvvm;
+using ELNORO.RalnoRo.Pages.Weather;
 using Xamarin.Forms;
 using Xunit;
+using static ELNORO.RalnoRo.Tests.AppSteps;
 using Id = ELNORO.RalnoRo.Droid.Resource.Id;
 
 namespace ELNORO.RalnoRo.Tests
@@ -29,23 +27,7 @@ namespace ELNORO.RalnoRo.Tests
         static AppWidgetManager Manager => AppWidgetManager.GetInstance(Context);
 
         [Fact]
-        public void WidgetWithoutPlace_ShowsThePickerWithTheFavouritesAndSearch()
-        {
-            var wien = AddWien();
-            try
-            {
-                Place(0, 1601);
-                var rows = Manager.GetListRows(1601, Id.favorites_list).Select(r => r.Set[Id.lblFavoriteTitle]["text"]);
-                Assert.Equal(new[] { "Wien", "Standort suchen" }, rows.TakeLast(2));
-            }
-            finally
-            {
-                Delete(wien);
-            }
-        }
-
-        [Fact]
-        public void PickingAFavourite_EachWidgetShowsThePlacesForecast()
+        public void WidgetWithoutPlace_ShowsThePickerWithTheFavouritesAndSearch_PickingAFavouriteShowsItsForecast_SearchOpensTheAppsSearch()
         {
             var wien = AddWien();
             try
@@ -53,36 +35,49 @@ namespace ELNORO.RalnoRo.Tests
                 for (var type = 0; type < 4; type++)
                 {
                     Place(type, 1610 + type);
+                    var rows = Manager.GetListRows(1610 + type, Lists[type]).Select(r => r.Set[Id.lblFavoriteTitle]["text"]);
+                    Assert.Equal(new[] { "Wien", "Standort suchen" }, rows.TakeLast(2));
                     Pick(1610 + type, Lists[type], "Wien");
                     var shown = Manager.GetShownViews(1610 + type);
                     Assert.Equal("Wien", shown.Set[Cities[type]]["text"]);
                     Assert.False(shown.Set.ContainsKey(Lists[type]));
                 }
                 Assert.Equal("5°", Manager.GetShownViews(1613).Set[Id.lblValMax1]["text"]);
+
+                Place(0, 1601);
+                ActivityThread.Home();
+                Pick(1601, Id.favorites_list, "Standort suchen");
+                Assert.True(ActivityThread.OnScreen);
+                Assert.IsType<SearchPage>(Tab(0).CurrentPage);
+                Assert.Null(MainApplication.WidgetLocationRequest);
             }
             finally
             {
                 Delete(wien);
+                Home();
             }
         }
 
         [Fact]
         public void StartApp_HandsTheWidgetsPlaceToTheWetterTab()
         {
-            var weather = (WeatherPageModel)((NavigationPage)((TabbedPage)MainApplication.App.MainPage).Children[0]).RootPage.BindingContext;
-            var before = FreshIOC.Container.Resolve<IRepository>().GetForecast().Value;
+            var before = Repository.GetForecast().Value;
             MainApplication.SaveWidgetLocation(48.2082, 16.3738, "Wien", "Wien", "AT", 1620);
             Place(0, 1620);
+            OnMain(() => Tabs.CurrentPage = Tab(2));
             ActivityThread.Home();
             Tap(1620, Id.start_app);
             Assert.True(ActivityThread.OnScreen);
-            Assert.Equal("Wien", weather.CurrentLocationCity);
+            Assert.Same(Tab(0), Tabs.CurrentPage);
+            Assert.Equal("Wien", Weather.CurrentLocationCity);
+            Assert.Null(MainApplication.App.WidgetLocation);
+            Assert.Null(MainApplication.WidgetWeatherLocation);
 
             // The place the app showed before is handed back the same way.
             MainApplication.SaveWidgetLocation(before.Latitude, before.Longitude, before.Name, before.AdminName, before.CountryCode, 1620);
             ActivityThread.Home();
             Tap(1620, Id.start_app);
-            Assert.Equal(before.Name, weather.CurrentLocationCity);
+            Assert.Equal(before.Name, Weather.CurrentLocationCity);
         }
 
         [Fact]
@@ -109,11 +104,11 @@ namespace ELNORO.RalnoRo.Tests
         static WeatherLocation AddWien()
         {
             var wien = new WeatherLocation { Name = "Wien", AdminName = "Wien", CountryCode = "AT", Latitude = 48.2082, Longitude = 16.3738 };
-            FreshIOC.Container.Resolve<IRepository>().AddFavorite(wien, false);
+            Repository.AddFavorite(wien, false);
             return wien;
         }
 
-        static void Delete(WeatherLocation favorite) => FreshIOC.Container.Resolve<IRepository>().DeleteFavorite(favorite.LocationId, favorite.GeoId, false);
+        static void Delete(WeatherLocation favorite) => Repository.DeleteFavorite(favorite.LocationId, favorite.GeoId, false);
 
         /// <summary>Places the widget of the type on the home screen; the home screen sends it the update broadcast.</summary>
         static void Place(int type, int id)
