@@ -95,11 +95,18 @@ namespace Phone
                     AppWidgetManager.GetInstance(context).BindAppWidgetIdIfAllowed(_widget, provider);
                     OnMain(() => context.SendBroadcast(new Intent(context, Widgets[int.Parse(args[0])]).SetAction(AppWidgetManager.ActionAppwidgetUpdate).PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { _widget })));
                     break;
+                case "rotate":
+                    OnMain(() =>
+                    {
+                        Forms.Turn();
+                        Xamarin.Essentials.DeviceDisplay.Turn();
+                    });
+                    break;
                 case "network":
                     OnMain(() => Android.Net.ConnectivityManager.Online = args[0] == "on");
                     break;
                 default:
-                    Console.WriteLine("commands: tap N, type N text, back, tab N, resume, push KEY=VALUE..., token TEXT, widget TYPE ID, network on|off, quit");
+                    Console.WriteLine("commands: tap N, type N text, back, tab N, resume, push KEY=VALUE..., token TEXT, widget TYPE ID, rotate, network on|off, quit");
                     return false;
             }
             return true;

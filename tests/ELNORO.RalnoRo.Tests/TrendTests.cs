@@ -6,6 +6,9 @@ using ELNORO.RalnoRo.PageModels.Trend;
 using FENRATRA.Weather.Models;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 using static ELNORO.RalnoRo.Tests.AppSteps;
 using Layout = ELNORO.RalnoRo.Classes.Layout;
@@ -32,16 +35,40 @@ namespace ELNORO.RalnoRo.Tests
 
         static void Back() => OnMain(() => Tab(1).PopAsync());
 
-        /// <summary>Paints a chart as its canvas does and counts the pixels in each model's colour.</summary>
-        static int[] Paint(ICommand command, params ModelType[] models)
+        /// <summary>Paints a chart as its canvas does.</summary>
+        static SKBitmap Draw(ICommand command)
         {
             var info = new SKImageInfo(945, 473);
             using var surface = SKSurface.Create(info);
             OnMain(() => command.Execute(new SurfaceEventArgsWithParameter { EventArgs = new SKPaintSurfaceEventArgs(surface, info) }));
-            using var bitmap = SKBitmap.FromImage(surface.Snapshot());
+            return SKBitmap.FromImage(surface.Snapshot());
+        }
+
+        /// <summary>Paints a chart and counts the pixels in each model's colour.</summary>
+        static int[] Paint(ICommand command, params ModelType[] models)
+        {
+            using var bitmap = Draw(command);
             return models.Select(m => SKColor.Parse(Layout.GetColorForModelType(m)))
                 .Select(c => bitmap.Pixels.Count(p => p.Red == c.Red && p.Green == c.Green && p.Blue == c.Blue)).ToArray();
         }
+
+        /// <summary>Paints a chart and counts its day dividers: the columns drawn in the separator colour over more than half its height.</summary>
+        static int DayDividers(ICommand command)
+        {
+            using var bitmap = Draw(command);
+            var separator = SKColor.Parse(Classes.Extensions.ToHexString((Color)Application.Current.Resources["SeparatorColor"]));
+            var columns = Enumerable.Range(0, bitmap.Width).Where(x => Enumerable.Range(0, bitmap.Height).Count(y => bitmap.GetPixel(x, y) == separator) > bitmap.Height / 2).ToList();
+            return columns.Where((x, i) => i == 0 || columns[i - 1] != x - 1).Count();
+        }
+
+        /// <summary>Turns the phone as the phone stand-in's rotate does.</summary>
+        static void Turn() => OnMain(() =>
+        {
+            Forms.Turn();
+            DeviceDisplay.Turn();
+        });
+
+        static bool Shows(string key) => Tab(1).RootPage.Descendants().OfType<Label>().Any(l => l.Text == Lang.GetString(key));
 
         [Fact]
         public void TrendTab_ChartsTheFreeModelsOfThePlaceInTheirColours_WindInTheChosenUnit()
@@ -67,6 +94,27 @@ namespace ELNORO.RalnoRo.Tests
                 Settings.WindType = WindType.Kmh;
                 Home();
             }
+        }
+
+        [Fact]
+        public void TurningThePhone_ChartsTenDaysInLandscape_AndTwoDaysUpright()
+        {
+            var trend = ShowTrend();
+            Assert.True(Shows("/// Trend 2 Tage"));
+            Assert.InRange(DayDividers(trend.PaintTemperatureCommand), 1, 2);
+            Turn();
+            try
+            {
+                Assert.True(Shows("/// Trend 10 Tage"));
+                Assert.InRange(DayDividers(trend.PaintTemperatureCommand), 9, 10);
+            }
+            finally
+            {
+                Turn();
+            }
+            Assert.True(Shows("/// Trend 2 Tage"));
+            Assert.InRange(DayDividers(trend.PaintTemperatureCommand), 1, 2);
+            Home();
         }
 
         [Fact]

@@ -91,6 +91,13 @@ namespace Xamarin.Forms
             PostUpdate();
         }
 
+        /// <summary>Turns the screen between portrait and landscape, as a rotation does: the page on top is laid out again at the turned size.</summary>
+        public static void Turn()
+        {
+            Device.Info.CurrentOrientation = Device.Info.CurrentOrientation.IsLandscape() ? DeviceOrientation.Portrait : DeviceOrientation.Landscape;
+            PostUpdate();
+        }
+
         internal static void Show(object dialog)
         {
             lock (Dialogs)

@@ -101,7 +101,7 @@ namespace Xamarin.Forms
         protected override void DisableTimer() => _run++;
     }
 
-    /// <summary>The screen of a common phone: 1080 x 2400 pixels at 2.75 pixels a unit.</summary>
+    /// <summary>The screen of a common phone: 1080 x 2400 pixels at 2.625 pixels a unit, turned with the phone.</summary>
     internal class AndroidDeviceInfo : DeviceInfo
     {
         public AndroidDeviceInfo()
@@ -109,9 +109,9 @@ namespace Xamarin.Forms
             CurrentOrientation = DeviceOrientation.Portrait;
         }
 
-        public override Size PixelScreenSize => new Size(1080, 2400);
+        public override Size PixelScreenSize => CurrentOrientation.IsLandscape() ? new Size(2400, 1080) : new Size(1080, 2400);
 
-        public override Size ScaledScreenSize => new Size(1080 / ScalingFactor, 2400 / ScalingFactor);
+        public override Size ScaledScreenSize => new Size(PixelScreenSize.Width / ScalingFactor, PixelScreenSize.Height / ScalingFactor);
 
         public override double ScalingFactor => 2.625;
     }
