@@ -11,6 +11,7 @@ using ELNORO.RalnoRo.Pages.More.Warnings;
 using ELNORO.RalnoRo.Pages.Weather;
 using FENRATRA.Weather.Models;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 using static ELNORO.RalnoRo.Tests.AppSteps;
 using StormWarningType = FENRATRA.Weather.Models.StormWarningType;
@@ -53,7 +54,11 @@ namespace ELNORO.RalnoRo.Tests
             Assert.Equal(Lang.GetString("Warnungen"), shown[0].Headline);
             Assert.Equal("Amtliche WARNUNG vor STURMBÖEN", shown[1].Headline);
             Assert.IsType<WarningHeader>(Template(page, "StormWarningTemplateSelector", shown[0]));
-            Assert.IsType<Controls.StormWarning>(Template(page, "StormWarningTemplateSelector", shown[1]));
+            var cell = Assert.IsType<Controls.StormWarning>(Template(page, "StormWarningTemplateSelector", shown[1]));
+            cell.BindingContext = shown[1];
+            var texts = cell.Descendants().OfType<Label>().Where(l => l.FormattedText != null).Select(l => string.Concat(l.FormattedText.Spans.Select(s => s.Text))).ToList();
+            Assert.Contains($"Gültig vom {shown[1].ValidFromLocal:dd.MM.yyyy HH:mm} bis {shown[1].ValidToLocal:dd.MM.yyyy HH:mm}", texts);
+            Assert.Contains("Quelle: DWD", texts);
 
             OnMain(() => model.RefreshCommand.Execute(null));
             Assert.Equal(shown.Select(w => w.Headline), model.WarningList.Select(w => w.Headline));
