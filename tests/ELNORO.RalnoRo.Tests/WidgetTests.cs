@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Android.App;
+using Android.App.Job;
 using Android.Appwidget;
 using Android.Content;
 using Android.Net;
@@ -99,6 +100,20 @@ namespace ELNORO.RalnoRo.Tests
             var shown = Manager.GetShownViews(1630);
             Assert.False(shown.Set.ContainsKey(Id.offline_button));
             Assert.Equal("Wien", shown.Set[Id.lblCurrentLocation]["text"]);
+        }
+
+        [Fact]
+        public void FailureRecovery_TheFirstRunOfItsJobReportsTheJobDone()
+        {
+            var stillRunning = true;
+            OnMain(() =>
+            {
+                MainApplication.StartFailureRecovery(1640, 3);
+                var job = ((JobScheduler)Context.GetSystemService(Android.Content.Context.JobSchedulerService)).AllPendingJobs.Single(j => j.Id == 1640);
+                stillRunning = new OnlineNotifierJobService().OnStartJob(new JobParameters(job));
+            });
+            MainApplication.CancelJob(1640);
+            Assert.False(stillRunning);
         }
 
         static WeatherLocation AddWien()

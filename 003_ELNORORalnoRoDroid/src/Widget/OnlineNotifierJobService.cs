@@ -32,9 +32,8 @@ namespace ELNORO.RalnoRo.Droid.Widget
                 ISharedPreferencesEditor editor = MainApplication.Preferences.Edit();
                 editor.PutBoolean("widget_" + widgetId + "_isFirstRun", false);
                 editor.Commit();
-                // Returning true tells the scheduler the work is still going on, yet nothing here
-                // calls JobFinished for this path.
-                return true;
+                // Nothing is left running on this path, so the job is reported done at once.
+                return false;
             }
 
             // Widget types 0 to 3 pick the provider that draws this widget, and any other value
