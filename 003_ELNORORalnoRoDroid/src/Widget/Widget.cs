@@ -246,7 +246,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
                         // The single id sent by the refresh button comes first, then the id list
                         // from a system update, and last every widget of this provider class.
-                        widgetId = intent.Extras.GetInt("appWidgetId", 0);
+                        widgetId = extras?.GetInt("appWidgetId", 0) ?? 0;
 
                         //Normal Refresh / Manual Refresh
                         if (widgetId != 0)

@@ -105,7 +105,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						// A location saved without a name takes the name, admin name and country
 						// code from the forecast. The current run still shows the stored, empty
 						// name.
-						if (string.IsNullOrWhiteSpace(location.Name))
+						if (string.IsNullOrWhiteSpace(location.Name) && f != null)
 							MainApplication.SaveWidgetLocation(location.Latitude, location.Longitude, f.Name, f.AdminName, f.CountryCode, widgetId);
 
 						if (f?.Days == null)
@@ -116,13 +116,14 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						}
 
 						// This picks the first forecast slot from the next full hour of today. At
-						// 14:30 that is the first slot at 15:00 or later. From 23:00 on, today has
-						// no next hour, so it picks tomorrow's first slot from 00:00.
+						// 14:30 that is the first slot at 15:00 or later. From 23:00 on, or when
+						// today has no slot at or after that hour (a 3-hourly forecast ends at
+						// 21:00), it picks tomorrow's first slot from 00:00.
 						var now = DateTime.Now;
 						var hour = now.Hour + 1;
 
 						var day = f.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date);
-						if (now.Hour > 22)
+						if (now.Hour > 22 || day?.Forecast.Any(c => c.Time.Hour >= hour) == false)
 						{
 							day = f.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date.AddDays(1));
 							hour = 0;
@@ -156,7 +157,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
 						var layout = MainApplication.GetWidgetLayout(widgetId);
 						if (layout == -1)
-							return;
+							continue;
 
 						var updateViews = new RemoteViews(context.PackageName, layout);
 

@@ -123,7 +123,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						var forecast = fc[widgetId];
 						// A location saved without a name is filled in from the place name the
 						// forecast returns, so later updates have a city to show.
-						if (String.IsNullOrWhiteSpace(location.Name))
+						if (String.IsNullOrWhiteSpace(location.Name) && forecast != null)
 						{
 							MainApplication.SaveWidgetLocation(location.Latitude, location.Longitude, forecast.Name, forecast.AdminName, forecast.CountryCode, widgetId);
 						}
@@ -141,7 +141,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						// the later slots come from tomorrow's forecast.
 						var days = forecast.Days.Where(fc => fc.Date.Date >= now.Date).OrderBy(d => d.Date).Take(2)
 							.SelectMany(fc => fc.Forecast).Where(fc => fc.Time > now).OrderBy(d => d.Time).Take(4).ToArray();
-						if (days == null && !days.Any())
+						if (days == null || !days.Any())
 						{
 							SetState(context, widgetId, WidgetState.Error);
 							ShowError(context, widgetId, location);
@@ -153,7 +153,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						var resource = MainApplication.GetWidgetLayout(widgetId);
 						if (resource == -1)
 						{
-							return;
+							continue;
 						}
 						var views = new RemoteViews(context.PackageName, resource);
 						// The header date comes from the first slot rather than the clock, so it
@@ -196,6 +196,12 @@ namespace ELNORO.RalnoRo.Droid.Widget
 								windIcon = GetWindImage(data.Wind?.WindSymbol);
 								windDir = String.IsNullOrEmpty(data.Wind?.WindDirection?.Direction) ? "--" : data.Wind?.WindDirection?.Direction;
 								wind = String.IsNullOrEmpty(data.Wind?.WindSpeedText) ? "--" : data.Wind?.WindSpeedText;
+							}
+							else
+							{
+								time = temp = text = prec = windDir = wind = "--";
+								icon = GetStatusImage(null);
+								windIcon = GetWindImage(null);
 							}
 
 							// Each of the four slots has its own set of view ids in the layout.

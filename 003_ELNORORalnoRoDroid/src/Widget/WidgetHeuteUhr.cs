@@ -115,7 +115,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
                         // A location saved without a name gets the name, admin name and country
                         // code that the forecast returns.
-                        if (string.IsNullOrWhiteSpace(location.Name))
+                        if (string.IsNullOrWhiteSpace(location.Name) && forecast != null)
                         {
                             MainApplication.SaveWidgetLocation(location.Latitude, location.Longitude, forecast.Name, forecast.AdminName, forecast.CountryCode, widgetId);
                         }
@@ -155,9 +155,9 @@ namespace ELNORO.RalnoRo.Droid.Widget
                         int widgetLayout = MainApplication.GetWidgetLayout(widgetId);
                         if (widgetLayout == -1)
                         {
-                            // This returns from the whole update, so widget ids after this one are
-                            // not drawn in this pass.
-                            return;
+                            // This skips only this widget id; the ones after it are still drawn in
+                            // this pass.
+                            continue;
                         }
 
                         RemoteViews remoteViews = new RemoteViews(context.PackageName, widgetLayout);
@@ -178,8 +178,8 @@ namespace ELNORO.RalnoRo.Droid.Widget
                         string txtLbWeather = "--";
                         string txtRain = "--";
 
-                        // The values are not reset between iterations. With fewer than four hours,
-                        // the empty slots repeat the last filled hour rather than "--".
+                        // With fewer than four hours, the empty slots are reset to the placeholders
+                        // rather than repeating the last filled hour.
                         for (int i = 0; i < 4; i++)
                         {
                             if (data.Length >= i + 1)
@@ -202,6 +202,11 @@ namespace ELNORO.RalnoRo.Droid.Widget
                                 // The rain text is chance, then the header_pop string, then the
                                 // amount in mm. A missing part becomes "--".
                                 txtRain = txtHourPop + context.GetString(Resource.String.header_pop) + " / " + txtHour + context.GetString(Resource.String.u_mm);
+                            }
+                            else
+                            {
+                                time = txtTemp = txtLbWeather = txtRain = "--";
+                                imgSymbol = GetStatusImage(null);
                             }
                             switch (i)
                             {

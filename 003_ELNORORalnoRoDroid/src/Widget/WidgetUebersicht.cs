@@ -123,7 +123,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
                         // A place saved without a name takes the name, admin name and country code
                         // that came back with the forecast.
-                        if (string.IsNullOrWhiteSpace(location.Name))
+                        if (string.IsNullOrWhiteSpace(location.Name) && daily != null)
                             MainApplication.SaveWidgetLocation(location.Latitude, location.Longitude, daily.Name, daily.AdminName, daily.CountryCode, widgetId);
 
                         if (daily?.Days == null)
@@ -138,9 +138,9 @@ namespace ELNORO.RalnoRo.Droid.Widget
                         DateTime now = DateTime.Now;
                         int hour = now.Hour + 1;
                         Day day = daily.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date);
-                        // After 22:59 no later hour is left today, so the first entry of tomorrow
-                        // is used instead.
-                        if (now.Hour > 22)
+                        // After 22:59, or when today has no entry at or after that hour (a 3-hourly
+                        // forecast ends at 21:00), the first entry of tomorrow is used instead.
+                        if (now.Hour > 22 || day?.Forecast.Any(c => c.Time.Hour >= hour) == false)
                         {
                             day = daily.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date.AddDays(1));
                             hour = 0;
@@ -167,11 +167,11 @@ namespace ELNORO.RalnoRo.Droid.Widget
                             continue;
                         }
 
-                        // Here return, not continue, so any remaining widget ids in this update
-                        // are not drawn.
+                        // A widget id with no layout is skipped; the remaining widget ids in this
+                        // update are still drawn.
                         int widgetLayout = MainApplication.GetWidgetLayout(widgetId);
                         if (widgetLayout == -1)
-                            return;
+                            continue;
 
                         RemoteViews view = new RemoteViews(context.PackageName, widgetLayout);
 
