@@ -383,7 +383,7 @@ namespace ELNORO.RalnoRo
                             warningId = "dwd_powerlinevibration";
                             break;
                         case StormWarningType.Hochwasser:
-                            warningId = "flashflood ";
+                            warningId = "flashflood";
                             hasDir = true;
                             source = StormWarningSource.WelvaZo;
                             break;
@@ -419,12 +419,12 @@ namespace ELNORO.RalnoRo
                             source = StormWarningSource.WelvaZo;
                             break;
                         case StormWarningType.Extremhitze:
-                            warningId = "heat ";
+                            warningId = "heat";
                             hasDir = true;
                             source = StormWarningSource.WelvaZo;
                             break;
                         case StormWarningType.Schneelast:
-                            warningId = "snow ";
+                            warningId = "snow";
                             hasDir = true;
                             source = StormWarningSource.WelvaZo;
                             break;

@@ -80,6 +80,8 @@ namespace ELNORO.RalnoRo.Tests
         [Fact]
         public void WeatherWarningPush_OpensTheWarningsPageWithTheTranslatedType_OtherPushesDoNothing()
         {
+            // The user is on a page of the Wetter tab; a push keeps it below the warnings page.
+            OnMain(() => Weather.SearchTappedCommand.Execute(null));
             var root = Top(0);
             OnMain(() => Push.OpenNotification(new Dictionary<string, object> { ["pushType"] = "AppNews", ["title"] = "Neu" }));
             Assert.Same(root, Top(0));
@@ -90,6 +92,7 @@ namespace ELNORO.RalnoRo.Tests
                 ["title"] = "Hagel erwartet", ["body"] = "Körner bis 3 cm", ["warning_locName"] = "München", ["warning_end"] = "2030-01-01T12:00"
             }));
             var page = Assert.IsType<StormWarningPage>(Top(0));
+            Assert.Same(root, Tab(0).Navigation.NavigationStack[1]);
             var shown = ((StormWarningPageModel)page.BindingContext).WarningList;
             Assert.Equal(Lang.GetString("Push"), shown[0].Headline);
             var warning = shown[1];
@@ -98,6 +101,16 @@ namespace ELNORO.RalnoRo.Tests
                 (warning.Headline, warning.Description, warning.DisplayLocation, warning.Level, warning.ValidTo));
             Assert.Equal((Lang.GetString("dwd_hail_name"), Lang.GetString("dwd_hail_description"), "DWD"), (warning.Type.Name, warning.Type.Description, warning.Type.SourceName));
             Assert.NotEqual("dwd_hail_name", warning.Type.Name);
+
+            // A later push replaces the open warnings page; Meteosafe types take their backend id.
+            foreach (var (type, id) in new[] { ("Hochwasser", "flashflood"), ("Extremhitze", "heat"), ("Schneelast", "snow") })
+            {
+                OnMain(() => Push.OpenNotification(new Dictionary<string, object> { ["pushType"] = "WeatherWarning", ["warning_type"] = type }));
+                warning = ((StormWarningPageModel)Top(0).BindingContext).WarningList[1];
+                Assert.Equal((id, Lang.GetString(id + "_name"), Lang.GetString(id + "_description")), (warning.Type.Id, warning.Type.Name, warning.Type.Description));
+                Assert.NotEqual(id + "_name", warning.Type.Name);
+                Assert.Equal(3, Tab(0).Navigation.NavigationStack.Count);
+            }
 
             OnMain(() => Top(0).Navigation.PopAsync());
             Assert.Same(root, Top(0));

@@ -226,9 +226,9 @@ namespace ELNORO.RalnoRo.Classes
                 }
             });
 
-            // An open warning level page and an open storm warning page are popped first so the
-            // new warning does not stack on top of an older one. The subscription is limited to
-            // messages from the current Application instance.
+            // An open warning level page and an open storm warning page on top of the shown tab are
+            // popped first so the new warning does not stack on top of an older one. The
+            // subscription is limited to messages from the current Application instance.
             MessagingCenter.Subscribe<Xamarin.Forms.Application, StormWarning>(this, "PushMessage", async (sender, warning) =>
             {
                 try
@@ -240,14 +240,14 @@ namespace ELNORO.RalnoRo.Classes
                         return;
                     }
 
-                    WarningLevelPageModel warningLevelPageModel = FreshPageModelResolver.ResolvePageModel<WarningLevelPageModel>()?.BindingContext as WarningLevelPageModel;
+                    WarningLevelPageModel warningLevelPageModel = (CurrentPage as NavigationPage)?.CurrentPage.BindingContext as WarningLevelPageModel;
 
                     if (warningLevelPageModel != null)
                     {
                         await warningLevelPageModel.CoreMethods.PopPageModel(false, false);
                     }
 
-                    StormWarningPageModel stormWarningPageModel = FreshPageModelResolver.ResolvePageModel<StormWarningPageModel>()?.BindingContext as StormWarningPageModel;
+                    StormWarningPageModel stormWarningPageModel = (CurrentPage as NavigationPage)?.CurrentPage.BindingContext as StormWarningPageModel;
 
                     if (stormWarningPageModel != null)
                     {
