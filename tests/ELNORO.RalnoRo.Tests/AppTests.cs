@@ -140,6 +140,15 @@ namespace ELNORO.RalnoRo.Tests
                 Resume();
                 Assert.Equal(Theme.Dark, App.AppTheme);
                 Assert.Equal(Color.FromHex("#10384F"), Segment());
+                // The legal texts are dark too: their style sheet gives the dark background.
+                OnMain(() =>
+                {
+                    Tabs.CurrentPage = Tab(4);
+                    ((MorePageModel)Tab(4).RootPage.BindingContext).CoreMethods.PushPageModel<LegalInfomationPageModel>();
+                });
+                var legal = Model<LegalInfomationPageModel>(4);
+                Until(() => legal.Pages.Count == 5);
+                Assert.Contains("background-color: #10384F;", legal.Pages[0].Html);
             }
             finally
             {

@@ -279,9 +279,9 @@ namespace ELNORO.RalnoRo.Classes
 	            {
 		            additionalCss = @"
                 * {
-                    font - family: sans - serif;
+                    font-family: sans-serif;
                 color: " + ((Color)Application.Current.Resources["TextPrimaryColorDark"]).ToHexString() + @";
-                    background - color: " + ((Color)Application.Current.Resources["BackgroundColorDark"]).ToHexString() + @";
+                    background-color: " + ((Color)Application.Current.Resources["BackgroundColorDark"]).ToHexString() + @";
 		            }
 		            th {
 			            background-color: " + ((Color)Application.Current.Resources["GroupHeaderBackgroundColorDark"]).ToHexString() + @";
@@ -405,7 +405,7 @@ namespace ELNORO.RalnoRo.Classes
         {
             Console.WriteLine("RegisterPushEvvevik");
             // the url you are posting to
-            string url = "http://push-service.example/service/register.php";
+            string url = "https://push-service.example/service/register.php";
             string deviceName = DeviceInfo.Name;
             string deviceOs;
 
@@ -432,7 +432,7 @@ namespace ELNORO.RalnoRo.Classes
             string Resultat;
 
             // The call is synchronous, so it blocks the caller until the server answers.
-            Resultat = client.UploadString(url, "POST", "deviceId=" + token + "&deviceName=" + deviceName + "_Wetter_DE" + "&deviceOs=" + deviceOs + "&type=Firebase");
+            Resultat = client.UploadString(url, "POST", "deviceId=" + Uri.EscapeDataString(token) + "&deviceName=" + Uri.EscapeDataString(deviceName + "_Wetter_DE") + "&deviceOs=" + deviceOs + "&type=Firebase");
 
             Console.WriteLine("deviceId=" + token + "&deviceName=" + deviceName + "&deviceOs=" + deviceOs + "&type=Firebase");
             Console.WriteLine(Resultat);

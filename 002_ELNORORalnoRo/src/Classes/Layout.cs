@@ -19,9 +19,8 @@ namespace ELNORO.RalnoRo.Classes
         /// </summary>
         public static string AddAlphaChannel(this string color, int alpha)
         {
-            // Alpha below 16 yields a single hex digit here, for example 5 gives "#5102030", which
-            // shifts the channels.
-            return string.Format("#{0:X}{1}", alpha, color.Substring(color.Length > 7 ? 3 : 1));
+            // Alpha is always written as two hex digits, for example 5 on "#102030" gives "#05102030".
+            return string.Format("#{0:X2}{1}", alpha, color.Substring(color.Length > 7 ? 3 : 1));
         }
 
         public static string AddAlphaChannel(this string color, string alpha)
