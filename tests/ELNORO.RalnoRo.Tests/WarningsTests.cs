@@ -66,6 +66,12 @@ namespace ELNORO.RalnoRo.Tests
             OnMain(() => model.LevelInfoTappedCommand.Execute(null));
             Assert.IsType<WarningLevelPage>(Top(0));
             OnMain(() => Top(0).Navigation.PopAsync());
+            // A refresh still running when the level info opens: back on the list, a refresh fetches again.
+            OnMain(() => { model.RefreshCommand.Execute(null); model.LevelInfoTappedCommand.Execute(null); });
+            OnMain(() => Top(0).Navigation.PopAsync());
+            var fetched = Repository.GetStormWarnings().DateTime;
+            OnMain(() => model.RefreshCommand.Execute(null));
+            Assert.True(Repository.GetStormWarnings().DateTime > fetched);
             OnMain(() => model.CloseCommand.Execute(null));
             Assert.Same(weather, Top(0).BindingContext);
 

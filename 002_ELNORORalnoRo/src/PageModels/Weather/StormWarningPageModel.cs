@@ -112,6 +112,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         {
             base.ViewIsAppearing(sender, e);
             InitMessages(true);
+            // The message of an update that was still running when the page disappeared may have
+            // gone unheard: the cached result is shown now, so later refreshes are not dropped.
+            if (IsBusy)
+            {
+                IsBusy = IsRefreshing = IsDataRefreshing = false;
+                SetData();
+            }
         }
 
         protected override void ViewIsDisappearing(object sender, EventArgs e)
@@ -125,7 +132,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         private void UpdateData(bool forceUpdate, bool isDataRefreshing)
         {
             // Only one update runs at a time; refresh requests that arrive while busy are dropped.
-            // IsBusy is reset only by the "StormWarningsUpdate" message.
+            // IsBusy is reset by the "StormWarningsUpdate" message, or when the page appears again.
             if (IsBusy)
             {
                 return;
