@@ -366,9 +366,9 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
                         location = loc;
                     }
-                    catch (Exception)
+                    catch (OperationCanceledException)
                     {
-                        // ignored
+                        // The page left while the position was requested: ignored.
                     }
                 }
                 else
@@ -466,15 +466,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             }
             else
             {
-                // Groups are ordered DE, AT, CH first. Any other country name has index -1, so
-                // those groups sort ahead of these three. OrderBy is stable, so ties keep the
-                // order in which they first appear.
+                // Groups are ordered DE, AT, CH first. Any other country follows these three; the
+                // sort is stable, so those keep the order in which they first appear.
                 var sortList = new List<string> { Lang.GetString("DE"), Lang.GetString("AT"), Lang.GetString("CH") };
-                // Grouping is by CountryName, and the group header shows that name. The sort
-                // compares it with the localized codes above, so the two only line up when the
-                // localized code equals the country name.
+                // Grouping is by CountryName, the localized country code, and the group header
+                // shows that name, so it lines up with the localized codes above.
                 var countryByCountryCodeList = (result.GroupBy(f => f.CountryName, f => f, (key, fc) => new SearchResultItemGroup(key, fc)))
-                    .OrderBy(s => sortList.IndexOf(s.Name));
+                    .OrderBy(s => !sortList.Contains(s.Name)).ThenBy(s => sortList.IndexOf(s.Name));
                 list.AddRange(countryByCountryCodeList);
             }
 
