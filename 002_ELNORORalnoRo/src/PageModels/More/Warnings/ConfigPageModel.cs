@@ -36,6 +36,7 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
         /// DO NOT CHANGE!
         /// </summary>
         private bool _doTrigger;
+        private bool _isShown;
 
         private ICommand _infoTappedCommand;
         private ICommand _levelInfoTappedCommand;
@@ -236,6 +237,7 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
         protected override void ViewIsAppearing(object sender, EventArgs e)
         {
             base.ViewIsAppearing(sender, e);
+            _isShown = true;
             // Loads the stored state without changing WarningsEnabled; fromInit keeps the saved
             // value instead of the toggle value.
             SetData(false, true);
@@ -246,6 +248,7 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
         {
             // Blocks toggle events during teardown so no SetData runs after saving.
             _doTrigger = false;
+            _isShown = false;
             // Save config to backend...
             if (Repository.SaveStormWarningConfig(LocationWarningConfig) && Settings.PushEnabled)
             {
@@ -351,6 +354,9 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
             LocationWarningConfig = tmpConfig;
 
             var stormWarningTypes = await Repository.GetStormWarningTypes(false);
+            // The page left while the alert types loaded: its config is saved already, and the
+            // next appearance builds the list anew.
+            if (!_isShown) return;
             if (stormWarningTypes != null)
             {
                 // Types are listed only while alerts are enabled; otherwise the list is cleared.
