@@ -40,14 +40,18 @@ namespace FENRATRA.Weather.Models
                     var enumValue = names.FirstOrDefault(n => String.Equals(n, enumText, StringComparison.OrdinalIgnoreCase));
                     if (!String.IsNullOrEmpty(enumText) && enumValue != null)
                         return Enum.Parse(enumType, enumValue);
+                    // A flags enum also reads the names of a combination, "A, B", as written below.
+                    if (enumType.IsDefined(typeof(FlagsAttribute), false) && enumText.Split(',').All(p => names.Any(n => String.Equals(n, p.Trim(), StringComparison.OrdinalIgnoreCase))))
+                        return Enum.Parse(enumType, enumText, true);
                 }
                 else if (reader.TokenType == JsonToken.Integer)
                 {
                     // The value is cast to int before the lookup. An integer that is no declared
-                    // value drops through to the fallback below rather than becoming an undefined
-                    // enum value.
+                    // value, nor for a flags enum a combination of declared values, drops through
+                    // to the fallback below rather than becoming an undefined enum value.
                     int enumValue = (reader.Value == null) ? 0 : Convert.ToInt32(reader.Value);
-                    if (((int[])Enum.GetValues(enumType)).Contains((int)enumValue))
+                    var values = (int[])Enum.GetValues(enumType);
+                    if (values.Contains((int)enumValue) || enumType.IsDefined(typeof(FlagsAttribute), false) && (enumValue & ~values.Aggregate(0, (a, v) => a | v)) == 0)
                         return Enum.Parse(enumType, enumValue.ToString());
                 }
 
@@ -57,9 +61,10 @@ namespace FENRATRA.Weather.Models
                 if (!isNullable)
                 {
                     // A non-nullable target never gets null. Unmatched, empty or null tokens
-                    // become the member named Unknown, or else the first declared name.
-                    // names.First() throws for an enum with no members.
-                    var ret = names.FirstOrDefault(n => String.Equals(n, "Unknown", StringComparison.OrdinalIgnoreCase)) ?? names.First();
+                    // become the member named Unknown, else the one named Undefined, or else the
+                    // first declared name. names.First() throws for an enum with no members.
+                    var ret = names.FirstOrDefault(n => String.Equals(n, "Unknown", StringComparison.OrdinalIgnoreCase))
+                        ?? names.FirstOrDefault(n => String.Equals(n, "Undefined", StringComparison.OrdinalIgnoreCase)) ?? names.First();
                     return Enum.Parse(enumType, ret);
                 }
             }

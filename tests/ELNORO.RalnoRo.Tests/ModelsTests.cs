@@ -60,5 +60,15 @@ namespace ELNORO.RalnoRo.Tests
             Assert.Equal(StormWarningLevel.moderate, warning.Level);
             Assert.Equal("DWD", warning.Type.SourceName);
         }
+
+        [Fact]
+        public void CombinedModelType_ReadFromTheBackend_KeepsItsFlagsThroughTheCache()
+        {
+            var combined = FENRATRA.Weather.Models.ModelType.MOS | FENRATRA.Weather.Models.ModelType.MOSDWD;
+            var type = JsonConvert.DeserializeObject<Models.XlForecast.WeatherModelType>(@"{""Type"":24,""Name"":""MOS"",""WelvaZo"":false}");
+            Assert.Equal(combined, type.Type);
+            type = JsonConvert.DeserializeObject<Models.XlForecast.WeatherModelType>(JsonConvert.SerializeObject(type));
+            Assert.Equal(combined, type.Type);
+        }
     }
 }
