@@ -78,6 +78,32 @@ namespace ELNORO.RalnoRo.Tests
         }
 
         [Fact]
+        public void WarningsUpdate_APlaceWithWarningsOnButNoTypeList_KeepsTheOtherPlacesWarnings()
+        {
+            var before = Repository.GetStormWarningConfig()?.Value ?? new List<LocationStormWarningConfig>();
+            var munich = Munich;
+            var config = new LocationStormWarningConfig(munich.GeoId, munich.Latitude, munich.Longitude, null, munich.Name, munich.AdminName, "DE") { WarningsEnabled = true };
+            config.WarningConfig.Add(new StormWarningConfig { Enabled = true, Type = new Models.StormWarning.StormWarningType { Type = StormWarningType.Windboen } });
+            var berlin = new LocationStormWarningConfig(1, 52.52, 13.405, null, "Berlin", "Berlin", "DE") { WarningsEnabled = true, WarningConfig = null };
+            try
+            {
+                OnMain(() => Repository.SaveStormWarningConfig(new List<LocationStormWarningConfig> { berlin, config }));
+                System.Threading.Tasks.Task<bool> update = null;
+                OnMain(() => update = Repository.ForceUpdateStormWarnings());
+                Assert.True(update.Result);
+                Assert.Equal("München", Repository.GetStormWarnings().Value.Single().Name);
+            }
+            finally
+            {
+                OnMain(() =>
+                {
+                    Repository.SaveStormWarningConfig(before);
+                    Repository.UpdateStormWarnings(true);
+                });
+            }
+        }
+
+        [Fact]
         public void WeatherWarningPush_OpensTheWarningsPageWithTheTranslatedType_OtherPushesDoNothing()
         {
             var root = Top(0);

@@ -581,9 +581,9 @@ namespace ELNORO.RalnoRo.Classes
                 }
                 else
                 {
-                    // When the cache is still fresh, the message carries false, unlike the other
-                    // update methods, which send true in this case.
-                    MessagingCenter.Send(this, "StormWarningsUpdate", false);
+                    // When the cache is still fresh, the message carries true, as in the other
+                    // update methods.
+                    MessagingCenter.Send(this, "StormWarningsUpdate", true);
                 }
             }
             catch (Exception)
@@ -609,7 +609,7 @@ namespace ELNORO.RalnoRo.Classes
                     var warningConfigs = _cache.GetStormWarningConfig();
                     if (warningConfigs?.Value != null)
                     {
-                        foreach (var allLocationStormWarningConfig in warningConfigs.Value.Where(wc => wc != null && wc.WarningsEnabled))
+                        foreach (var allLocationStormWarningConfig in warningConfigs.Value.Where(wc => wc != null && wc.WarningsEnabled && wc.WarningConfig != null))
                         {
                             var stormWarning = new StormWarnings
                             {
@@ -768,7 +768,7 @@ namespace ELNORO.RalnoRo.Classes
             var appPages = _cache.GetAppContentPages();
             // The page list is sent back with the message from either path, so listeners get the
             // data itself and not just a flag.
-            if (forceUpdate || appPages == null || (appPages.DateTime < DateTime.Now.AddMinutes(Settings.ContentPagesUpdateInterval)))
+            if (forceUpdate || appPages == null || (appPages.DateTime < DateTime.Now.AddMinutes(Settings.ContentPagesUpdateInterval).ToUniversalTime()))
             {
                 var result = await UpdateAppContentPagesCache();
                 MessagingCenter.Send(this, "AppContentPagesUpdate", result);
@@ -879,7 +879,7 @@ namespace ELNORO.RalnoRo.Classes
         public async void UpdateAppList(bool forceUpdate)
         {
             var apps = _cache.GetAppList();
-            if (forceUpdate || apps == null || apps.DateTime < DateTime.Now.AddMinutes(Settings.AppUpdateInterval))
+            if (forceUpdate || apps == null || apps.DateTime < DateTime.Now.AddMinutes(Settings.AppUpdateInterval).ToUniversalTime())
             {
                 var result = await UpdateAppListCache();
                 MessagingCenter.Send(this, "AppsUpdate", result);
@@ -916,7 +916,7 @@ namespace ELNORO.RalnoRo.Classes
         public async void UpdateTermsAndConditions(bool forceUpdate)
         {
             var terms = _cache.GetTermsAndConditions();
-            if (forceUpdate || terms == null || terms.DateTime < DateTime.Now.AddMinutes(Settings.TermsAndConditionsUpdateInterval))
+            if (forceUpdate || terms == null || terms.DateTime < DateTime.Now.AddMinutes(Settings.TermsAndConditionsUpdateInterval).ToUniversalTime())
             {
                 var result = await UpdateTermsAndConditionsCache();
                 MessagingCenter.Send(this, "TermsAndConditionsUpdate", result);
@@ -954,8 +954,8 @@ namespace ELNORO.RalnoRo.Classes
 
         public async Task<CacheData<byte[]>> GetImage(string imageId, string url, DateTime cacheDate = default)
         {
-            // The image is requested with the current time as the cache date.
-            return await _cache.GetImageData(imageId, url, DateTime.Now);
+            // The image is requested with the caller's cache date.
+            return await _cache.GetImageData(imageId, url, cacheDate);
         }
 
         private async Task<ServiceResult<List<AppContentPage>>> UpdateAppContentPagesCache()
