@@ -726,12 +726,13 @@ namespace ELNORO.RalnoRo.Classes
             try
             {
                 // Each result is ignored, so this returns true even if some deletions fail. The
-                // user entry, content pages and the per-country map entries are not removed here.
+                // user entry and content pages are not removed here.
                 DeleteCacheData(ForecastDocumentId);
                 DeleteCacheData(XlForecastDocumentId);
                 DeleteCacheData(StationsDocumentId);
                 DeleteCacheData(FavoritesDocumentId);
-                DeleteCacheData(MapsDocumentId);
+                foreach (CountryCode countryCode in Enum.GetValues(typeof(CountryCode)))
+                    DeleteCacheData($"{MapsDocumentId}_{countryCode}");
                 DeleteCacheData(StormWarningTypeDocumentId);
                 DeleteCacheData(StormWarningConfigDocumentId);
                 DeleteCacheData(StormWarningsDocumentId);

@@ -11,7 +11,7 @@ namespace ELNORO.RalnoRo.Classes
     public abstract class Service
     {
         /// <summary>
-        /// Shared by every Service subclass; each constructor call replaces it for all instances.
+        /// Shared by every Service subclass; the first constructor call creates it.
         /// </summary>
         static HttpClient _httpClient;
         /// <summary>
@@ -30,7 +30,7 @@ namespace ELNORO.RalnoRo.Classes
         {
             // HttpClient cancels any request after 300 s on its own, so a per-request timeout
             // longer than that still ends at 300 s.
-            _httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(300) };
+            _httpClient ??= new HttpClient { Timeout = TimeSpan.FromSeconds(300) };
         }
 
         /// <summary>
