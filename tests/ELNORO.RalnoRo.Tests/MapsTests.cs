@@ -48,6 +48,7 @@ namespace ELNORO.RalnoRo.Tests
 
             OnMain(() => regions.SelectedItem = regions.MapList[0].ElementAt(1));
             var video = Model<VideoPageModel>(2);
+            var player = video.MediaPlayer;
             Assert.Equal("Temperatur 2 m", video.Title);
             Assert.EndsWith("/files/video/tmp2m_de_nord.mp4", video.MediaPlayer.Media.Mrl);
             // The served file plays to its end.
@@ -55,10 +56,13 @@ namespace ELNORO.RalnoRo.Tests
 
             OnMain(() => video.ShowLegendTappedCommand.Execute(null));
             var legend = Model<MapLegendPageModel>(2);
+            // The page the legend covers let go of its native player and LibVLC.
+            Assert.Equal(IntPtr.Zero, player.NativeReference);
             Until(() => legend.Legend != null);
             Assert.Equal("Temperatur 2 m", legend.MapData.Name);
             OnMain(() => Tab(2).PopAsync());
             Assert.Same(video, Model<VideoPageModel>(2));
+            Until(() => video.MediaPlayer.State == LibVLCSharp.Shared.VLCState.Ended);
             Home();
         }
 

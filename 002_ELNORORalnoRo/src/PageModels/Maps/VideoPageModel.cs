@@ -97,6 +97,8 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                 {
                     EnableHardwareDecoding = true
                 };
+                // The player keeps its own reference to the media.
+                media.Dispose();
             }
         }
 
@@ -106,10 +108,29 @@ namespace ELNORO.RalnoRo.PageModels.Maps
 
             if (Device.RuntimePlatform == Device.Android)
             {
-                // MediaPlayer only exists on Android, where Init creates it, so the same platform
+                // MediaPlayer only exists on Android, where Init creates it and appearing again
+                // creates it anew after ViewIsDisappearing released it, so the same platform
                 // check guards Play.
+                if (MediaPlayer == null)
+                    Initialize(VideoUrl);
                 MediaPlayer.Play();
             }
+        }
+
+        protected override void ViewIsDisappearing(object sender, EventArgs e)
+        {
+            if (Device.RuntimePlatform == Device.Android)
+            {
+                // The view lets go of the player before it is stopped and released with LibVLC.
+                var mediaPlayer = MediaPlayer;
+                var libVLC = LibVLC;
+                MediaPlayer = null;
+                LibVLC = null;
+                mediaPlayer.Stop();
+                mediaPlayer.Dispose();
+                libVLC.Dispose();
+            }
+            base.ViewIsDisappearing(sender, e);
         }
 
         public override void Init(object initData)
