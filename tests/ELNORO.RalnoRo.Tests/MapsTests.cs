@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using ELNORO.RalnoRo.Controls;
 using ELNORO.RalnoRo.PageModels.Maps;
 using ELNORO.RalnoRo.Pages.Maps;
 using Mapsui.Geometries;
 using Mapsui.Layers;
+using Newtonsoft.Json;
 using Xunit;
 using static ELNORO.RalnoRo.Tests.AppSteps;
 
@@ -108,6 +113,119 @@ namespace ELNORO.RalnoRo.Tests
             Until(() => map.MapLayerIndex == 0);
             Assert.False(map.Forecast);
             Home();
+        }
+
+        static MapPageModel OpenRadarMap()
+        {
+            var list = OpenMapList();
+            OnMain(() => list.SelectedItem = list.MapList[0].Single());
+            return Model<MapPageModel>(2);
+        }
+
+        [Fact]
+        public void RadarMap_WhileItsFramesLoad_DateListAndStepWait()
+        {
+            var list = OpenMapList();
+            try
+            {
+                Android.Net.ConnectivityManager.Online = false;
+                OnMain(() => list.SelectedItem = list.MapList[0].Single());
+                var map = Model<MapPageModel>(2);
+                OnMain(() => map.OpenDateListCommand.Execute(null));
+                OnMain(() => map.ChangeMapDateCommand.Execute("+"));
+                Assert.Same(map, Model<MapPageModel>(2));
+                Assert.Equal(-1, map.MapLayerIndex);
+            }
+            finally
+            {
+                Android.Net.ConnectivityManager.Online = true;
+            }
+            Home();
+        }
+
+        [Fact]
+        public async Task RadarMap_ReloadAnsweredWithNoFramesThenOtherFrames_ShowsTheNewFirstFrame()
+        {
+            var map = OpenRadarMap();
+            var radar = (Layer)null;
+            Until(() => (radar = map.Map.Layers.OfType<ImageLayer>().FirstOrDefault())?.Features?.Any() == true);
+            var http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("WELVAZO_SERVICE_URL")) };
+            var answer = await http.GetStringAsync("WeatherV4/WeatherMapData/WetterRadar");
+            var none = JsonConvert.DeserializeObject<Models.Maps.Map>(answer);
+            none.MapData.Clear();
+            // A quarter hour later the oldest frame is gone.
+            var later = JsonConvert.DeserializeObject<Models.Maps.Map>(answer);
+            later.MapData.RemoveAt(0);
+            void Answer(Models.Maps.Map data) => OnMain(() =>
+            {
+                map.RefreshDataCommand.Execute(null);
+                Xamarin.Forms.MessagingCenter.Send((Classes.Repository)Repository, "MapDataUpdate", data);
+            });
+            try
+            {
+                // Offline, the reload's own request is answered with nothing at once.
+                Android.Net.ConnectivityManager.Online = false;
+                Answer(none);
+                Assert.Equal(-1, map.MapLayerIndex);
+                Answer(later);
+            }
+            finally
+            {
+                Android.Net.ConnectivityManager.Online = true;
+            }
+            var frame1 = await http.GetByteArrayAsync("files/radar/1.png");
+            Until(() => ((Raster)radar.Features.Single().Geometry).Data.ToArray().SequenceEqual(frame1));
+            Assert.Equal(later.MapData[0].DateText, map.DateText);
+            Home();
+        }
+
+        [Fact]
+        public void RadarMap_PannedWhileAFrameLoads_FetchesThatFrameForTheNewBox()
+        {
+            var map = OpenRadarMap();
+            Until(() => map.Map.Layers.OfType<ImageLayer>().FirstOrDefault()?.Features?.Any() == true);
+            var view = ((ExtendedMapView)Tab(2).CurrentPage.FindByName("mapView")).Viewport;
+            // The addresses the app asks for from here on.
+            var asked = new ConcurrentQueue<string>();
+            IDisposable asking = null;
+            DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    asking = listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
+                    {
+                        if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+                            asked.Enqueue(((HttpRequestMessage)e.Value.GetType().GetProperty("Request").GetValue(e.Value)).RequestUri.ToString());
+                    }));
+            })).Dispose();
+            using (asking)
+            {
+                // The user pans away while the next frame loads, then steps back and forth.
+                OnMain(() =>
+                {
+                    map.ChangeMapDateCommand.Execute("+");
+                    view.Center = new Point(view.Center.X + 20000, view.Center.Y);
+                });
+                OnMain(() =>
+                {
+                    map.ChangeMapDateCommand.Execute("-");
+                    map.ChangeMapDateCommand.Execute("+");
+                });
+                Until(() => asked.Count(url => url.Contains("/radar/1.png")) == 2);
+            }
+            Home();
+        }
+
+        class Observer<T> : IObserver<T>
+        {
+            readonly Action<T> _next;
+
+            public Observer(Action<T> next) => _next = next;
+
+            public void OnNext(T value) => _next(value);
+
+            public void OnCompleted() { }
+
+            public void OnError(Exception error) { }
         }
     }
 }

@@ -30,6 +30,7 @@ namespace ELNORO.RalnoRo.Classes
         private List<MapData> _mapDataList;
         private int _mapDataIndex;
         private List<CashData> _layerData;
+        private string _layerView;
 
         public event EventHandler OverlayLoaded;
 
@@ -92,14 +93,14 @@ namespace ELNORO.RalnoRo.Classes
             return null;
         }
 
-        byte[] GetLayerImage(string url)
+        byte[] GetLayerImage(string url, int index)
         {
             var sw = Stopwatch.StartNew();
 
             byte[] buff = null;
-            // The cache is keyed only by layer index, not by extent or size; after the first
-            // fetch, panning or zooming reuses the same image until the cache is cleared.
-            var cache = _layerData.FirstOrDefault(d => d.Index == _mapDataIndex);
+            // The cache is keyed by layer index and holds the images of one extent and size;
+            // GetOverlay clears it when either changes.
+            var cache = _layerData.FirstOrDefault(d => d.Index == index);
             if (cache == null)
             {
                 if (_httpClient == null)
@@ -119,7 +120,7 @@ namespace ELNORO.RalnoRo.Classes
                         using (Stream data = response.Content.ReadAsStreamAsync().Result)
                         {
                             buff = Utilities.ReadFully(data);
-                            _layerData.Add(new CashData(_mapDataIndex, buff));
+                            _layerData.Add(new CashData(index, buff));
                         }
                     }
                 }
@@ -165,8 +166,17 @@ namespace ELNORO.RalnoRo.Classes
         {
             try
             {
-                var data = _mapDataList[_mapDataIndex];
-                var kachelmannImageBytes = GetLayerImage(GetRequestUrl(data.FlatUrl, viewport));
+                // Panning or zooming asks for another extent or size, which no cached image shows.
+                var view = GetRequestUrl("{0},{1},{2},{3},{4}x{5}", viewport);
+                if (view != _layerView)
+                {
+                    ClearCache();
+                    _layerView = view;
+                }
+                // Read once, so the image is cached under the frame it was fetched for.
+                var index = _mapDataIndex;
+                var data = _mapDataList[index];
+                var kachelmannImageBytes = GetLayerImage(GetRequestUrl(data.FlatUrl, viewport), index);
                 raster = new Raster(new MemoryStream(kachelmannImageBytes), viewport.Extent);
                 OverlayLoaded?.Invoke(this, EventArgs.Empty);
                 return true;

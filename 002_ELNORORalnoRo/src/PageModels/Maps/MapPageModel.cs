@@ -161,7 +161,9 @@ namespace ELNORO.RalnoRo.PageModels.Maps
             get => _mapLayerIndex;
             set
             {
-                if (_mapLayerIndex == value) return;
+                // An index that the map data holds no frame for (any index before data has
+                // arrived) is not taken; -1 always is.
+                if (_mapLayerIndex == value || value >= (_mapData?.MapData?.Count ?? 0)) return;
                 _mapLayerIndex = value;
                 RaisePropertyChanged(nameof(ChangeMapDateCommand));
                 RaisePropertyChanged(nameof(PlayTappedCommand));
@@ -172,8 +174,8 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                 if (!(_mapLayerIndex >= 0)) return;
                 NextButtonEnabled = MapLayerIndex + 1 <= MaxLayerIndex;
                 PrevButtonEnabled = MapLayerIndex - 1 >= 0;
-                // Reaches AddMapLayer, which reads _mapData, so a non-negative index must only be
-                // set after map data has arrived.
+                // Reaches AddMapLayer, which reads _mapData; the check above keeps a non-negative
+                // index inside its frames.
                 AddMapLayer();
             }
         }
@@ -238,6 +240,9 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                     {
                         Play = false;
                     }
+                    // Without a frame shown yet there is no list to choose from.
+                    if (MapLayerIndex < 0)
+                        return;
 
                     // Hands the current frame to the date list, so it can show which frame is
                     // selected.
@@ -446,7 +451,11 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                 MessagingCenter.Subscribe<Repository, ELNORO.RalnoRo.Models.Maps.Map>(this, "MapDataUpdate", (sender, data) =>
                 {
                     _mapData = data;
-                    if (_mapData?.MapData == null)
+                    // The provider holds the frames of the data it was built from, so new data
+                    // needs a new one.
+                    _layerProvider = null;
+                    // Data without frames leaves the page loading, as no data does.
+                    if (_mapData?.MapData == null || _mapData.MapData.Count == 0)
                         return;
                     // The buttons are enabled straight away, but the first frame is selected only
                     // after the legend has been awaited in GetImage.
@@ -471,8 +480,8 @@ namespace ELNORO.RalnoRo.PageModels.Maps
         }
 
         /// <summary>
-        /// The provider is built once from a snapshot of the first data's frames. Later calls only
-        /// move its MapDataIndex.
+        /// The provider is built from a snapshot of the frames of each newly arrived data. Later
+        /// calls only move its MapDataIndex.
         /// </summary>
         private void AddMapLayer()
         {
@@ -509,6 +518,7 @@ namespace ELNORO.RalnoRo.PageModels.Maps
             }
             else
             {
+                _layer.DataSource = _layerProvider;
                 _layer.RefreshData(_viewport.Extent, _viewport.Resolution, ChangeType.Continuous);
             }
 
