@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -61,6 +63,15 @@ namespace ELNORO.RalnoRo.Tests
             return columns.Where((x, i) => i == 0 || columns[i - 1] != x - 1).Count();
         }
 
+        /// <summary>Paints a chart and gives the rows of its grid lines: the rows drawn in the separator colour over more than half its width, top first.</summary>
+        static List<int> GridLines(ICommand command)
+        {
+            using var bitmap = Draw(command);
+            var separator = SKColor.Parse(Classes.Extensions.ToHexString((Color)Application.Current.Resources["SeparatorColor"]));
+            var rows = Enumerable.Range(0, bitmap.Height).Where(y => Enumerable.Range(0, bitmap.Width).Count(x => bitmap.GetPixel(x, y) == separator) > bitmap.Width / 2).ToList();
+            return rows.Where((y, i) => i == 0 || rows[i - 1] != y - 1).ToList();
+        }
+
         /// <summary>Turns the phone as the phone stand-in's rotate does.</summary>
         static void Turn() => OnMain(() =>
         {
@@ -94,6 +105,35 @@ namespace ELNORO.RalnoRo.Tests
                 Settings.WindType = WindType.Kmh;
                 Home();
             }
+        }
+
+        [Fact]
+        public void AModelWithoutItsFirstHours_IsChartedFromItsFirstValue()
+        {
+            var trend = ShowTrend();
+            var charted = trend.XlForecast.WeatherModels.Single(m => m.Type.Type == ModelType.Us1).Temperature
+                .Where(t => t.Timestamp >= DateTime.Now.AddHours(-1) && t.Timestamp <= DateTime.Now.AddHours(48)).ToList();
+            charted.Take(charted.Count / 2).ToList().ForEach(t => t.Value = null);
+
+            using var bitmap = Draw(trend.PaintTemperatureCommand);
+            var colour = SKColor.Parse(Layout.GetColorForModelType(ModelType.Us1));
+            var first = Enumerable.Range(0, bitmap.Width).First(x => Enumerable.Range(0, bitmap.Height).Any(y => bitmap.GetPixel(x, y) == colour));
+            Assert.True(first > bitmap.Width / 3, $"starts at x {first}");
+            Home();
+        }
+
+        [Fact]
+        public void PressureChart_ItsGridLinesLieOnWholeHectopascals()
+        {
+            // The backend's pressures lie within the chart's least range, 1000 to 1020 hPa, so the
+            // top grid line is at 1020 and the bottom one at 1000.
+            var rows = GridLines(ShowTrend().PaintPressureCommand);
+            Assert.All(rows, y =>
+            {
+                var hPa = 1020 - 20.0 * (y - rows[0]) / (rows[^1] - rows[0]);
+                Assert.True(Math.Abs(hPa - Math.Round(hPa)) < 0.15, $"a grid line at {hPa} hPa");
+            });
+            Home();
         }
 
         [Fact]

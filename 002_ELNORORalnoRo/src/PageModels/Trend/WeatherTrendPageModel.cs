@@ -137,7 +137,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     double numsteps = dimy / stepy;
 
                     // Create path for background lines
-                    SKPath backgroundPath = new SKPath();
+                    using SKPath backgroundPath = new SKPath();
 
                     SKRect bounds = new SKRect();
 
@@ -183,7 +183,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     }
                     // Compute dates lines and points
                     double gap = (info.Width - _horizontalSpace - leftOffset) / (dates.Count);
-                    var datePath = new SKPath();
+                    using var datePath = new SKPath();
                     int ind = 0;
                     // menu holds the day-of-month of the last tick, with 0 meaning none seen yet,
                     // which works because Day is never 0. A change of day draws a full-height
@@ -265,7 +265,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         // Each point sits in the middle of its slot: slot n (1-based) is centred
                         // at stepx * n - stepx / 2.
                         var stepx = (info.Width - _horizontalSpace - leftOffset) / cnt;
-                        var path = new SKPath();
+                        using var path = new SKPath();
                         // pnt is 1-based and also counts gaps, so a missing value keeps later
                         // points at their true time slots. The line is joined straight across the
                         // gap rather than broken.
@@ -297,10 +297,9 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                             if (!fpnt)
                             {
-                                // The first drawn point always starts at slot 1's x, even when
-                                // earlier slots were empty. A series that begins with gaps is
-                                // shifted left for its first point.
-                                path.MoveTo((int)(stepx / 2 + _horizontalSpace / 2 + leftOffset), (int)vaty);
+                                // The first drawn point starts at its own slot's x, so a series
+                                // that begins with gaps starts at its true time.
+                                path.MoveTo((int)vatx, (int)vaty);
                                 fpnt = true;
                             }
                             else
@@ -405,7 +404,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     double numsteps = dimy / stepy;
 
                     // Create path for background lines
-                    SKPath backgroundPath = new SKPath();
+                    using SKPath backgroundPath = new SKPath();
 
                     SKRect bounds = new SKRect();
 
@@ -445,7 +444,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Compute dates lines and points
                     double gap = (info.Width - _horizontalSpace - leftOffset) / (dates.Count);
-                    var datePath = new SKPath();
+                    using var datePath = new SKPath();
                     int ind = 0;
                     int menu = 0;
                     var lastWidth = 0f;
@@ -512,7 +511,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         if (cnt == 0) continue;
 
                         var stepx = (info.Width - _horizontalSpace - leftOffset) / cnt;
-                        var path = new SKPath();
+                        using var path = new SKPath();
                         int pnt = 1;
                         bool fpnt = false;
 
@@ -538,7 +537,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                             if (!fpnt)
                             {
-                                path.MoveTo((int)(stepx / 2 + _horizontalSpace / 2 + leftOffset), (int)vaty);
+                                path.MoveTo((int)vatx, (int)vaty);
                                 fpnt = true;
                             }
                             else
@@ -628,12 +627,12 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     // diagram height
                     double dimy = diagramHeight;
 
-                    // Find step size so that there are at most 6 steps
+                    // Find step size so that at most 6 whole steps span the range
                     int stepSize = 1;
                     // An int here means both passes use whole bands. That keeps the grid lines and
                     // the labels lined up, unlike the fractional counts in the other charts.
                     int stepy = (int)(deltay / stepSize);
-                    while (stepy > 6)
+                    while (stepy > 6 || deltay % stepSize != 0)
                     {
                         stepSize++;
                         stepy = (int)(deltay / stepSize);
@@ -642,7 +641,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     double numsteps = dimy / stepy;
 
                     // Create path for background lines
-                    SKPath backgroundPath = new SKPath();
+                    using SKPath backgroundPath = new SKPath();
 
                     SKRect bounds = new SKRect();
 
@@ -683,7 +682,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Compute dates lines and points
                     double gap = (info.Width - _horizontalSpace - leftOffset) / (dates.Count);
-                    var datePath = new SKPath();
+                    using var datePath = new SKPath();
                     int ind = 0;
                     int menu = 0;
                     var lastWidth = 0f;
@@ -751,7 +750,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
 
                         var stepx = (info.Width - _horizontalSpace - leftOffset) / cnt;
-                        var path = new SKPath();
+                        using var path = new SKPath();
                         int pnt = 1;
                         bool fpnt = false;
 
@@ -777,7 +776,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                             if (!fpnt)
                             {
-                                path.MoveTo((int)(stepx / 2 + _horizontalSpace / 2 + leftOffset), (int)vaty);
+                                path.MoveTo((int)vatx, (int)vaty);
                                 fpnt = true;
                             }
                             else
@@ -881,7 +880,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     double numsteps = dimy / stepy;
 
                     // Create path for background lines
-                    SKPath backgroundPath = new SKPath();
+                    using SKPath backgroundPath = new SKPath();
 
                     SKRect bounds = new SKRect();
 
@@ -920,7 +919,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         canvas.DrawPath(backgroundPath, paintLine);
                     }
                     double gap = (info.Width - _horizontalSpace - leftOffset) / (dates.Count);
-                    var datePath = new SKPath();
+                    using var datePath = new SKPath();
                     int ind = 0;
                     int menu = 0;
                     var lastWidth = 0f;
@@ -988,7 +987,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
 
                         var stepx = (info.Width - _horizontalSpace - leftOffset) / cnt;
-                        var path = new SKPath();
+                        using var path = new SKPath();
                         int pnt = 1;
                         bool fpnt = false;
 
@@ -1013,7 +1012,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                             var vatx = stepx * pnt - stepx / 2 + _horizontalSpace / 2 + leftOffset;
                             if (!fpnt)
                             {
-                                path.MoveTo((int)(stepx / 2 + _horizontalSpace / 2 + leftOffset), (int)vaty);
+                                path.MoveTo((int)vatx, (int)vaty);
                                 fpnt = true;
                             }
                             else
@@ -1116,7 +1115,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     double numsteps = dimy / stepy;
 
                     // Create path for background lines
-                    SKPath backgroundPath = new SKPath();
+                    using SKPath backgroundPath = new SKPath();
 
                     SKRect bounds = new SKRect();
 
@@ -1156,7 +1155,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     }
 
                     double gap = (info.Width - _horizontalSpace - leftOffset) / (dates.Count);
-                    var datePath = new SKPath();
+                    using var datePath = new SKPath();
                     int ind = 0;
                     int menu = 0;
                     var lastWidth = 0f;
@@ -1224,7 +1223,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
 
                         var stepx = (info.Width - _horizontalSpace - leftOffset) / cnt;
-                        var path = new SKPath();
+                        using var path = new SKPath();
                         int pnt = 1;
                         bool fpnt = false;
 
@@ -1250,7 +1249,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                             if (!fpnt)
                             {
-                                path.MoveTo((int)(stepx / 2 + _horizontalSpace / 2 + leftOffset), (int)vaty);
+                                path.MoveTo((int)vatx, (int)vaty);
                                 fpnt = true;
                             }
                             else
