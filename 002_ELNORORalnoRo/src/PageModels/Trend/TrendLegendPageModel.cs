@@ -59,20 +59,27 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
         
         /// <summary>
-        /// async void with no try/catch, unlike TrendConfigPageModel.SetData, so an exception from
-        /// the repository here is not caught.
+        /// async void from the constructor, so like TrendConfigPageModel.SetData it catches an
+        /// exception from the repository here itself.
         /// </summary>
         private async void FillWeatherModels()
         {
-            var weatherModels = await Repository.GetWeatherModelTypes(false);
-            // On null all three properties stay null and the page shows no lists or count text.
-            if (weatherModels != null)
+            try
             {
-                FreeWeatherModels = new ObservableCollection<WeatherModelType>(weatherModels.Where(m => !m.WelvaZo).ToList());
-                WelvaZoWeatherModels = new ObservableCollection<WeatherModelType>(weatherModels.Where(m => m.WelvaZo).ToList());
-                // The localized text takes the count as placeholder {0}; with three WelvaZo models
-                // it is filled with 3.
-                AdditionalModels = string.Format(Lang.GetString("Modellvergleiche"), WelvaZoWeatherModels.Count);
+                var weatherModels = await Repository.GetWeatherModelTypes(false);
+                // On null all three properties stay null and the page shows no lists or count text.
+                if (weatherModels != null)
+                {
+                    FreeWeatherModels = new ObservableCollection<WeatherModelType>(weatherModels.Where(m => !m.WelvaZo).ToList());
+                    WelvaZoWeatherModels = new ObservableCollection<WeatherModelType>(weatherModels.Where(m => m.WelvaZo).ToList());
+                    // The localized text takes the count as placeholder {0}; with three WelvaZo models
+                    // it is filled with 3.
+                    AdditionalModels = string.Format(Lang.GetString("Modellvergleiche"), WelvaZoWeatherModels.Count);
+                }
+            }
+            catch
+            {
+                // A failed load leaves the page as null does, without lists or count text.
             }
         }
     }
