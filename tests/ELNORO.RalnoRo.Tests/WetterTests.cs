@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ELNORO.RalnoRo.Behaviors;
 using ELNORO.RalnoRo.Controls;
 using ELNORO.RalnoRo.Models;
 using ELNORO.RalnoRo.PageModels.Maps;
 using ELNORO.RalnoRo.PageModels.More;
 using ELNORO.RalnoRo.PageModels.Weather;
+using SkiaSharp;
+using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
 using Xunit;
 using static ELNORO.RalnoRo.Tests.AppSteps;
@@ -94,6 +97,29 @@ namespace ELNORO.RalnoRo.Tests
             Assert.Equal(WeatherDetailViewType.Table, Settings.ShowType);
             OnMain(() => detail.SwitchToGraphTapped.Execute(null));
             Assert.Equal(WeatherDetailViewType.Graph, detail.ShowType);
+            Home();
+        }
+
+        [Fact]
+        public void DayDetail_ForADayGoneBy_ShowsToday_OpenedWithoutADay_PaintsItsScales()
+        {
+            // The day list shown before midnight is tapped after it.
+            OnMain(() => Weather.DayForecastTabbedCommand.Execute(DateTime.Today.AddDays(-1)));
+            var today = Model<WeatherDetailPageModel>(0);
+            Assert.Equal(DateTime.Today, today.Day.Date);
+            // Past its cut hour in UTC, today's chart starts at that hour of the day.
+            var cut = DateTime.UtcNow.Date.AddHours(today.TodayCutHourUtc);
+            if (DateTime.UtcNow.Hour > today.TodayCutHourUtc)
+                Assert.All(today.Day.Forecast, f => Assert.True(f.TimeUtc >= cut, $"{f.Time} charted"));
+            Home();
+
+            // Opened without its data, the page still paints its dew and evaporation scales.
+            OnMain(() => Weather.CoreMethods.PushPageModel<WeatherDetailPageModel>());
+            var detail = Model<WeatherDetailPageModel>(0);
+            var info = new SKImageInfo(158, 525);
+            using var surface = SKSurface.Create(info);
+            foreach (var scale in new[] { detail.PaintDewUnitsCommand, detail.PaintEvaporationUnitsCommand })
+                OnMain(() => scale.Execute(new SurfaceEventArgsWithParameter { EventArgs = new SKPaintSurfaceEventArgs(surface, info) }));
             Home();
         }
 

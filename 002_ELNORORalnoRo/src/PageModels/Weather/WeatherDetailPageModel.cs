@@ -92,10 +92,10 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     // load data.
                     _myDay = now;
                 }
-
-                // The dew and evaporation label lists must exist before their unit canvases paint.
-                InitGraphTexts();
             }
+
+            // The dew and evaporation label lists must exist before their unit canvases paint.
+            InitGraphTexts();
         }
 
         private double _tempY;
@@ -898,7 +898,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 // well. It is 0 or negative, so it shifts the points down only when an amount is
                 // below zero.
                 var value = (int) Math.Round(topRow - directValueToPixel * (f.Precipitation.PoP.GetValueOrDefault() - lowerAmount) + iconHeight +
-                                       2f * rowHeight + _verticalSpace / 2f);
+                                       2f * rowHeight + verticalSpace / 2f);
                 var line = valueSpace * counter - valueSpace / 2 + startSpace;
                 var vertical = new SKPath();
                 vertical.MoveTo(line, info.Height - datesHeight);
@@ -1904,7 +1904,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 }
 
                 DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight,
-                    iconHeight + 2f * rowHeight + verticalSpace / 2f);
+                    iconHeight + 3f * rowHeight + verticalSpace / 2f);
             }, args => true);
 
         private double _dewY;
@@ -2345,7 +2345,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 float maxWText = 0;
                 for (var i = lines; i > -1; i--)
                 {
-                    var lineValue = (float)space * i + _verticalSpace / 2;
+                    var lineValue = (float)space * i + verticalSpace / 2;
                     using (var textPaint = new SKPaint())
                     {
                         textPaint.IsAntialias = true;
@@ -3656,12 +3656,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 }
 
                 var now = DateTime.Now;
-                // A requested day that lies before today is moved to now. The lookup below
-                // compares Date values exactly, so it then finds the day whose Date equals that
-                // moment.
+                // A requested day that lies before today is moved to today. The lookup below
+                // compares Date values exactly, so it then finds today's day.
                 if (_myDay.Date < now.Date)
                 {
-                    _myDay = now;
+                    _myDay = now.Date;
                 }
 
                 // If no forecast day matches, nothing is updated and the page keeps showing its
@@ -3682,13 +3681,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     var fcast = ((Day) day.Clone()).Forecast.Where(f => f.Time.Hour >= now.Hour).ToList();
                     day.AllDay.Sun = fcast.Sum(d => d.Sun);
                     day.AllDay.SoilFrost = fcast.FirstOrDefault(d => d.Temperature.SoilFrost) != null;
-                    maxGusts = Math.Round(fcast.Max(f => f.Wind.GustsVal.GetValueOrDefault()));
-                    // After TodayCutHourUtc in UTC, today's chart keeps only entries whose UTC
-                    // hour is at or after the cut. Before that it keeps entries from the current
-                    // local hour onward. With the default cut of 15, a check at 16:xx UTC keeps
-                    // the 15:00 UTC entry and later ones.
+                    maxGusts = Math.Round(fcast.Max(f => f.Wind.GustsVal).GetValueOrDefault());
+                    // After TodayCutHourUtc in UTC, today's chart keeps only entries at or after
+                    // that hour of the current UTC day. Before that it keeps entries from the
+                    // current local hour onward. With the default cut of 15, a check at 16:xx UTC
+                    // keeps the 15:00 UTC entry and later ones.
                     day.Forecast = now.ToUniversalTime().Hour > TodayCutHourUtc ?
-                        day.Forecast.Where(f => f.TimeUtc.Hour >= TodayCutHourUtc).ToList() :
+                        day.Forecast.Where(f => f.TimeUtc >= now.ToUniversalTime().Date.AddHours(TodayCutHourUtc)).ToList() :
                         day.Forecast.Where(f => f.Time.Hour >= now.Hour).ToList();
                     // TableForecasts is set on the main thread. The block queued next reads
                     // TableForecasts.Count, so this assignment must be queued before that block.
