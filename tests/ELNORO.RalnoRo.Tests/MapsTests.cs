@@ -29,6 +29,13 @@ namespace ELNORO.RalnoRo.Tests
             return list;
         }
 
+        static MapPageModel OpenRadarMap()
+        {
+            var list = OpenMapList();
+            OnMain(() => list.SelectedItem = list.MapList[0].Single());
+            return Model<MapPageModel>(2);
+        }
+
         [Fact]
         public void MapList_GroupsTheMapsOfThePlacesCountry_PremiumMapLeadsAFreeUserToThePremiumPage()
         {
@@ -74,9 +81,7 @@ namespace ELNORO.RalnoRo.Tests
         [Fact]
         public async Task RadarMap_FetchesEachFrameForTheShownBox_StepsPlaysReloads_ListAndLegendReturnToIt()
         {
-            var list = OpenMapList();
-            OnMain(() => list.SelectedItem = list.MapList[0].Single());
-            var map = Model<MapPageModel>(2);
+            var map = OpenRadarMap();
             var radar = (Layer)null;
             Until(() => (radar = map.Map.Layers.OfType<ImageLayer>().FirstOrDefault())?.Features?.Any() == true);
             var http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("WELVAZO_SERVICE_URL")) };
@@ -113,13 +118,6 @@ namespace ELNORO.RalnoRo.Tests
             Until(() => map.MapLayerIndex == 0);
             Assert.False(map.Forecast);
             Home();
-        }
-
-        static MapPageModel OpenRadarMap()
-        {
-            var list = OpenMapList();
-            OnMain(() => list.SelectedItem = list.MapList[0].Single());
-            return Model<MapPageModel>(2);
         }
 
         [Fact]

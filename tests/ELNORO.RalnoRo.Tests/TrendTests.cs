@@ -54,22 +54,17 @@ namespace ELNORO.RalnoRo.Tests
                 .Select(c => bitmap.Pixels.Count(p => p.Red == c.Red && p.Green == c.Green && p.Blue == c.Blue)).ToArray();
         }
 
-        /// <summary>Paints a chart and counts its day dividers: the columns drawn in the separator colour over more than half its height.</summary>
-        static int DayDividers(ICommand command)
+        /// <summary>
+        /// Paints a chart and gives its lines in the separator colour, first first: the day dividers
+        /// (columns drawn over more than half its height) or the grid lines (rows over more than half its width).
+        /// </summary>
+        static List<int> SeparatorLines(ICommand command, bool rows)
         {
             using var bitmap = Draw(command);
             var separator = SKColor.Parse(Classes.Extensions.ToHexString((Color)Application.Current.Resources["SeparatorColor"]));
-            var columns = Enumerable.Range(0, bitmap.Width).Where(x => Enumerable.Range(0, bitmap.Height).Count(y => bitmap.GetPixel(x, y) == separator) > bitmap.Height / 2).ToList();
-            return columns.Where((x, i) => i == 0 || columns[i - 1] != x - 1).Count();
-        }
-
-        /// <summary>Paints a chart and gives the rows of its grid lines: the rows drawn in the separator colour over more than half its width, top first.</summary>
-        static List<int> GridLines(ICommand command)
-        {
-            using var bitmap = Draw(command);
-            var separator = SKColor.Parse(Classes.Extensions.ToHexString((Color)Application.Current.Resources["SeparatorColor"]));
-            var rows = Enumerable.Range(0, bitmap.Height).Where(y => Enumerable.Range(0, bitmap.Width).Count(x => bitmap.GetPixel(x, y) == separator) > bitmap.Width / 2).ToList();
-            return rows.Where((y, i) => i == 0 || rows[i - 1] != y - 1).ToList();
+            int across = rows ? bitmap.Height : bitmap.Width, along = rows ? bitmap.Width : bitmap.Height;
+            var lines = Enumerable.Range(0, across).Where(a => Enumerable.Range(0, along).Count(b => (rows ? bitmap.GetPixel(b, a) : bitmap.GetPixel(a, b)) == separator) > along / 2).ToList();
+            return lines.Where((a, i) => i == 0 || lines[i - 1] != a - 1).ToList();
         }
 
         /// <summary>Turns the phone as the phone stand-in's rotate does.</summary>
@@ -127,7 +122,7 @@ namespace ELNORO.RalnoRo.Tests
         {
             // The backend's pressures lie within the chart's least range, 1000 to 1020 hPa, so the
             // top grid line is at 1020 and the bottom one at 1000.
-            var rows = GridLines(ShowTrend().PaintPressureCommand);
+            var rows = SeparatorLines(ShowTrend().PaintPressureCommand, true);
             Assert.All(rows, y =>
             {
                 var hPa = 1020 - 20.0 * (y - rows[0]) / (rows[^1] - rows[0]);
@@ -141,19 +136,19 @@ namespace ELNORO.RalnoRo.Tests
         {
             var trend = ShowTrend();
             Assert.True(Shows("/// Trend 2 Tage"));
-            Assert.InRange(DayDividers(trend.PaintTemperatureCommand), 1, 2);
+            Assert.InRange(SeparatorLines(trend.PaintTemperatureCommand, false).Count, 1, 2);
             Turn();
             try
             {
                 Assert.True(Shows("/// Trend 10 Tage"));
-                Assert.InRange(DayDividers(trend.PaintTemperatureCommand), 9, 10);
+                Assert.InRange(SeparatorLines(trend.PaintTemperatureCommand, false).Count, 9, 10);
             }
             finally
             {
                 Turn();
             }
             Assert.True(Shows("/// Trend 2 Tage"));
-            Assert.InRange(DayDividers(trend.PaintTemperatureCommand), 1, 2);
+            Assert.InRange(SeparatorLines(trend.PaintTemperatureCommand, false).Count, 1, 2);
             Home();
         }
 
