@@ -51,7 +51,7 @@ namespace FENRATRA.Weather.Models
                     // to the fallback below rather than becoming an undefined enum value.
                     int enumValue = (reader.Value == null) ? 0 : Convert.ToInt32(reader.Value);
                     var values = (int[])Enum.GetValues(enumType);
-                    if (values.Contains((int)enumValue) || enumType.IsDefined(typeof(FlagsAttribute), false) && (enumValue & ~values.Aggregate(0, (a, v) => a | v)) == 0)
+                    if (values.Contains(enumValue) || enumType.IsDefined(typeof(FlagsAttribute), false) && (enumValue & ~values.Aggregate(0, (a, v) => a | v)) == 0)
                         return Enum.Parse(enumType, enumValue.ToString());
                 }
 

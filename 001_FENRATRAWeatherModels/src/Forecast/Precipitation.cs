@@ -23,12 +23,12 @@ namespace FENRATRA.Weather.Models.Forecast
         public Precipitation() { }
         /// <summary>
         /// </summary>
-        public Precipitation(double? poP, double? dPoP, double? amount, double? amount3H)
+        public Precipitation(double? poP, double? dayPoP, double? amount, double? amount3H)
         {
             // PoP and DayPoP are the hour and day probabilities. Amount and Amount3H are the
             // hourly and three-hour totals. Each may be null.
             PoP = poP;
-            DayPoP = dPoP;
+            DayPoP = dayPoP;
             Amount = amount;
             Amount3H = amount3H;
         }
