@@ -69,16 +69,16 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var data = initData as Dictionary<DateTime, Forecast>;
             if (data != null)
             {
-                var myData = data.FirstOrDefault();
-                var forecast = myData.Value;
+                var firstEntry = data.FirstOrDefault();
+                var forecast = firstEntry.Value;
                 var now = DateTime.Now;
                 if (forecast?.Days != null)
                 {
-                    _myDay = myData.Key;
-                    if (_myDay.Date < now.Date)
+                    _selectedDay = firstEntry.Key;
+                    if (_selectedDay.Date < now.Date)
                     {
                         // A requested day that lies in the past is moved to now.
-                        _myDay = now;
+                        _selectedDay = now;
                     }
 
                     SetData(data);
@@ -90,7 +90,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 {
                     // With no forecast days, the page falls back to today and ViewIsAppearing will
                     // load data.
-                    _myDay = now;
+                    _selectedDay = now;
                 }
             }
 
@@ -185,15 +185,15 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var datesHeight = _datesHeight * density;
                 var verticalSpace = _verticalSpace * density;
                 double max = Day.Forecast.Max(l => l.Temperature.Temp.GetValueOrDefault());
-                double max2 = Day.Forecast.Max(l => l.Temperature.TempGround.GetValueOrDefault());
-                var modValue = Math.Max(max, max2);
-                var rougherResult = Math.Ceiling(modValue);
+                double maxGround = Day.Forecast.Max(l => l.Temperature.TempGround.GetValueOrDefault());
+                var modValue = Math.Max(max, maxGround);
+                var roundedUpMax = Math.Ceiling(modValue);
                 // The scale top is the higher of air and ground temperature, first rounded up to a
                 // whole degree and then passed through Helper.GetModValue upward with step 5.
-                modValue = Helper.GetModValue((int) rougherResult, 5, Helper.Direction.Up);
+                modValue = Helper.GetModValue((int) roundedUpMax, 5, Helper.Direction.Up);
                 double min = Day.Forecast.Min(l => l.Temperature.Temp.GetValueOrDefault());
-                double min2 = Day.Forecast.Min(l => l.Temperature.TempGround.GetValueOrDefault());
-                var lowValue = Math.Min(min, min2);
+                double minGround = Day.Forecast.Min(l => l.Temperature.TempGround.GetValueOrDefault());
+                var lowValue = Math.Min(min, minGround);
                 var lowerResult = (int) Math.Floor(lowValue);
                 // The scale always includes 0 °C. A positive minimum is lowered to 0, and a
                 // negative minimum is rounded downward with step 5.
@@ -346,13 +346,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var topLine = new SKPath();
                 var bottomLine = new SKPath();
                 double max = Day.Forecast.Max(l => l.Temperature.Temp.GetValueOrDefault());
-                double max2 = Day.Forecast.Max(l => l.Temperature.TempGround.GetValueOrDefault());
-                var modValue = Math.Max(max, max2);
-                var rougherResult = Math.Ceiling(modValue);
-                modValue = Helper.GetModValue((int) rougherResult, 5, Helper.Direction.Up);
+                double maxGround = Day.Forecast.Max(l => l.Temperature.TempGround.GetValueOrDefault());
+                var modValue = Math.Max(max, maxGround);
+                var roundedUpMax = Math.Ceiling(modValue);
+                modValue = Helper.GetModValue((int) roundedUpMax, 5, Helper.Direction.Up);
                 double min = Day.Forecast.Min(l => l.Temperature.Temp.GetValueOrDefault());
-                double min2 = Day.Forecast.Min(l => l.Temperature.TempGround.GetValueOrDefault());
-                var lowValue = Math.Min(min, min2);
+                double minGround = Day.Forecast.Min(l => l.Temperature.TempGround.GetValueOrDefault());
+                var lowValue = Math.Min(min, minGround);
                 var lowerResult = (int) Math.Floor(lowValue);
                 if (lowerResult > 0)
                 {
@@ -444,14 +444,14 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     vertical.MoveTo(line, info.Height - datesHeight);
                     vertical.LineTo(line, (float) (iconHeight + 2f * rowHeight));
 
-                    var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
+                    var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
                     // A change of calendar day between entries draws this slot's vertical line in
                     // the main colour and writes the new date next to it. The first entry only
                     // sets the starting day.
                     if (f.Time.Day != lastDay)
                     {
                         lastDay = f.Time.Day;
-                        dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                        lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                             .Resources["GraphMainColor"]));
                         using (var textPaint = new SKPaint())
                         {
@@ -473,7 +473,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     {
                         paint.IsAntialias = true;
                         paint.Style = SKPaintStyle.Stroke;
-                        paint.Color = dainColor;
+                        paint.Color = lineColor;
                         paint.StrokeWidth = 2f;
                         canvas.DrawPath(vertical, paint);
                     }
@@ -904,11 +904,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 vertical.MoveTo(line, info.Height - datesHeight);
                 vertical.LineTo(line, (float) (iconHeight + 2f * rowHeight));
 
-                var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
+                var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
                 if (f.Time.Day != lastDay)
                 {
                     lastDay = f.Time.Day;
-                    dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["GraphMainColor"]));
+                    lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["GraphMainColor"]));
                     using var textPaint = new SKPaint();
                     textPaint.IsAntialias = true;
                     textPaint.Style = SKPaintStyle.Fill;
@@ -928,7 +928,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 {
                     paint.IsAntialias = true;
                     paint.Style = SKPaintStyle.Stroke;
-                    paint.Color = dainColor;
+                    paint.Color = lineColor;
                     paint.StrokeWidth = 2f;
                     canvas.DrawPath(vertical, paint);
                 }
@@ -1296,11 +1296,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     vertical.MoveTo(line, info.Height - datesHeight);
                     vertical.LineTo(line, (float) (iconHeight + 2f * rowHeight));
 
-                    var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
+                    var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
                     if (f.Time.Day != lastDay)
                     {
                         lastDay = f.Time.Day;
-                        dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["GraphMainColor"]));
+                        lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["GraphMainColor"]));
                         using var textPaint = new SKPaint();
                         textPaint.IsAntialias = true;
                         textPaint.Style = SKPaintStyle.Fill;
@@ -1320,7 +1320,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     {
                         paint.IsAntialias = true;
                         paint.Style = SKPaintStyle.Stroke;
-                        paint.Color = dainColor;
+                        paint.Color = lineColor;
                         paint.StrokeWidth = 2f;
                         canvas.DrawPath(vertical, paint);
                     }
@@ -1507,10 +1507,10 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 }
 
                 var max = Day.Forecast.Max(l => l.Wind.WindSpeedVal.GetValueOrDefault());
-                var max2 = Day.Forecast.Max(l => l.Wind.GustsVal.GetValueOrDefault());
+                var maxGusts = Day.Forecast.Max(l => l.Wind.GustsVal.GetValueOrDefault());
                 // The scale top is the highest of mean speed, gusts and the default. For example,
                 // gusts of 63 km/h are passed to Helper.GetModValue with step 10 upward.
-                var modValue = Math.Max(Math.Max(max, max2), defaultUpper);
+                var modValue = Math.Max(Math.Max(max, maxGusts), defaultUpper);
                 var higherResult = Helper.GetModValue((int) modValue, step, Helper.Direction.Up);
                 const int lower = 0;
                 float maxWText = 0;
@@ -1567,19 +1567,19 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     }
                 }
 
-                using var textPaint2 = new SKPaint();
+                using var unitTextPaint = new SKPaint();
                 {
-                    textPaint2.IsAntialias = true;
-                    textPaint2.Style = SKPaintStyle.Fill;
-                    textPaint2.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                    unitTextPaint.IsAntialias = true;
+                    unitTextPaint.Style = SKPaintStyle.Fill;
+                    unitTextPaint.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                         .Resources["GraphLegendColor"]));
-                    textPaint2.TextSize = 10f * density;
+                    unitTextPaint.TextSize = 10f * density;
                     var text = GetWindSpeedUnit();
                     var itemRect = new SKRect();
 
-                    textPaint2.MeasureText(text, ref itemRect);
+                    unitTextPaint.MeasureText(text, ref itemRect);
                     canvas.DrawText(text, 5f * density, (int) iconHeight + (int) (rowHeight * 2) + itemRect.Height / 2,
-                        textPaint2);
+                        unitTextPaint);
                 }
 
             }, args => true);
@@ -1651,8 +1651,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 }
 
                 var max = Day.Forecast.Max(l => l.Wind.WindSpeedVal.GetValueOrDefault());
-                var max2 = Day.Forecast.Max(l => l.Wind.GustsVal.GetValueOrDefault());
-                var modValue = Math.Max(Math.Max(max, max2), defaultUpper);
+                var maxGusts = Day.Forecast.Max(l => l.Wind.GustsVal.GetValueOrDefault());
+                var modValue = Math.Max(Math.Max(max, maxGusts), defaultUpper);
                 var higherResult = Helper.GetModValue((int) modValue, step, Helper.Direction.Up);
                 const int lowerResult = 0;
                 var range = higherResult - lowerResult;
@@ -1697,12 +1697,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     vertical.MoveTo(line, info.Height - datesHeight);
                     vertical.LineTo(line, (float) (iconHeight + 3 * rowHeight));
 
-                    var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                    var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                         .Resources["SeparatorColor"]));
                     if (f.Time.Day != lastDay)
                     {
                         lastDay = f.Time.Day;
-                        dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                        lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                             .Resources["GraphMainColor"]));
                         using (var textPaint = new SKPaint())
                         {
@@ -1725,7 +1725,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     {
                         paint.IsAntialias = true;
                         paint.Style = SKPaintStyle.Stroke;
-                        paint.Color = dainColor;
+                        paint.Color = lineColor;
                         paint.StrokeWidth = 2f;
                         canvas.DrawPath(vertical, paint);
                     }
@@ -2102,11 +2102,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var range = 3;
             double space = topRow;
             var lines = range;
-            double alterHei = space / lines;
+            double stepHeight = space / lines;
             var gridLines = new SKPath();
             for (var i = lines; i > -1; i--)
             {
-                var lineValue = alterHei * i + iconHeight + 2 * rowHeight + verticalSpace / 2f;
+                var lineValue = stepHeight * i + iconHeight + 2 * rowHeight + verticalSpace / 2f;
                 gridLines.MoveTo(0, (int) lineValue);
                 gridLines.LineTo(info.Width, (int) lineValue);
             }
@@ -2169,12 +2169,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 vertical.MoveTo(line, info.Height - datesHeight);
                 vertical.LineTo(line, iconHeight + 2 * rowHeight);
 
-                var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                     .Resources["SeparatorColor"]));
                 if (f.Time.Day != lastDay)
                 {
                     lastDay = f.Time.Day;
-                    dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                    lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                         .Resources["GraphMainColor"]));
                     using (var textPaint = new SKPaint())
                     {
@@ -2197,7 +2197,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 {
                     paint.IsAntialias = true;
                     paint.Style = SKPaintStyle.Stroke;
-                    paint.Color = dainColor;
+                    paint.Color = lineColor;
                     paint.StrokeWidth = 2f;
                     canvas.DrawPath(vertical, paint);
                 }
@@ -2419,11 +2419,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var range = 2;
             double space = topRow;
             var lines = range;
-            double alterHei = space / lines;
+            double stepHeight = space / lines;
             var gridLines = new SKPath();
             for (var i = lines; i > -1; i--)
             {
-                var lineValue = alterHei * i + iconHeight + 2 * rowHeight + verticalSpace / 2f;
+                var lineValue = stepHeight * i + iconHeight + 2 * rowHeight + verticalSpace / 2f;
                 gridLines.MoveTo(0, (int) lineValue);
                 gridLines.LineTo(info.Width, (int) lineValue);
             }
@@ -2484,12 +2484,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 vertical.MoveTo(line, info.Height - datesHeight);
                 vertical.LineTo(line, iconHeight + 2 * rowHeight);
 
-                var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                     .Resources["SeparatorColor"]));
                 if (f.Time.Day != lastDay)
                 {
                     lastDay = f.Time.Day;
-                    dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                    lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                         .Resources["GraphMainColor"]));
                     using (var textPaint = new SKPaint())
                     {
@@ -2512,7 +2512,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 {
                     paint.IsAntialias = true;
                     paint.Style = SKPaintStyle.Stroke;
-                    paint.Color = dainColor;
+                    paint.Color = lineColor;
                     paint.StrokeWidth = 2f;
                     canvas.DrawPath(vertical, paint);
                 }
@@ -2781,15 +2781,15 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     textPaint.TextSize = standardTextSize * density;
                     textPaint.TextAlign = SKTextAlign.Right;
                     var text = $"{f.Temperature.TempWoUnitText}° / {f.Temperature.TempGroundWoUnitText}°";
-                    var text2Rect = new SKRect();
-                    textPaint.MeasureText(text, ref text2Rect);
-                    var text2 = $"{f.Temperature.TempWoUnitText}° /";
                     var textRect = new SKRect();
-                    textPaint.MeasureText(text2, ref textRect);
+                    textPaint.MeasureText(text, ref textRect);
+                    var airText = $"{f.Temperature.TempWoUnitText}° /";
+                    var airTextRect = new SKRect();
+                    textPaint.MeasureText(airText, ref airTextRect);
                     // Air temperature is drawn right-aligned so that it ends at tempRight. Ground
                     // temperature then starts there, left-aligned and in its own colour, so the
                     // slash stays at one x position on every row.
-                    canvas.DrawText(text2, tempRight, top, textPaint);
+                    canvas.DrawText(airText, tempRight, top, textPaint);
                     textPaint.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["GraphTemperatureGroundColor"]));
                     textPaint.TextAlign = SKTextAlign.Left;
                     canvas.DrawText($" {f.Temperature.TempGroundWoUnitText}°", tempRight, top, textPaint);
@@ -2844,13 +2844,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var density = (float) displayInfo.Density;
             canvas.Clear();
             var rowHeight = _rainTableRowHeight * density;
-            float headlineHeight2; 
+            float headlineHeight; 
             using (var paint = new SKPaint())
             {
                 paint.TextSize = standardTextSize * density;
                 var rect = new SKRect();
                 paint.MeasureText("J", ref rect);
-                headlineHeight2 = rect.Height;
+                headlineHeight = rect.Height;
             }
             // The canvas is split into quarters. Probability is centred at 1.5 quarters, the
             // amount at 2.5 quarters, and humidity is right-aligned at the edge.
@@ -2865,7 +2865,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             foreach (var f in TableForecasts)
             {
                 line++;
-                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight2 / 2);
+                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight / 2);
                 using (var textPaint = new SKPaint())
                 {
                     textPaint.IsAntialias = true;
@@ -2941,13 +2941,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var density = (float) displayInfo.Density;
             canvas.Clear();
             var rowHeight = _windTableRowHeight * density;
-            float headlineHeight2; 
+            float headlineHeight; 
             using (var paint = new SKPaint())
             {
                 paint.TextSize = standardTextSize * density;
                 var rect = new SKRect();
                 paint.MeasureText("J", ref rect);
-                headlineHeight2 = rect.Height;
+                headlineHeight = rect.Height;
             }
             // The canvas is split into fifths. The arrow is centred in the second fifth, direction
             // text at 2.5, speed at 3.5, and gusts right-aligned at the edge.
@@ -2963,7 +2963,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             foreach (var f in TableForecasts)
             {
                 line++;
-                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight2 / 2);
+                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight / 2);
                 using (var textPaint = new SKPaint())
                 {
                     textPaint.IsAntialias = true;
@@ -3054,13 +3054,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var density = (float) displayInfo.Density;
             canvas.Clear();
             var rowHeight = _rainTableRowHeight * density;
-            float headlineHeight2; 
+            float headlineHeight; 
             using (var paint = new SKPaint())
             {
                 paint.TextSize = standardTextSize * density;
                 var rect = new SKRect();
                 paint.MeasureText("J", ref rect);
-                headlineHeight2 = rect.Height;
+                headlineHeight = rect.Height;
             }
             // The canvas is split into thirds. Dew is centred at 1.5 thirds and evaporation at 2.5
             // thirds.
@@ -3074,7 +3074,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             foreach (var f in TableForecasts)
             {
                 line++;
-                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight2 / 2);
+                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight / 2);
                 using (var textPaint = new SKPaint())
                 {
                     textPaint.IsAntialias = true;
@@ -3114,7 +3114,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
         private Forecast _forecast;
 
-        private DateTime _myDay;
+        private DateTime _selectedDay;
 
         private bool _setData;
 
@@ -3459,13 +3459,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 selection.IsSelected = false;
             }
 
-            var i = (SegmentedItem) item;
-            i.IsSelected = true;
+            var tapped = (SegmentedItem) item;
+            tapped.IsSelected = true;
             // The tab's Index is its position in _forecast.Days, as assigned in SetSegments.
-            Day day1 = _forecast.Days[i.Index];
+            Day tappedDay = _forecast.Days[tapped.Index];
             SetData(new Dictionary<DateTime, Forecast>
             {
-                {day1.Date, _forecast}
+                {tappedDay.Date, _forecast}
             });
         });
 
@@ -3630,9 +3630,9 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             {
                 if (dict != null)
                 {
-                    var c = dict.FirstOrDefault();
-                    _forecast = c.Value;
-                    _myDay = c.Key;
+                    var firstEntry = dict.FirstOrDefault();
+                    _forecast = firstEntry.Value;
+                    _selectedDay = firstEntry.Key;
                 }
                 else
                 {
@@ -3647,7 +3647,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
                     // Without an explicit dictionary the page stays on the day it already shows,
                     // and falls back to today when no day is shown yet.
-                    _myDay = Day?.Date ?? DateTime.Now.Date;
+                    _selectedDay = Day?.Date ?? DateTime.Now.Date;
                 }
 
                 if (_forecast?.Days == null)
@@ -3658,14 +3658,14 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var now = DateTime.Now;
                 // A requested day that lies before today is moved to today. The lookup below
                 // compares Date values exactly, so it then finds today's day.
-                if (_myDay.Date < now.Date)
+                if (_selectedDay.Date < now.Date)
                 {
-                    _myDay = now.Date;
+                    _selectedDay = now.Date;
                 }
 
                 // If no forecast day matches, nothing is updated and the page keeps showing its
                 // previous values.
-                var day = _forecast.Days.FirstOrDefault(d => d.Date == _myDay);
+                var day = _forecast.Days.FirstOrDefault(d => d.Date == _selectedDay);
                 if (day == null)
                 {
                     return;
@@ -3758,14 +3758,14 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         });
                 }
 
-                var h = _forecast.Days.FirstOrDefault(d => d.Date == _myDay);
-                // The tab of the shown day is preselected. If no day matches _myDay, IndexOf
+                var shownDay = _forecast.Days.FirstOrDefault(d => d.Date == _selectedDay);
+                // The tab of the shown day is preselected. If no day matches _selectedDay, IndexOf
                 // returns -1, the indexing throws, and the catch leaves the tabs unchanged.
-                options[_forecast.Days.IndexOf(h)].IsSelected = true;
+                options[_forecast.Days.IndexOf(shownDay)].IsSelected = true;
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    var sizeRaw = DeviceDisplay.MainDisplayInfo;
-                    var screenWidth = sizeRaw.Width / sizeRaw.Density - 15; // list padding
+                    var displayInfo = DeviceDisplay.MainDisplayInfo;
+                    var screenWidth = displayInfo.Width / displayInfo.Density - 15; // list padding
                     // Tabs share the screen width in dp, less 15 for padding and roughly 1 dp per
                     // gap. For example, 360 dp and 7 days give (345 - 7 - 1) / 7 ≈ 48.1.
                     ButtonWidth = (screenWidth - options.Count - 1) / options.Count;
