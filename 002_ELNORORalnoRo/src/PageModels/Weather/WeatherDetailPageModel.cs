@@ -31,8 +31,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         private readonly int _datesHeight = 30;
         private readonly double _valueRowHeight = 18d;
         private readonly int _startSpace = 25;
-        private readonly int _newDayTop = 2;
-        private readonly int _newDayLeft = 8;
+        private readonly int _newDayLeft = 2;
+        private readonly int _newDayTop = 8;
 
         private readonly float standardTextSize = 14f;
         private readonly float timeTextSize = 13f;
@@ -238,22 +238,22 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 // line up.
                 var topRow = info.Height - iconHeight - datesHeight - 2f * rowHeight - verticalSpace; // icon row 30 rowheight 18
                 var range = modValue - lowerResult;
-                var lines = 1;
-                var stepResult = range / lines;
-                // The number of degrees per grid step (lines) grows until the range needs at most
+                var stepSize = 1;
+                var stepCount = range / stepSize;
+                // The number of degrees per grid step (stepSize) grows until the range needs at most
                 // 5 steps. For example, a range of 25 gives 25, 12.5, 8.33, 6.25 and then 5 at
-                // lines = 5, so there are 5 steps of 5 degrees. The labels come from modValue
-                // minus lines * i, so this must stay in step with PaintTemperaturCommand.
-                while (stepResult > 5d)
+                // stepSize = 5, so there are 5 steps of 5 degrees. The labels come from modValue
+                // minus stepSize * i, so this must stay in step with PaintTemperaturCommand.
+                while (stepCount > 5d)
                 {
-                    lines++;
-                    stepResult = range / lines;
+                    stepSize++;
+                    stepCount = range / stepSize;
                 }
 
-                var space = topRow / stepResult;
+                var space = topRow / stepCount;
 
                 var maxWText = 0f;
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2;
                     using var textPaint = new SKPaint();
@@ -263,9 +263,9 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         textPaint.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                             .Resources["GraphLegendColor"]));
                         textPaint.TextSize = 10f * density;
-                        // Row i is labelled modValue - lines * i. With modValue 20 and lines 5,
+                        // Row i is labelled modValue - stepSize * i. With modValue 20 and stepSize 5,
                         // the labels run from 20° at the top down to -5° at i = 5.
-                        var text = $"{Math.Round(modValue - lines * i)}°";
+                        var text = $"{Math.Round(modValue - stepSize * i)}°";
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
@@ -309,8 +309,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var datesSpace = _datesSpace * density;
                 var verticalSpace = _verticalSpace * density;
                 var startSpace = _startSpace * density;
-                var newDayTop = _newDayTop * density;
                 var newDayLeft = _newDayLeft * density;
+                var newDayTop = _newDayTop * density;
                 var topRow = info.Height - iconHeight - datesHeight - 2f * rowHeight - verticalSpace; // icon row 30 rowheight 18
                 var points = Day.Forecast.Count;
 
@@ -365,21 +365,21 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 }
 
                 var range = modValue - lowerResult;
-                var lines = 1;
-                // This is the same step search as in PaintTemperaturUnitsCommand, but stepResult
-                // is an int here, so a range that is not a multiple of lines is truncated. The
-                // grid lines then match the unit labels only when range / lines is a whole number.
-                var stepResult = (int) (range / lines);
-                while (stepResult > 5)
+                var stepSize = 1;
+                // This is the same step search as in PaintTemperaturUnitsCommand, but stepCount
+                // is an int here, so a range that is not a multiple of stepSize is truncated. The
+                // grid lines then match the unit labels only when range / stepSize is a whole number.
+                var stepCount = (int) (range / stepSize);
+                while (stepCount > 5)
                 {
-                    lines++;
-                    stepResult = (int) (range / lines);
+                    stepSize++;
+                    stepCount = (int) (range / stepSize);
                 }
 
-                var space = topRow / stepResult;
+                var space = topRow / stepCount;
 
                 var gridLines = new SKPath();
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2 * rowHeight + verticalSpace / 2f;
                     gridLines.MoveTo(0, (int) lineValue);
@@ -464,8 +464,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                             var text = $"{f.Time:dd MMM}";
                             var itemRect = new SKRect();
                             textPaint.MeasureText(text, ref itemRect);
-                            canvas.DrawText(text, line + newDayTop * density,
-                                (float) (iconHeight + 2f * rowHeight + newDayLeft * density), textPaint);
+                            canvas.DrawText(text, line + newDayLeft * density,
+                                (float) (iconHeight + 2f * rowHeight + newDayTop * density), textPaint);
                         }
                     }
 
@@ -738,10 +738,10 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var topRow = info.Height - iconHeight - _datesHeight * density -
                              2f * rowHeight - verticalSpace; // icon row 30 rowheight 18
                 var range = upper - lower;
-                var stepResult = range / 20;
-                var space = topRow / stepResult;
+                var stepCount = range / 20;
+                var space = topRow / stepCount;
                 var maxWText = 0f;
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2;
                     using (var textPaint = new SKPaint())
@@ -809,8 +809,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var datesSpace = _datesSpace * density;
             var verticalSpace = _verticalSpace * density;
             var startSpace = _startSpace * density;
-            var newDayTop = _newDayTop * density;
             var newDayLeft = _newDayLeft * density;
+            var newDayTop = _newDayTop * density;
             var topRow = info.Height - iconHeight - datesHeight - 2f * rowHeight -
                          verticalSpace; // icon row 30 rowheight 18
             var points = Day.Forecast.Count;
@@ -854,20 +854,20 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             lowerAmount = Math.Min(lowerAmount, 0);
             var amountRange = upperAmount - lowerAmount;
             var directValueToPixel = topRow / range;
-            var lines = 1;
-            var stepResult = range / lines;
-            // With a fixed range of 100 and integer division, lines rises until 100 / lines is at
-            // most 5. This happens at lines = 20, which gives 5 grid steps of 20 %, matching the
+            var stepSize = 1;
+            var stepCount = range / stepSize;
+            // With a fixed range of 100 and integer division, stepSize rises until 100 / stepSize is at
+            // most 5. This happens at stepSize = 20, which gives 5 grid steps of 20 %, matching the
             // labels in PaintRainUnitsCommand.
-            while (stepResult > 5)
+            while (stepCount > 5)
             {
-                lines++;
-                stepResult = range / lines;
+                stepSize++;
+                stepCount = range / stepSize;
             }
 
-            var space = topRow / stepResult;
+            var space = topRow / stepCount;
             var gridLines = new SKPath();
-            for (var i = stepResult; i > -1; i--)
+            for (var i = stepCount; i > -1; i--)
             {
                 var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2f;
                 gridLines.MoveTo(0, (int) lineValue);
@@ -920,8 +920,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     var itemRect = new SKRect();
                     textPaint.MeasureText(text, ref itemRect);
 
-                    canvas.DrawText(text, line + newDayTop * density,
-                        (float) (iconHeight + 2f * rowHeight + newDayLeft * density), textPaint);
+                    canvas.DrawText(text, line + newDayLeft * density,
+                        (float) (iconHeight + 2f * rowHeight + newDayTop * density), textPaint);
                 }
 
                 using (var paint = new SKPaint())
@@ -1175,10 +1175,10 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var topRow = info.Height - iconHeight - datesHeight - 2f * rowHeight -
                              verticalSpace; // icon row 30 rowheight 18
                 var range = upper - lower;
-                var stepResult = range / 20;
-                var space = topRow / stepResult;
+                var stepCount = range / 20;
+                var space = topRow / stepCount;
                 var maxWText = 0f;
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2;
                     using (var textPaint = new SKPaint())
@@ -1218,8 +1218,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var datesSpace = _datesSpace * density;
                 var verticalSpace = _verticalSpace * density;
                 var startSpace = _startSpace * density;
-                var newDayTop = _newDayTop * density;
                 var newDayLeft = _newDayLeft * density;
+                var newDayTop = _newDayTop * density;
                 var topRow = info.Height - iconHeight - datesHeight - 2f * rowHeight -
                              verticalSpace; // icon row 30 rowheight 18
                 var points = Day.Forecast.Count;
@@ -1257,10 +1257,10 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 double space = topRow;
                 // Humidity has a fixed 0–100 scale in 5 steps of 20, matching the labels 100, 80 …
                 // 0 in PaintHumidityUnitsCommand.
-                var stepResult = range / 20;
-                var stepSpace = space / stepResult;
+                var stepCount = range / 20;
+                var stepSpace = space / stepCount;
                 var gridLines = new SKPath();
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValues = stepSpace * i + iconHeight + 2f * rowHeight + verticalSpace / 2f;
                     gridLines.MoveTo(0, (int) lineValues);
@@ -1312,8 +1312,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
                         textPaint.MeasureText(text, ref itemRect);
 
-                        canvas.DrawText(text, line + newDayTop * density,
-                            (float) (iconHeight + 2f * rowHeight + newDayLeft * density), textPaint);
+                        canvas.DrawText(text, line + newDayLeft * density,
+                            (float) (iconHeight + 2f * rowHeight + newDayTop * density), textPaint);
                     }
 
                     using (var paint = new SKPaint())
@@ -1542,10 +1542,10 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 // so it subtracts 3 rowHeights where the other charts subtract 2.
                 var topRow = info.Height - iconHeight - datesHeight - 3d * rowHeight - verticalSpace;
                 var range = higherResult - lower;
-                var stepResult = range / step;
-                var space = topRow / stepResult;
+                var stepCount = range / step;
+                var space = topRow / stepCount;
 
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 3 * rowHeight + verticalSpace / 2;
                     using var textPaint = new SKPaint();
@@ -1556,7 +1556,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                             .Resources["GraphLegendColor"]));
                         textPaint.TextSize = 10f * density;
                         // Label i reads higherResult - step * i. Row 0 is the top line and row
-                        // stepResult is 0.
+                        // stepCount is 0.
                         var text = $"{higherResult - step * i}";
                         var itemRect = new SKRect();
 
@@ -1601,8 +1601,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var datesSpace = _datesSpace * density;
                 var verticalSpace = _verticalSpace * density;
                 var startSpace = _startSpace * density;
-                var newDayTop = _newDayTop * density;
                 var newDayLeft = _newDayLeft * density;
+                var newDayTop = _newDayTop * density;
                 var topRow = info.Height - iconHeight - datesHeight - 3 * rowHeight - verticalSpace;
                 var points = Day.Forecast.Count;
                 var valueSpace = (info.Width - startSpace) / points;
@@ -1657,10 +1657,10 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 const int lowerResult = 0;
                 var range = higherResult - lowerResult;
                 var space = topRow;
-                var stepResult = (int) (range / step);
-                var directValueToPixel = space / stepResult;
+                var stepCount = (int) (range / step);
+                var directValueToPixel = space / stepCount;
                 var gridLines = new SKPath();
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = directValueToPixel * i + iconHeight + 3 * rowHeight + verticalSpace / 2f;
                     gridLines.MoveTo(0, (int) lineValue);
@@ -1716,8 +1716,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                             var itemRect = new SKRect();
                             textPaint.MeasureText(text, ref itemRect);
 
-                            canvas.DrawText(text, line + newDayTop * density,
-                                (float) (iconHeight + 3 * rowHeight + newDayLeft * density), textPaint);
+                            canvas.DrawText(text, line + newDayLeft * density,
+                                (float) (iconHeight + 3 * rowHeight + newDayTop * density), textPaint);
                         }
                     }
 
@@ -2067,8 +2067,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var datesSpace = _datesSpace * density;
             var verticalSpace = _verticalSpace * density;
             var startSpace = _startSpace * density;
-            var newDayTop = _newDayTop * density;
             var newDayLeft = _newDayLeft * density;
+            var newDayTop = _newDayTop * density;
             var topRow = info.Height - iconHeight - datesHeight - 2 * rowHeight -
                          verticalSpace; // icon row 30 rowheight 18
             var points = Day.Forecast.Count;
@@ -2188,8 +2188,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
                         textPaint.MeasureText(text, ref itemRect);
 
-                        canvas.DrawText(text, line + newDayTop * density, 
-                            iconHeight + 2 * rowHeight + newDayLeft * density, textPaint);
+                        canvas.DrawText(text, line + newDayLeft * density, 
+                            iconHeight + 2 * rowHeight + newDayTop * density, textPaint);
                     }
                 }
 
@@ -2384,8 +2384,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var datesSpace = _datesSpace * density;
             var verticalSpace = _verticalSpace * density;
             var startSpace = _startSpace * density;
-            var newDayTop = _newDayTop * density;
             var newDayLeft = _newDayLeft * density;
+            var newDayTop = _newDayTop * density;
             var topRow = info.Height - iconHeight - datesHeight - 2 * rowHeight -
                          verticalSpace; // icon row 30 rowheight 18
             var points = Day.Forecast.Count;
@@ -2503,8 +2503,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
                         textPaint.MeasureText(text, ref itemRect);
 
-                        canvas.DrawText(text, line + newDayTop * density,
-                            iconHeight + 2 * rowHeight + newDayLeft * density, textPaint);
+                        canvas.DrawText(text, line + newDayLeft * density,
+                            iconHeight + 2 * rowHeight + newDayTop * density, textPaint);
                     }
                 }
 
@@ -2860,7 +2860,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var amountLeft = timeSpace + timeSpace / 2;
             var amountRight = timeSpace * 2 + timeSpace / 2;
 
-            var poPLeft = info.Width;
+            var humidityRight = info.Width;
             var line = 0;
             foreach (var f in TableForecasts)
             {
@@ -2907,7 +2907,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     textPaint.TextSize = standardTextSize * density;
                     textPaint.TextAlign = SKTextAlign.Right;
                     var text = f.RelativeHumidityTextWoUnit + " %";
-                    canvas.DrawText(text, poPLeft, top, textPaint);
+                    canvas.DrawText(text, humidityRight, top, textPaint);
                 }
 
             }
@@ -2958,7 +2958,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var amountLeft = timeSpace * 2 + timeSpace / 2;
             var amountRight = timeSpace * 3 + timeSpace / 2;
 
-            var gustLeft = info.Width;
+            var gustsRight = info.Width;
             var line = 0;
             foreach (var f in TableForecasts)
             {
@@ -3020,7 +3020,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     textPaint.TextSize = standardTextSize * density;
                     textPaint.TextAlign = SKTextAlign.Right;
                     var text = (f.Wind.GustsWoUnitText ?? "") + " " + (f.Wind.WindUnitText ?? "");
-                    canvas.DrawText(text, gustLeft, top, textPaint);
+                    canvas.DrawText(text, gustsRight, top, textPaint);
                 }
 
             }
