@@ -315,7 +315,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var points = Day.Forecast.Count;
 
                 var valueSpace = (info.Width - startSpace) / points;
-                var widthSpace = valueSpace;
                 using (var p = new SKPaint())
                 {
                     p.IsAntialias = true;
@@ -621,7 +620,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 }
 
                 // Shading starts below the icon and value rows, so those text rows stay unshaded.
-                DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight,
+                DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight,
                     iconHeight + 2f * rowHeight + verticalSpace / 2f);
 
             }, args => true);
@@ -815,7 +814,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                          verticalSpace; // icon row 30 rowheight 18
             var points = Day.Forecast.Count;
             var valueSpace = (info.Width - startSpace) / points;
-            var widthSpace = valueSpace;
             using (var p = new SKPaint())
             {
                 p.IsAntialias = true;
@@ -1057,7 +1055,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
             // Rain shading starts below the two value rows. This chart has no icon row, because
             // iconHeight is 0 here.
-            DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight, 2f * rowHeight + verticalSpace / 2f);
+            DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight, 2f * rowHeight + verticalSpace / 2f);
         }, args => true);
 
         private double _humidityY;
@@ -1224,7 +1222,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                              verticalSpace; // icon row 30 rowheight 18
                 var points = Day.Forecast.Count;
                 var valueSpace = (info.Width - startSpace) / points;
-                var widthSpace = valueSpace;
                 using (var p = new SKPaint())
                 {
                     p.IsAntialias = true;
@@ -1394,7 +1391,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     canvas.DrawPath(topLine, paint);
                 }
 
-                DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight,
+                DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight,
                     rowHeight + verticalSpace / 2f);
             }, args => true);
 
@@ -1606,7 +1603,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var topRow = info.Height - iconHeight - datesHeight - 3 * rowHeight - verticalSpace;
                 var points = Day.Forecast.Count;
                 var valueSpace = (info.Width - startSpace) / points;
-                var widthSpace = valueSpace;
                 using (var p = new SKPaint())
                 {
                     p.IsAntialias = true;
@@ -1903,7 +1899,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     canvas.DrawPath(bottomLine, paint);
                 }
 
-                DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight,
+                DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight,
                     iconHeight + 3f * rowHeight + verticalSpace / 2f);
             }, args => true);
 
@@ -2023,8 +2019,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 // text whose Value is 3 - i, putting "stark" at the top.
                 var difference = 3; 
                 var lines = difference;
-                var stepResult = topRow / lines;
-                var space = stepResult;
+                var space = topRow / lines;
                 float maxWText = 0;
                 for (var i = lines; i > -1; i--)
                 {
@@ -2036,8 +2031,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         textPaint.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                             .Resources["TextPrimaryColor"]));
                         textPaint.TextSize = 10f * density;
-                        var count1 = i;
-                        var text = _dewTextList.FirstOrDefault(l => l.Value == difference - count1)
+                        var text = _dewTextList.FirstOrDefault(l => l.Value == difference - i)
                             ?.Text;
                         var itemRect = new SKRect();
 
@@ -2073,7 +2067,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                          verticalSpace; // icon row 30 rowheight 18
             var points = Day.Forecast.Count;
             var valueSpace = (info.Width - startSpace) / points;
-            var widthSpace = valueSpace;
             using (var p = new SKPaint())
             {
                 p.IsAntialias = true;
@@ -2223,7 +2216,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 counter++;
             }
 
-            DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight, verticalSpace / 2);
+            DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight, verticalSpace / 2);
         }, args => true);
 
         private double _evaporationY;
@@ -2340,8 +2333,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 // top down by Value 2 - i.
                 var difference = 2;
                 var lines = difference;
-                var stepResult = topRow / lines;
-                var space = stepResult;
+                var space = topRow / lines;
                 float maxWText = 0;
                 for (var i = lines; i > -1; i--)
                 {
@@ -2353,8 +2345,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         textPaint.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                             .Resources["TextPrimaryColor"]));
                         textPaint.TextSize = 10f * density;
-                        var count1 = i;
-                        var text = _evaporationTextList.FirstOrDefault(l => l.Value == difference - count1)
+                        var text = _evaporationTextList.FirstOrDefault(l => l.Value == difference - i)
                             ?.Text;
                         var itemRect = new SKRect();
 
@@ -2390,7 +2381,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                          verticalSpace; // icon row 30 rowheight 18
             var points = Day.Forecast.Count;
             var valueSpace = (info.Width - startSpace) / points;
-            var widthSpace = valueSpace;
             using (var p = new SKPaint())
             {
                 p.IsAntialias = true;
@@ -2538,7 +2528,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 counter++;
             }
 
-            DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight, verticalSpace / 2);
+            DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight, verticalSpace / 2);
         }, args => true);
 
         /// <summary>
