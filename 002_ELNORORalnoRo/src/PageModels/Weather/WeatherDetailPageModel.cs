@@ -252,7 +252,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
                 var space = topRow / stepCount;
 
-                var maxWText = 0f;
                 for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2;
@@ -270,7 +269,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
                         textPaint.MeasureText(text, ref itemRect);
 
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 5f * density, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
@@ -739,7 +737,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var range = upper - lower;
                 var stepCount = range / 20;
                 var space = topRow / stepCount;
-                var maxWText = 0f;
                 for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2;
@@ -754,7 +751,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 10, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
@@ -1175,7 +1171,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var range = upper - lower;
                 var stepCount = range / 20;
                 var space = topRow / stepCount;
-                var maxWText = 0f;
                 for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2;
@@ -1190,7 +1185,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 10, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
@@ -1510,7 +1504,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var modValue = Math.Max(Math.Max(max, maxGusts), defaultUpper);
                 var higherResult = Helper.GetModValue((int) modValue, step, Helper.Direction.Up);
                 const int lower = 0;
-                float maxWText = 0;
 
                 using (var textPaint = new SKPaint())
                 {
@@ -1558,7 +1551,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 10, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
@@ -2020,7 +2012,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var difference = 3; 
                 var lines = difference;
                 var space = topRow / lines;
-                float maxWText = 0;
                 for (var i = lines; i > -1; i--)
                 {
                     var lineValue = (float)space * i + iconHeight + 2 * rowHeight + verticalSpace / 2;
@@ -2036,7 +2027,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 10, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
@@ -2334,7 +2324,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var difference = 2;
                 var lines = difference;
                 var space = topRow / lines;
-                float maxWText = 0;
                 for (var i = lines; i > -1; i--)
                 {
                     var lineValue = (float)space * i + verticalSpace / 2;
@@ -2350,7 +2339,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 10, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
