@@ -415,9 +415,9 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var counter = 1;
                 var lastDay = -1;
 
-                // The ground-temperature area starts on the zero line below the first point. Line
-                // 551 closes it back to the zero line below the last point, so the filled shape
-                // lies between 0 °C and the ground curve.
+                // The ground-temperature area starts on the zero line below the first point. The
+                // LineTo after the loop closes it back to the zero line below the last point, so the
+                // filled shape lies between 0 °C and the ground curve.
                 bottomLine.MoveTo(valueSpace * counter - valueSpace / 2 + startSpace, zeroLineValue);
                 foreach (var f in Day.Forecast)
                 {
