@@ -31,8 +31,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         private readonly int _datesHeight = 30;
         private readonly double _valueRowHeight = 18d;
         private readonly int _startSpace = 25;
-        private readonly int _newDayTop = 2;
-        private readonly int _newDayLeft = 8;
+        private readonly int _newDayLeft = 2;
+        private readonly int _newDayTop = 8;
 
         private readonly float standardTextSize = 14f;
         private readonly float timeTextSize = 13f;
@@ -69,16 +69,16 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var data = initData as Dictionary<DateTime, Forecast>;
             if (data != null)
             {
-                var myData = data.FirstOrDefault();
-                var forecast = myData.Value;
+                var firstEntry = data.FirstOrDefault();
+                var forecast = firstEntry.Value;
                 var now = DateTime.Now;
                 if (forecast?.Days != null)
                 {
-                    _myDay = myData.Key;
-                    if (_myDay.Date < now.Date)
+                    _selectedDay = firstEntry.Key;
+                    if (_selectedDay.Date < now.Date)
                     {
                         // A requested day that lies in the past is moved to now.
-                        _myDay = now;
+                        _selectedDay = now;
                     }
 
                     SetData(data);
@@ -90,7 +90,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 {
                     // With no forecast days, the page falls back to today and ViewIsAppearing will
                     // load data.
-                    _myDay = now;
+                    _selectedDay = now;
                 }
             }
 
@@ -185,15 +185,15 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var datesHeight = _datesHeight * density;
                 var verticalSpace = _verticalSpace * density;
                 double max = Day.Forecast.Max(l => l.Temperature.Temp.GetValueOrDefault());
-                double max2 = Day.Forecast.Max(l => l.Temperature.TempGround.GetValueOrDefault());
-                var modValue = Math.Max(max, max2);
-                var rougherResult = Math.Ceiling(modValue);
+                double maxGround = Day.Forecast.Max(l => l.Temperature.TempGround.GetValueOrDefault());
+                var modValue = Math.Max(max, maxGround);
+                var roundedUpMax = Math.Ceiling(modValue);
                 // The scale top is the higher of air and ground temperature, first rounded up to a
                 // whole degree and then passed through Helper.GetModValue upward with step 5.
-                modValue = Helper.GetModValue((int) rougherResult, 5, Helper.Direction.Up);
+                modValue = Helper.GetModValue((int) roundedUpMax, 5, Helper.Direction.Up);
                 double min = Day.Forecast.Min(l => l.Temperature.Temp.GetValueOrDefault());
-                double min2 = Day.Forecast.Min(l => l.Temperature.TempGround.GetValueOrDefault());
-                var lowValue = Math.Min(min, min2);
+                double minGround = Day.Forecast.Min(l => l.Temperature.TempGround.GetValueOrDefault());
+                var lowValue = Math.Min(min, minGround);
                 var lowerResult = (int) Math.Floor(lowValue);
                 // The scale always includes 0 °C. A positive minimum is lowered to 0, and a
                 // negative minimum is rounded downward with step 5.
@@ -238,22 +238,21 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 // line up.
                 var topRow = info.Height - iconHeight - datesHeight - 2f * rowHeight - verticalSpace; // icon row 30 rowheight 18
                 var range = modValue - lowerResult;
-                var lines = 1;
-                var stepResult = range / lines;
-                // The number of degrees per grid step (lines) grows until the range needs at most
+                var stepSize = 1;
+                var stepCount = range / stepSize;
+                // The number of degrees per grid step (stepSize) grows until the range needs at most
                 // 5 steps. For example, a range of 25 gives 25, 12.5, 8.33, 6.25 and then 5 at
-                // lines = 5, so there are 5 steps of 5 degrees. The labels come from modValue
-                // minus lines * i, so this must stay in step with PaintTemperaturCommand.
-                while (stepResult > 5d)
+                // stepSize = 5, so there are 5 steps of 5 degrees. The labels come from modValue
+                // minus stepSize * i, so this must stay in step with PaintTemperaturCommand.
+                while (stepCount > 5d)
                 {
-                    lines++;
-                    stepResult = range / lines;
+                    stepSize++;
+                    stepCount = range / stepSize;
                 }
 
-                var space = topRow / stepResult;
+                var space = topRow / stepCount;
 
-                var maxWText = 0f;
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2;
                     using var textPaint = new SKPaint();
@@ -263,14 +262,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         textPaint.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                             .Resources["GraphLegendColor"]));
                         textPaint.TextSize = 10f * density;
-                        // Row i is labelled modValue - lines * i. With modValue 20 and lines 5,
+                        // Row i is labelled modValue - stepSize * i. With modValue 20 and stepSize 5,
                         // the labels run from 20° at the top down to -5° at i = 5.
-                        var text = $"{Math.Round(modValue - lines * i)}°";
+                        var text = $"{Math.Round(modValue - stepSize * i)}°";
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
 
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 5f * density, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
@@ -309,13 +307,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var datesSpace = _datesSpace * density;
                 var verticalSpace = _verticalSpace * density;
                 var startSpace = _startSpace * density;
-                var newDayTop = _newDayTop * density;
                 var newDayLeft = _newDayLeft * density;
+                var newDayTop = _newDayTop * density;
                 var topRow = info.Height - iconHeight - datesHeight - 2f * rowHeight - verticalSpace; // icon row 30 rowheight 18
                 var points = Day.Forecast.Count;
 
                 var valueSpace = (info.Width - startSpace) / points;
-                var widthSpace = valueSpace;
                 using (var p = new SKPaint())
                 {
                     p.IsAntialias = true;
@@ -346,13 +343,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var topLine = new SKPath();
                 var bottomLine = new SKPath();
                 double max = Day.Forecast.Max(l => l.Temperature.Temp.GetValueOrDefault());
-                double max2 = Day.Forecast.Max(l => l.Temperature.TempGround.GetValueOrDefault());
-                var modValue = Math.Max(max, max2);
-                var rougherResult = Math.Ceiling(modValue);
-                modValue = Helper.GetModValue((int) rougherResult, 5, Helper.Direction.Up);
+                double maxGround = Day.Forecast.Max(l => l.Temperature.TempGround.GetValueOrDefault());
+                var modValue = Math.Max(max, maxGround);
+                var roundedUpMax = Math.Ceiling(modValue);
+                modValue = Helper.GetModValue((int) roundedUpMax, 5, Helper.Direction.Up);
                 double min = Day.Forecast.Min(l => l.Temperature.Temp.GetValueOrDefault());
-                double min2 = Day.Forecast.Min(l => l.Temperature.TempGround.GetValueOrDefault());
-                var lowValue = Math.Min(min, min2);
+                double minGround = Day.Forecast.Min(l => l.Temperature.TempGround.GetValueOrDefault());
+                var lowValue = Math.Min(min, minGround);
                 var lowerResult = (int) Math.Floor(lowValue);
                 if (lowerResult > 0)
                 {
@@ -365,21 +362,21 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 }
 
                 var range = modValue - lowerResult;
-                var lines = 1;
-                // This is the same step search as in PaintTemperaturUnitsCommand, but stepResult
-                // is an int here, so a range that is not a multiple of lines is truncated. The
-                // grid lines then match the unit labels only when range / lines is a whole number.
-                var stepResult = (int) (range / lines);
-                while (stepResult > 5)
+                var stepSize = 1;
+                // This is the same step search as in PaintTemperaturUnitsCommand, but stepCount
+                // is an int here, so a range that is not a multiple of stepSize is truncated. The
+                // grid lines then match the unit labels only when range / stepSize is a whole number.
+                var stepCount = (int) (range / stepSize);
+                while (stepCount > 5)
                 {
-                    lines++;
-                    stepResult = (int) (range / lines);
+                    stepSize++;
+                    stepCount = (int) (range / stepSize);
                 }
 
-                var space = topRow / stepResult;
+                var space = topRow / stepCount;
 
                 var gridLines = new SKPath();
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2 * rowHeight + verticalSpace / 2f;
                     gridLines.MoveTo(0, (int) lineValue);
@@ -418,9 +415,9 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var counter = 1;
                 var lastDay = -1;
 
-                // The ground-temperature area starts on the zero line below the first point. Line
-                // 551 closes it back to the zero line below the last point, so the filled shape
-                // lies between 0 °C and the ground curve.
+                // The ground-temperature area starts on the zero line below the first point. The
+                // LineTo after the loop closes it back to the zero line below the last point, so the
+                // filled shape lies between 0 °C and the ground curve.
                 bottomLine.MoveTo(valueSpace * counter - valueSpace / 2 + startSpace, zeroLineValue);
                 foreach (var f in Day.Forecast)
                 {
@@ -444,14 +441,14 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     vertical.MoveTo(line, info.Height - datesHeight);
                     vertical.LineTo(line, (float) (iconHeight + 2f * rowHeight));
 
-                    var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
+                    var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
                     // A change of calendar day between entries draws this slot's vertical line in
                     // the main colour and writes the new date next to it. The first entry only
                     // sets the starting day.
                     if (f.Time.Day != lastDay)
                     {
                         lastDay = f.Time.Day;
-                        dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                        lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                             .Resources["GraphMainColor"]));
                         using (var textPaint = new SKPaint())
                         {
@@ -464,8 +461,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                             var text = $"{f.Time:dd MMM}";
                             var itemRect = new SKRect();
                             textPaint.MeasureText(text, ref itemRect);
-                            canvas.DrawText(text, line + newDayTop * density,
-                                (float) (iconHeight + 2f * rowHeight + newDayLeft * density), textPaint);
+                            canvas.DrawText(text, line + newDayLeft * density,
+                                (float) (iconHeight + 2f * rowHeight + newDayTop * density), textPaint);
                         }
                     }
 
@@ -473,7 +470,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     {
                         paint.IsAntialias = true;
                         paint.Style = SKPaintStyle.Stroke;
-                        paint.Color = dainColor;
+                        paint.Color = lineColor;
                         paint.StrokeWidth = 2f;
                         canvas.DrawPath(vertical, paint);
                     }
@@ -621,7 +618,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 }
 
                 // Shading starts below the icon and value rows, so those text rows stay unshaded.
-                DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight,
+                DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight,
                     iconHeight + 2f * rowHeight + verticalSpace / 2f);
 
             }, args => true);
@@ -738,10 +735,9 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var topRow = info.Height - iconHeight - _datesHeight * density -
                              2f * rowHeight - verticalSpace; // icon row 30 rowheight 18
                 var range = upper - lower;
-                var stepResult = range / 20;
-                var space = topRow / stepResult;
-                var maxWText = 0f;
-                for (var i = stepResult; i > -1; i--)
+                var stepCount = range / 20;
+                var space = topRow / stepCount;
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2;
                     using (var textPaint = new SKPaint())
@@ -755,7 +751,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 10, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
@@ -809,13 +804,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var datesSpace = _datesSpace * density;
             var verticalSpace = _verticalSpace * density;
             var startSpace = _startSpace * density;
-            var newDayTop = _newDayTop * density;
             var newDayLeft = _newDayLeft * density;
+            var newDayTop = _newDayTop * density;
             var topRow = info.Height - iconHeight - datesHeight - 2f * rowHeight -
                          verticalSpace; // icon row 30 rowheight 18
             var points = Day.Forecast.Count;
             var valueSpace = (info.Width - startSpace) / points;
-            var widthSpace = valueSpace;
             using (var p = new SKPaint())
             {
                 p.IsAntialias = true;
@@ -854,20 +848,20 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             lowerAmount = Math.Min(lowerAmount, 0);
             var amountRange = upperAmount - lowerAmount;
             var directValueToPixel = topRow / range;
-            var lines = 1;
-            var stepResult = range / lines;
-            // With a fixed range of 100 and integer division, lines rises until 100 / lines is at
-            // most 5. This happens at lines = 20, which gives 5 grid steps of 20 %, matching the
+            var stepSize = 1;
+            var stepCount = range / stepSize;
+            // With a fixed range of 100 and integer division, stepSize rises until 100 / stepSize is at
+            // most 5. This happens at stepSize = 20, which gives 5 grid steps of 20 %, matching the
             // labels in PaintRainUnitsCommand.
-            while (stepResult > 5)
+            while (stepCount > 5)
             {
-                lines++;
-                stepResult = range / lines;
+                stepSize++;
+                stepCount = range / stepSize;
             }
 
-            var space = topRow / stepResult;
+            var space = topRow / stepCount;
             var gridLines = new SKPath();
-            for (var i = stepResult; i > -1; i--)
+            for (var i = stepCount; i > -1; i--)
             {
                 var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2f;
                 gridLines.MoveTo(0, (int) lineValue);
@@ -904,11 +898,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 vertical.MoveTo(line, info.Height - datesHeight);
                 vertical.LineTo(line, (float) (iconHeight + 2f * rowHeight));
 
-                var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
+                var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
                 if (f.Time.Day != lastDay)
                 {
                     lastDay = f.Time.Day;
-                    dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["GraphMainColor"]));
+                    lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["GraphMainColor"]));
                     using var textPaint = new SKPaint();
                     textPaint.IsAntialias = true;
                     textPaint.Style = SKPaintStyle.Fill;
@@ -920,15 +914,15 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     var itemRect = new SKRect();
                     textPaint.MeasureText(text, ref itemRect);
 
-                    canvas.DrawText(text, line + newDayTop * density,
-                        (float) (iconHeight + 2f * rowHeight + newDayLeft * density), textPaint);
+                    canvas.DrawText(text, line + newDayLeft * density,
+                        (float) (iconHeight + 2f * rowHeight + newDayTop * density), textPaint);
                 }
 
                 using (var paint = new SKPaint())
                 {
                     paint.IsAntialias = true;
                     paint.Style = SKPaintStyle.Stroke;
-                    paint.Color = dainColor;
+                    paint.Color = lineColor;
                     paint.StrokeWidth = 2f;
                     canvas.DrawPath(vertical, paint);
                 }
@@ -1057,7 +1051,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
             // Rain shading starts below the two value rows. This chart has no icon row, because
             // iconHeight is 0 here.
-            DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight, 2f * rowHeight + verticalSpace / 2f);
+            DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight, 2f * rowHeight + verticalSpace / 2f);
         }, args => true);
 
         private double _humidityY;
@@ -1175,10 +1169,9 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var topRow = info.Height - iconHeight - datesHeight - 2f * rowHeight -
                              verticalSpace; // icon row 30 rowheight 18
                 var range = upper - lower;
-                var stepResult = range / 20;
-                var space = topRow / stepResult;
-                var maxWText = 0f;
-                for (var i = stepResult; i > -1; i--)
+                var stepCount = range / 20;
+                var space = topRow / stepCount;
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 2f * rowHeight + verticalSpace / 2;
                     using (var textPaint = new SKPaint())
@@ -1192,7 +1185,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 10, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
@@ -1218,13 +1210,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var datesSpace = _datesSpace * density;
                 var verticalSpace = _verticalSpace * density;
                 var startSpace = _startSpace * density;
-                var newDayTop = _newDayTop * density;
                 var newDayLeft = _newDayLeft * density;
+                var newDayTop = _newDayTop * density;
                 var topRow = info.Height - iconHeight - datesHeight - 2f * rowHeight -
                              verticalSpace; // icon row 30 rowheight 18
                 var points = Day.Forecast.Count;
                 var valueSpace = (info.Width - startSpace) / points;
-                var widthSpace = valueSpace;
                 using (var p = new SKPaint())
                 {
                     p.IsAntialias = true;
@@ -1257,10 +1248,10 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 double space = topRow;
                 // Humidity has a fixed 0–100 scale in 5 steps of 20, matching the labels 100, 80 …
                 // 0 in PaintHumidityUnitsCommand.
-                var stepResult = range / 20;
-                var stepSpace = space / stepResult;
+                var stepCount = range / 20;
+                var stepSpace = space / stepCount;
                 var gridLines = new SKPath();
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValues = stepSpace * i + iconHeight + 2f * rowHeight + verticalSpace / 2f;
                     gridLines.MoveTo(0, (int) lineValues);
@@ -1296,11 +1287,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     vertical.MoveTo(line, info.Height - datesHeight);
                     vertical.LineTo(line, (float) (iconHeight + 2f * rowHeight));
 
-                    var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
+                    var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["SeparatorColor"]));
                     if (f.Time.Day != lastDay)
                     {
                         lastDay = f.Time.Day;
-                        dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["GraphMainColor"]));
+                        lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["GraphMainColor"]));
                         using var textPaint = new SKPaint();
                         textPaint.IsAntialias = true;
                         textPaint.Style = SKPaintStyle.Fill;
@@ -1312,15 +1303,15 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
                         textPaint.MeasureText(text, ref itemRect);
 
-                        canvas.DrawText(text, line + newDayTop * density,
-                            (float) (iconHeight + 2f * rowHeight + newDayLeft * density), textPaint);
+                        canvas.DrawText(text, line + newDayLeft * density,
+                            (float) (iconHeight + 2f * rowHeight + newDayTop * density), textPaint);
                     }
 
                     using (var paint = new SKPaint())
                     {
                         paint.IsAntialias = true;
                         paint.Style = SKPaintStyle.Stroke;
-                        paint.Color = dainColor;
+                        paint.Color = lineColor;
                         paint.StrokeWidth = 2f;
                         canvas.DrawPath(vertical, paint);
                     }
@@ -1394,7 +1385,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     canvas.DrawPath(topLine, paint);
                 }
 
-                DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight,
+                DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight,
                     rowHeight + verticalSpace / 2f);
             }, args => true);
 
@@ -1507,13 +1498,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 }
 
                 var max = Day.Forecast.Max(l => l.Wind.WindSpeedVal.GetValueOrDefault());
-                var max2 = Day.Forecast.Max(l => l.Wind.GustsVal.GetValueOrDefault());
+                var maxGusts = Day.Forecast.Max(l => l.Wind.GustsVal.GetValueOrDefault());
                 // The scale top is the highest of mean speed, gusts and the default. For example,
                 // gusts of 63 km/h are passed to Helper.GetModValue with step 10 upward.
-                var modValue = Math.Max(Math.Max(max, max2), defaultUpper);
+                var modValue = Math.Max(Math.Max(max, maxGusts), defaultUpper);
                 var higherResult = Helper.GetModValue((int) modValue, step, Helper.Direction.Up);
                 const int lower = 0;
-                float maxWText = 0;
 
                 using (var textPaint = new SKPaint())
                 {
@@ -1542,10 +1532,10 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 // so it subtracts 3 rowHeights where the other charts subtract 2.
                 var topRow = info.Height - iconHeight - datesHeight - 3d * rowHeight - verticalSpace;
                 var range = higherResult - lower;
-                var stepResult = range / step;
-                var space = topRow / stepResult;
+                var stepCount = range / step;
+                var space = topRow / stepCount;
 
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = space * i + iconHeight + 3 * rowHeight + verticalSpace / 2;
                     using var textPaint = new SKPaint();
@@ -1556,30 +1546,29 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                             .Resources["GraphLegendColor"]));
                         textPaint.TextSize = 10f * density;
                         // Label i reads higherResult - step * i. Row 0 is the top line and row
-                        // stepResult is 0.
+                        // stepCount is 0.
                         var text = $"{higherResult - step * i}";
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 10, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
                 }
 
-                using var textPaint2 = new SKPaint();
+                using var unitTextPaint = new SKPaint();
                 {
-                    textPaint2.IsAntialias = true;
-                    textPaint2.Style = SKPaintStyle.Fill;
-                    textPaint2.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                    unitTextPaint.IsAntialias = true;
+                    unitTextPaint.Style = SKPaintStyle.Fill;
+                    unitTextPaint.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                         .Resources["GraphLegendColor"]));
-                    textPaint2.TextSize = 10f * density;
+                    unitTextPaint.TextSize = 10f * density;
                     var text = GetWindSpeedUnit();
                     var itemRect = new SKRect();
 
-                    textPaint2.MeasureText(text, ref itemRect);
+                    unitTextPaint.MeasureText(text, ref itemRect);
                     canvas.DrawText(text, 5f * density, (int) iconHeight + (int) (rowHeight * 2) + itemRect.Height / 2,
-                        textPaint2);
+                        unitTextPaint);
                 }
 
             }, args => true);
@@ -1601,12 +1590,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var datesSpace = _datesSpace * density;
                 var verticalSpace = _verticalSpace * density;
                 var startSpace = _startSpace * density;
-                var newDayTop = _newDayTop * density;
                 var newDayLeft = _newDayLeft * density;
+                var newDayTop = _newDayTop * density;
                 var topRow = info.Height - iconHeight - datesHeight - 3 * rowHeight - verticalSpace;
                 var points = Day.Forecast.Count;
                 var valueSpace = (info.Width - startSpace) / points;
-                var widthSpace = valueSpace;
                 using (var p = new SKPaint())
                 {
                     p.IsAntialias = true;
@@ -1651,16 +1639,16 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 }
 
                 var max = Day.Forecast.Max(l => l.Wind.WindSpeedVal.GetValueOrDefault());
-                var max2 = Day.Forecast.Max(l => l.Wind.GustsVal.GetValueOrDefault());
-                var modValue = Math.Max(Math.Max(max, max2), defaultUpper);
+                var maxGusts = Day.Forecast.Max(l => l.Wind.GustsVal.GetValueOrDefault());
+                var modValue = Math.Max(Math.Max(max, maxGusts), defaultUpper);
                 var higherResult = Helper.GetModValue((int) modValue, step, Helper.Direction.Up);
                 const int lowerResult = 0;
                 var range = higherResult - lowerResult;
                 var space = topRow;
-                var stepResult = (int) (range / step);
-                var directValueToPixel = space / stepResult;
+                var stepCount = (int) (range / step);
+                var directValueToPixel = space / stepCount;
                 var gridLines = new SKPath();
-                for (var i = stepResult; i > -1; i--)
+                for (var i = stepCount; i > -1; i--)
                 {
                     var lineValue = directValueToPixel * i + iconHeight + 3 * rowHeight + verticalSpace / 2f;
                     gridLines.MoveTo(0, (int) lineValue);
@@ -1697,12 +1685,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     vertical.MoveTo(line, info.Height - datesHeight);
                     vertical.LineTo(line, (float) (iconHeight + 3 * rowHeight));
 
-                    var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                    var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                         .Resources["SeparatorColor"]));
                     if (f.Time.Day != lastDay)
                     {
                         lastDay = f.Time.Day;
-                        dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                        lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                             .Resources["GraphMainColor"]));
                         using (var textPaint = new SKPaint())
                         {
@@ -1716,8 +1704,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                             var itemRect = new SKRect();
                             textPaint.MeasureText(text, ref itemRect);
 
-                            canvas.DrawText(text, line + newDayTop * density,
-                                (float) (iconHeight + 3 * rowHeight + newDayLeft * density), textPaint);
+                            canvas.DrawText(text, line + newDayLeft * density,
+                                (float) (iconHeight + 3 * rowHeight + newDayTop * density), textPaint);
                         }
                     }
 
@@ -1725,7 +1713,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     {
                         paint.IsAntialias = true;
                         paint.Style = SKPaintStyle.Stroke;
-                        paint.Color = dainColor;
+                        paint.Color = lineColor;
                         paint.StrokeWidth = 2f;
                         canvas.DrawPath(vertical, paint);
                     }
@@ -1903,7 +1891,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     canvas.DrawPath(bottomLine, paint);
                 }
 
-                DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight,
+                DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight,
                     iconHeight + 3f * rowHeight + verticalSpace / 2f);
             }, args => true);
 
@@ -2023,9 +2011,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 // text whose Value is 3 - i, putting "stark" at the top.
                 var difference = 3; 
                 var lines = difference;
-                var stepResult = topRow / lines;
-                var space = stepResult;
-                float maxWText = 0;
+                var space = topRow / lines;
                 for (var i = lines; i > -1; i--)
                 {
                     var lineValue = (float)space * i + iconHeight + 2 * rowHeight + verticalSpace / 2;
@@ -2036,13 +2022,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         textPaint.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                             .Resources["TextPrimaryColor"]));
                         textPaint.TextSize = 10f * density;
-                        var count1 = i;
-                        var text = _dewTextList.FirstOrDefault(l => l.Value == difference - count1)
+                        var text = _dewTextList.FirstOrDefault(l => l.Value == difference - i)
                             ?.Text;
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 10, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
@@ -2067,13 +2051,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var datesSpace = _datesSpace * density;
             var verticalSpace = _verticalSpace * density;
             var startSpace = _startSpace * density;
-            var newDayTop = _newDayTop * density;
             var newDayLeft = _newDayLeft * density;
+            var newDayTop = _newDayTop * density;
             var topRow = info.Height - iconHeight - datesHeight - 2 * rowHeight -
                          verticalSpace; // icon row 30 rowheight 18
             var points = Day.Forecast.Count;
             var valueSpace = (info.Width - startSpace) / points;
-            var widthSpace = valueSpace;
             using (var p = new SKPaint())
             {
                 p.IsAntialias = true;
@@ -2102,11 +2085,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var range = 3;
             double space = topRow;
             var lines = range;
-            double alterHei = space / lines;
+            double stepHeight = space / lines;
             var gridLines = new SKPath();
             for (var i = lines; i > -1; i--)
             {
-                var lineValue = alterHei * i + iconHeight + 2 * rowHeight + verticalSpace / 2f;
+                var lineValue = stepHeight * i + iconHeight + 2 * rowHeight + verticalSpace / 2f;
                 gridLines.MoveTo(0, (int) lineValue);
                 gridLines.LineTo(info.Width, (int) lineValue);
             }
@@ -2169,12 +2152,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 vertical.MoveTo(line, info.Height - datesHeight);
                 vertical.LineTo(line, iconHeight + 2 * rowHeight);
 
-                var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                     .Resources["SeparatorColor"]));
                 if (f.Time.Day != lastDay)
                 {
                     lastDay = f.Time.Day;
-                    dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                    lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                         .Resources["GraphMainColor"]));
                     using (var textPaint = new SKPaint())
                     {
@@ -2188,8 +2171,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
                         textPaint.MeasureText(text, ref itemRect);
 
-                        canvas.DrawText(text, line + newDayTop * density, 
-                            iconHeight + 2 * rowHeight + newDayLeft * density, textPaint);
+                        canvas.DrawText(text, line + newDayLeft * density, 
+                            iconHeight + 2 * rowHeight + newDayTop * density, textPaint);
                     }
                 }
 
@@ -2197,7 +2180,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 {
                     paint.IsAntialias = true;
                     paint.Style = SKPaintStyle.Stroke;
-                    paint.Color = dainColor;
+                    paint.Color = lineColor;
                     paint.StrokeWidth = 2f;
                     canvas.DrawPath(vertical, paint);
                 }
@@ -2223,7 +2206,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 counter++;
             }
 
-            DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight, verticalSpace / 2);
+            DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight, verticalSpace / 2);
         }, args => true);
 
         private double _evaporationY;
@@ -2340,9 +2323,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 // top down by Value 2 - i.
                 var difference = 2;
                 var lines = difference;
-                var stepResult = topRow / lines;
-                var space = stepResult;
-                float maxWText = 0;
+                var space = topRow / lines;
                 for (var i = lines; i > -1; i--)
                 {
                     var lineValue = (float)space * i + verticalSpace / 2;
@@ -2353,13 +2334,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         textPaint.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                             .Resources["TextPrimaryColor"]));
                         textPaint.TextSize = 10f * density;
-                        var count1 = i;
-                        var text = _evaporationTextList.FirstOrDefault(l => l.Value == difference - count1)
+                        var text = _evaporationTextList.FirstOrDefault(l => l.Value == difference - i)
                             ?.Text;
                         var itemRect = new SKRect();
 
                         textPaint.MeasureText(text, ref itemRect);
-                        maxWText = Math.Max(itemRect.Width, maxWText);
                         canvas.DrawText(text, 10, (int) lineValue + itemRect.Height / 2,
                             textPaint);
                     }
@@ -2384,13 +2363,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var datesSpace = _datesSpace * density;
             var verticalSpace = _verticalSpace * density;
             var startSpace = _startSpace * density;
-            var newDayTop = _newDayTop * density;
             var newDayLeft = _newDayLeft * density;
+            var newDayTop = _newDayTop * density;
             var topRow = info.Height - iconHeight - datesHeight - 2 * rowHeight -
                          verticalSpace; // icon row 30 rowheight 18
             var points = Day.Forecast.Count;
             var valueSpace = (info.Width - startSpace) / points;
-            var widthSpace = valueSpace;
             using (var p = new SKPaint())
             {
                 p.IsAntialias = true;
@@ -2419,11 +2397,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var range = 2;
             double space = topRow;
             var lines = range;
-            double alterHei = space / lines;
+            double stepHeight = space / lines;
             var gridLines = new SKPath();
             for (var i = lines; i > -1; i--)
             {
-                var lineValue = alterHei * i + iconHeight + 2 * rowHeight + verticalSpace / 2f;
+                var lineValue = stepHeight * i + iconHeight + 2 * rowHeight + verticalSpace / 2f;
                 gridLines.MoveTo(0, (int) lineValue);
                 gridLines.LineTo(info.Width, (int) lineValue);
             }
@@ -2484,12 +2462,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 vertical.MoveTo(line, info.Height - datesHeight);
                 vertical.LineTo(line, iconHeight + 2 * rowHeight);
 
-                var dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                var lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                     .Resources["SeparatorColor"]));
                 if (f.Time.Day != lastDay)
                 {
                     lastDay = f.Time.Day;
-                    dainColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
+                    lineColor = SKColor.Parse(Extensions.ToHexString((Color) Application.Current
                         .Resources["GraphMainColor"]));
                     using (var textPaint = new SKPaint())
                     {
@@ -2503,8 +2481,8 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         var itemRect = new SKRect();
                         textPaint.MeasureText(text, ref itemRect);
 
-                        canvas.DrawText(text, line + newDayTop * density,
-                            iconHeight + 2 * rowHeight + newDayLeft * density, textPaint);
+                        canvas.DrawText(text, line + newDayLeft * density,
+                            iconHeight + 2 * rowHeight + newDayTop * density, textPaint);
                     }
                 }
 
@@ -2512,7 +2490,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 {
                     paint.IsAntialias = true;
                     paint.Style = SKPaintStyle.Stroke;
-                    paint.Color = dainColor;
+                    paint.Color = lineColor;
                     paint.StrokeWidth = 2f;
                     canvas.DrawPath(vertical, paint);
                 }
@@ -2538,7 +2516,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 counter++;
             }
 
-            DrawPastShading(canvas, info, startSpace, widthSpace, datesHeight, verticalSpace / 2);
+            DrawPastShading(canvas, info, startSpace, valueSpace, datesHeight, verticalSpace / 2);
         }, args => true);
 
         /// <summary>
@@ -2781,15 +2759,15 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     textPaint.TextSize = standardTextSize * density;
                     textPaint.TextAlign = SKTextAlign.Right;
                     var text = $"{f.Temperature.TempWoUnitText}° / {f.Temperature.TempGroundWoUnitText}°";
-                    var text2Rect = new SKRect();
-                    textPaint.MeasureText(text, ref text2Rect);
-                    var text2 = $"{f.Temperature.TempWoUnitText}° /";
                     var textRect = new SKRect();
-                    textPaint.MeasureText(text2, ref textRect);
+                    textPaint.MeasureText(text, ref textRect);
+                    var airText = $"{f.Temperature.TempWoUnitText}° /";
+                    var airTextRect = new SKRect();
+                    textPaint.MeasureText(airText, ref airTextRect);
                     // Air temperature is drawn right-aligned so that it ends at tempRight. Ground
                     // temperature then starts there, left-aligned and in its own colour, so the
                     // slash stays at one x position on every row.
-                    canvas.DrawText(text2, tempRight, top, textPaint);
+                    canvas.DrawText(airText, tempRight, top, textPaint);
                     textPaint.Color = SKColor.Parse(Extensions.ToHexString((Color) Application.Current.Resources["GraphTemperatureGroundColor"]));
                     textPaint.TextAlign = SKTextAlign.Left;
                     canvas.DrawText($" {f.Temperature.TempGroundWoUnitText}°", tempRight, top, textPaint);
@@ -2844,13 +2822,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var density = (float) displayInfo.Density;
             canvas.Clear();
             var rowHeight = _rainTableRowHeight * density;
-            float headlineHeight2; 
+            float headlineHeight; 
             using (var paint = new SKPaint())
             {
                 paint.TextSize = standardTextSize * density;
                 var rect = new SKRect();
                 paint.MeasureText("J", ref rect);
-                headlineHeight2 = rect.Height;
+                headlineHeight = rect.Height;
             }
             // The canvas is split into quarters. Probability is centred at 1.5 quarters, the
             // amount at 2.5 quarters, and humidity is right-aligned at the edge.
@@ -2860,12 +2838,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var amountLeft = timeSpace + timeSpace / 2;
             var amountRight = timeSpace * 2 + timeSpace / 2;
 
-            var poPLeft = info.Width;
+            var humidityRight = info.Width;
             var line = 0;
             foreach (var f in TableForecasts)
             {
                 line++;
-                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight2 / 2);
+                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight / 2);
                 using (var textPaint = new SKPaint())
                 {
                     textPaint.IsAntialias = true;
@@ -2907,7 +2885,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     textPaint.TextSize = standardTextSize * density;
                     textPaint.TextAlign = SKTextAlign.Right;
                     var text = f.RelativeHumidityTextWoUnit + " %";
-                    canvas.DrawText(text, poPLeft, top, textPaint);
+                    canvas.DrawText(text, humidityRight, top, textPaint);
                 }
 
             }
@@ -2941,13 +2919,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var density = (float) displayInfo.Density;
             canvas.Clear();
             var rowHeight = _windTableRowHeight * density;
-            float headlineHeight2; 
+            float headlineHeight; 
             using (var paint = new SKPaint())
             {
                 paint.TextSize = standardTextSize * density;
                 var rect = new SKRect();
                 paint.MeasureText("J", ref rect);
-                headlineHeight2 = rect.Height;
+                headlineHeight = rect.Height;
             }
             // The canvas is split into fifths. The arrow is centred in the second fifth, direction
             // text at 2.5, speed at 3.5, and gusts right-aligned at the edge.
@@ -2958,12 +2936,12 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var amountLeft = timeSpace * 2 + timeSpace / 2;
             var amountRight = timeSpace * 3 + timeSpace / 2;
 
-            var gustLeft = info.Width;
+            var gustsRight = info.Width;
             var line = 0;
             foreach (var f in TableForecasts)
             {
                 line++;
-                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight2 / 2);
+                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight / 2);
                 using (var textPaint = new SKPaint())
                 {
                     textPaint.IsAntialias = true;
@@ -3020,7 +2998,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     textPaint.TextSize = standardTextSize * density;
                     textPaint.TextAlign = SKTextAlign.Right;
                     var text = (f.Wind.GustsWoUnitText ?? "") + " " + (f.Wind.WindUnitText ?? "");
-                    canvas.DrawText(text, gustLeft, top, textPaint);
+                    canvas.DrawText(text, gustsRight, top, textPaint);
                 }
 
             }
@@ -3054,13 +3032,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             var density = (float) displayInfo.Density;
             canvas.Clear();
             var rowHeight = _rainTableRowHeight * density;
-            float headlineHeight2; 
+            float headlineHeight; 
             using (var paint = new SKPaint())
             {
                 paint.TextSize = standardTextSize * density;
                 var rect = new SKRect();
                 paint.MeasureText("J", ref rect);
-                headlineHeight2 = rect.Height;
+                headlineHeight = rect.Height;
             }
             // The canvas is split into thirds. Dew is centred at 1.5 thirds and evaporation at 2.5
             // thirds.
@@ -3074,7 +3052,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             foreach (var f in TableForecasts)
             {
                 line++;
-                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight2 / 2);
+                var top = (int) (rowHeight * line - rowHeight / 2 + headlineHeight / 2);
                 using (var textPaint = new SKPaint())
                 {
                     textPaint.IsAntialias = true;
@@ -3114,7 +3092,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
         private Forecast _forecast;
 
-        private DateTime _myDay;
+        private DateTime _selectedDay;
 
         private bool _setData;
 
@@ -3459,13 +3437,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 selection.IsSelected = false;
             }
 
-            var i = (SegmentedItem) item;
-            i.IsSelected = true;
+            var tapped = (SegmentedItem) item;
+            tapped.IsSelected = true;
             // The tab's Index is its position in _forecast.Days, as assigned in SetSegments.
-            Day day1 = _forecast.Days[i.Index];
+            Day tappedDay = _forecast.Days[tapped.Index];
             SetData(new Dictionary<DateTime, Forecast>
             {
-                {day1.Date, _forecast}
+                {tappedDay.Date, _forecast}
             });
         });
 
@@ -3630,9 +3608,9 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             {
                 if (dict != null)
                 {
-                    var c = dict.FirstOrDefault();
-                    _forecast = c.Value;
-                    _myDay = c.Key;
+                    var firstEntry = dict.FirstOrDefault();
+                    _forecast = firstEntry.Value;
+                    _selectedDay = firstEntry.Key;
                 }
                 else
                 {
@@ -3647,7 +3625,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
                     // Without an explicit dictionary the page stays on the day it already shows,
                     // and falls back to today when no day is shown yet.
-                    _myDay = Day?.Date ?? DateTime.Now.Date;
+                    _selectedDay = Day?.Date ?? DateTime.Now.Date;
                 }
 
                 if (_forecast?.Days == null)
@@ -3658,14 +3636,14 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                 var now = DateTime.Now;
                 // A requested day that lies before today is moved to today. The lookup below
                 // compares Date values exactly, so it then finds today's day.
-                if (_myDay.Date < now.Date)
+                if (_selectedDay.Date < now.Date)
                 {
-                    _myDay = now.Date;
+                    _selectedDay = now.Date;
                 }
 
                 // If no forecast day matches, nothing is updated and the page keeps showing its
                 // previous values.
-                var day = _forecast.Days.FirstOrDefault(d => d.Date == _myDay);
+                var day = _forecast.Days.FirstOrDefault(d => d.Date == _selectedDay);
                 if (day == null)
                 {
                     return;
@@ -3758,14 +3736,14 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                         });
                 }
 
-                var h = _forecast.Days.FirstOrDefault(d => d.Date == _myDay);
-                // The tab of the shown day is preselected. If no day matches _myDay, IndexOf
+                var shownDay = _forecast.Days.FirstOrDefault(d => d.Date == _selectedDay);
+                // The tab of the shown day is preselected. If no day matches _selectedDay, IndexOf
                 // returns -1, the indexing throws, and the catch leaves the tabs unchanged.
-                options[_forecast.Days.IndexOf(h)].IsSelected = true;
+                options[_forecast.Days.IndexOf(shownDay)].IsSelected = true;
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    var sizeRaw = DeviceDisplay.MainDisplayInfo;
-                    var screenWidth = sizeRaw.Width / sizeRaw.Density - 15; // list padding
+                    var displayInfo = DeviceDisplay.MainDisplayInfo;
+                    var screenWidth = displayInfo.Width / displayInfo.Density - 15; // list padding
                     // Tabs share the screen width in dp, less 15 for padding and roughly 1 dp per
                     // gap. For example, 360 dp and 7 days give (345 - 7 - 1) / 7 ≈ 48.1.
                     ButtonWidth = (screenWidth - options.Count - 1) / options.Count;
