@@ -548,7 +548,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
                 // Only the coordinates are kept from the input; name, admin area and country all
                 // come from the placemark.
-                WeatherLocation newResult = new WeatherLocation
+                return new WeatherLocation
                 {
                     Latitude = weatherLocation.Latitude,
                     Longitude = weatherLocation.Longitude,
@@ -556,7 +556,6 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     AdminName = wetterPlacemark.AdminArea,
                     CountryCode = wetterPlacemark.CountryCode
                 };
-                return newResult;
             }
 
             return weatherLocation;
@@ -591,16 +590,16 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         
         #region Ctor / Methods / Overrides
 
-        public SearchResultItemGroup(string name, IEnumerable<WeatherLocation> wLcs)
+        public SearchResultItemGroup(string name, IEnumerable<WeatherLocation> weatherLocations)
         {
             Name = name;
-            this.AddRange(wLcs);
+            this.AddRange(weatherLocations);
         }
 
-        public SearchResultItemGroup(string name, WeatherLocation wLc)
+        public SearchResultItemGroup(string name, WeatherLocation weatherLocation)
         {
             Name = name;
-            Add(wLc);
+            Add(weatherLocation);
         }
         #endregion
     }
