@@ -66,16 +66,16 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             }
         }
 
-        private double _collectionViewHeightViewHeight;
+        private double _collectionViewHeight;
         public double CollectionViewHeight
         {
-            get => _collectionViewHeightViewHeight;
+            get => _collectionViewHeight;
             set
             {
-                if (_collectionViewHeightViewHeight == value)
+                if (_collectionViewHeight == value)
                     return;
 
-                _collectionViewHeightViewHeight = value;
+                _collectionViewHeight = value;
                 RaisePropertyChanged(nameof(CollectionViewHeight));
             }
         }
@@ -170,7 +170,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             if (_forecast is null)
                 return;
 
-            var wLoc = new WeatherLocation
+            var weatherLocation = new WeatherLocation
             {
                 Name = _forecast.Name,
                 AdminName = _forecast.AdminName,
@@ -181,11 +181,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
 
             // AddFavorite reports success as a bool, and a different popup text is shown for each
             // case.
-            var format = Repository.AddFavorite(wLoc, true) ?
+            var message = Repository.AddFavorite(weatherLocation, true) ?
                 Lang.GetString("Standort wurde den Favoriten hinzugefügt.") :
                 Lang.GetString("Standort konnten den Favoriten nicht hinzugefügt werden.");
 
-            ShowSimplePopUp(format, Lang.GetString("Okay"), Lang.GetString("Standorte"));
+            ShowSimplePopUp(message, Lang.GetString("Okay"), Lang.GetString("Standorte"));
         }));
 
         private ICommand _refreshCommand;
@@ -556,7 +556,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
             if (todCount >= itemCount)
                 itemCount = todCount;
 
-            var l = new List<ScrollerData>();
+            var scrollerItems = new List<ScrollerData>();
             ScrollerData lastItem = null;
             for (var i = 0; i < itemCount && i < scrollForecast.Count; i++)
             {
@@ -568,17 +568,17 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                     // day.
                     if (lastItem.Forecast.Time.Date < item.Time.Date)
                     {
-                        l.Add(new ScrollerData(3, new Data { Time = item.Time.Date }, Lang.GetString("Prognose")));
+                        scrollerItems.Add(new ScrollerData(3, new Data { Time = item.Time.Date }, Lang.GetString("Prognose")));
                     }
                 }
                 // Type 0 marks hours of today and type 1 hours of later days. This compares with
                 // DateTime.Now rather than the rounded now, so a strip built for a different date
                 // still marks only the real today as 0.
                 lastItem = new ScrollerData(item.Time.Date == DateTime.Now.Date ? 0 : 1, item, Lang.GetString("Prognose"));
-                l.Add(lastItem);
+                scrollerItems.Add(lastItem);
             }
 
-            ScrollerCasts = new ObservableCollection<ScrollerData>(l);
+            ScrollerCasts = new ObservableCollection<ScrollerData>(scrollerItems);
 
             // Resets the date header to the first entry; it is null when the list is empty.
             ScrollerDate = ScrollerCasts.FirstOrDefault();
