@@ -210,7 +210,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         private ICommand _radarDownCommand;
         public ICommand RadarDownCommand => _radarDownCommand ?? (_radarDownCommand = new Command<MR.Gestures.DownUpEventArgs>((MR.Gestures.DownUpEventArgs item) =>
         {
-            if (((MR.Gestures.BaseGestureEventArgs)item).Sender is Grid grid)
+            if (item.Sender is Grid grid)
             {
                 grid.BackgroundColor = (Color)Application.Current.Resources["TapWelvaZoHeaderBackgroundColor"];
             }
@@ -219,7 +219,7 @@ namespace ELNORO.RalnoRo.PageModels.Weather
         private ICommand _radarUpCommand;
         public ICommand RadarUpCommand => _radarUpCommand ?? (_radarUpCommand = new Command<MR.Gestures.DownUpEventArgs>((MR.Gestures.DownUpEventArgs item) =>
         {
-            if (((MR.Gestures.BaseGestureEventArgs)item).Sender is Grid grid)
+            if (item.Sender is Grid grid)
             {
                 grid.BackgroundColor = (Color)Application.Current.Resources["WelvaZoHeaderBackgroundColor"];
             }
@@ -367,14 +367,13 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                              // Registration runs on a separate task, so the alert handler does not
                              // wait for it. LastPushReg is only set when the repository reports
                              // success.
-                             var task = new System.Threading.Tasks.Task(async () =>
+                             new System.Threading.Tasks.Task(async () =>
                              {
                                  if (await Repository.RegisterPush(CrossPushNotification.Current.Token))
                                  {
                                      Settings.LastPushReg = DateTime.Now;
                                  }
-                             });
-                             task.Start();
+                             }).Start();
                          }
                          else
                          {
@@ -387,12 +386,11 @@ namespace ELNORO.RalnoRo.PageModels.Weather
                          {
                              if (!string.IsNullOrWhiteSpace(CrossPushNotification.Current.Token))
                              {
-                                 var task = new System.Threading.Tasks.Task(async () =>
+                                 new System.Threading.Tasks.Task(async () =>
                                  {
                                      await Repository.UnRegisterPush(CrossPushNotification.Current.Token);
                                      Settings.LastPushReg = DateTime.MinValue;
-                                 });
-                                 task.Start();
+                                 }).Start();
                                  CrossPushNotification.Current.UnregisterForPushNotifications();
                              }
                          }
