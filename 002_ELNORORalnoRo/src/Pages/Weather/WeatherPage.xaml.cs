@@ -82,11 +82,11 @@ namespace ELNORO.RalnoRo.Pages.Weather
                 Normal.Setters.Add(setter);
                 CommonStates.States.Add(Normal);
                 var Selected = new VisualState { Name = "Selected" };
-                var item = new Setter() { Property = StackLayout.BackgroundColorProperty };
+                var selectedSetter = new Setter() { Property = StackLayout.BackgroundColorProperty };
                 // A dynamic resource lets a theme change recolour the highlight of entries that
                 // already exist. If the key is missing, the background stays unset.
-                item.Value = new Xamarin.Forms.Internals.DynamicResource("SelectedDayItemColor");
-                Selected.Setters.Add(item);
+                selectedSetter.Value = new Xamarin.Forms.Internals.DynamicResource("SelectedDayItemColor");
+                Selected.Setters.Add(selectedSetter);
                 CommonStates.States.Add(Selected);
                 VisualStateManager.GetVisualStateGroups(root).Add(CommonStates);
 
@@ -165,14 +165,14 @@ namespace ELNORO.RalnoRo.Pages.Weather
                 };
                 datum.Children.Add(dayLabel);
 
-                var grouprend = new StackLayout()
+                var sunGroup = new StackLayout()
                 {
                     Orientation = StackOrientation.Horizontal,
                     HorizontalOptions = LayoutOptions.End,
                     Spacing = 3,
                     VerticalOptions = LayoutOptions.Center
                 };
-                grouprend.SetDynamicResource(VisualElement.BackgroundColorProperty, "GroupHeaderBackgroundColor");
+                sunGroup.SetDynamicResource(VisualElement.BackgroundColorProperty, "GroupHeaderBackgroundColor");
 
                 var sunImage = new Image
                 {
@@ -183,7 +183,7 @@ namespace ELNORO.RalnoRo.Pages.Weather
                     WidthRequest = 14
                 };
                 sunImage.SetDynamicResource(VisualElement.BackgroundColorProperty, "GroupHeaderBackgroundColor");
-                grouprend.Children.Add(sunImage);
+                sunGroup.Children.Add(sunImage);
 
                 var sunLabel = new Label
                 {
@@ -197,9 +197,9 @@ namespace ELNORO.RalnoRo.Pages.Weather
                 Application.Current.Resources.TryGetValue("StringToBoolConverter", out var stringToBool);
                 sunLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("AllDay.SunText", converter: (IValueConverter)stringToBool));
                 sunLabel.SetBinding(Label.TextProperty, "AllDay.SunText");
-                grouprend.Children.Add(sunLabel);
+                sunGroup.Children.Add(sunLabel);
 
-                datum.Children.Add(grouprend);
+                datum.Children.Add(sunGroup);
                 // The header is placed at column 0 and then spans all three columns, so it runs
                 // across the full width of the entry.
                 rootGrid.Children.Add(datum, 0, 0);
