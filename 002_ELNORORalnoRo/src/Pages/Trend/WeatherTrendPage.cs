@@ -22,7 +22,7 @@ namespace ELNORO.RalnoRo.Pages.Trend
         #region CTOR
         public WeatherTrendPage()
         {
-            // Builds the compiled XAML layout; named elements stay null until this runs, so keep
+            // Builds the layout in code; named elements stay null until this runs, so keep
             // it first.
             InitializeComponent();
         }
