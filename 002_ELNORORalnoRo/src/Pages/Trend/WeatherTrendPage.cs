@@ -271,7 +271,7 @@ namespace ELNORO.RalnoRo.Pages.Trend
         {
             // Uses the localization markup extension outside XAML; a null service provider is
             // passed, so ProvideValue must not depend on it.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = text }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = text }.ProvideValue(null);
         }
 
         private static Label CreateHeaderLabel(string text)
