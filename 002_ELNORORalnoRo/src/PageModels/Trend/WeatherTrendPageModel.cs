@@ -133,8 +133,8 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Calc height step of 5 degrees
                     double stepy = deltay / 5;
-                    // Calc num steps for lines
-                    double numsteps = dimy / stepy;
+                    // Calc step height for lines
+                    double stepHeight = dimy / stepy;
 
                     // Create path for background lines
                     using SKPath backgroundPath = new SKPath();
@@ -162,7 +162,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     {
                         // _verticalSpace / 2 is the top margin. Band index 0 lands at that margin
                         // and the highest index lands at the bottom of the diagram.
-                        double y = numsteps * stepy + _verticalSpace / 2;
+                        double y = stepHeight * stepy + _verticalSpace / 2;
 
                         int leftx = leftOffset;
 
@@ -185,30 +185,30 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     double gap = (info.Width - _horizontalSpace - leftOffset) / (dates.Count);
                     using var datePath = new SKPath();
                     int ind = 0;
-                    // menu holds the day-of-month of the last tick, with 0 meaning none seen yet,
+                    // lastDay holds the day-of-month of the last tick, with 0 meaning none seen yet,
                     // which works because Day is never 0. A change of day draws a full-height
                     // divider instead of a short tick.
-                    int menu = 0;
+                    int lastDay = 0;
                     // lastWidth is the x of the last drawn date label. A new label is drawn only
                     // if it clears that x by its own width plus 20 px, so dense hourly data does
                     // not print overlapping dates.
                     var lastWidth = 0f;
 
 
-                    foreach (var pefdate in dates)
+                    foreach (var date in dates)
                     {
                         var cx = (float)(ind * gap + _horizontalSpace / 2) + leftOffset;
                         datePath.MoveTo(cx, (float)(info.Height - datesHeight));
 
                         // Paint date if day changes
-                        if (menu == 0)
+                        if (lastDay == 0)
                         {
-                            menu = pefdate.Day;
+                            lastDay = date.Day;
                             // The first timestamp gets only a short tick, never a label or day
                             // divider, even if it starts a new day.
                             datePath.LineTo(cx, (float)(info.Height - _verticalSpace / 6 - datesHeight));
                         }
-                        else if (pefdate.Day != menu)
+                        else if (date.Day != lastDay)
                         {
                             using (SKPaint paintText = new SKPaint())
                             {
@@ -218,23 +218,23 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                                 paintText.TextSize = 10 * density;
                                 paintText.TextAlign = SKTextAlign.Center;
 
-                                var maxyText = $"{pefdate:dd.MM.}";
+                                var dateText = $"{date:dd.MM.}";
                                 var dateStringSKRect = new SKRect();
-                                paintText.MeasureText(maxyText, ref dateStringSKRect);
+                                paintText.MeasureText(dateText, ref dateStringSKRect);
 
                                 // The last timestamp never gets a label, which keeps the centred
                                 // text from running past the right edge.
-                                if (dateStringSKRect.Width + lastWidth + 20 < cx && pefdate != dates.LastOrDefault())
+                                if (dateStringSKRect.Width + lastWidth + 20 < cx && date != dates.LastOrDefault())
                                 {
                                     // The y value is the canvas bottom, so the text baseline sits
                                     // on the bottom edge inside the datesHeight strip.
-                                    canvas.DrawText(maxyText, cx, info.Height, paintText);
+                                    canvas.DrawText(dateText, cx, info.Height, paintText);
                                     lastWidth = cx;
                                 }
                             }
 
                             datePath.LineTo(cx, (float)(0 + _verticalSpace / 2)); //some offset for drawing
-                            menu = pefdate.Day;
+                            lastDay = date.Day;
                         }
                         else
                         {
@@ -272,7 +272,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         int pnt = 1;
                         bool fpnt = false;
 
-                        foreach (var vm in serie.Values)
+                        foreach (var pair in serie.Values)
                         {
                             double vaty;
                             // The axis is linear: maxy maps to the top margin and miny to the
@@ -280,12 +280,12 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                             // of 10, vaty is 200 - 8 * 10 + 30 = 150.
                             if ((int)deltay != 0)
                             {
-                                if (!vm.Value.HasValue)
+                                if (!pair.Value.HasValue)
                                 {
                                     pnt++;
                                     continue;
                                 }
-                                vaty = dimy - dimy / deltay * (vm.Value.Value - miny) + _verticalSpace / 2;
+                                vaty = dimy - dimy / deltay * (pair.Value.Value - miny) + _verticalSpace / 2;
                             }
                             else
                             {
@@ -325,10 +325,10 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Draw value texts
                     stepy = deltay / 5;
-                    numsteps = dimy / stepy;
+                    stepHeight = dimy / stepy;
                     while (stepy > -1)
                     {
-                        double y = numsteps * stepy;
+                        double y = stepHeight * stepy;
                         y += _verticalSpace / 2;
 
                         using (SKPaint paintText = new SKPaint())
@@ -340,13 +340,13 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                             // With band index i counting from the top, the label is maxy - 5 * i.
                             // For 0..25 this gives 25, 20, ..., 0 from top to bottom.
-                            var maxyText = $"{maxy - 5 * stepy}";
-                            var dateStringSKRect = new SKRect();
-                            paintText.MeasureText(maxyText, ref dateStringSKRect);
+                            var valueText = $"{maxy - 5 * stepy}";
+                            var valueStringSKRect = new SKRect();
+                            paintText.MeasureText(valueText, ref valueStringSKRect);
 
                             // Labels are drawn at x = 10 and shifted down by half their text
                             // height so they centre vertically on the grid line.
-                            canvas.DrawText(maxyText, 10, (int)y + dateStringSKRect.Height / 2, paintText);
+                            canvas.DrawText(valueText, 10, (int)y + valueStringSKRect.Height / 2, paintText);
                         }
 
                         stepy--;
@@ -400,8 +400,8 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Calc number of steps of 2
                     double stepy = (int)deltay / 2;
-                    // Calc num steps for lines
-                    double numsteps = dimy / stepy;
+                    // Calc step height for lines
+                    double stepHeight = dimy / stepy;
 
                     // Create path for background lines
                     using SKPath backgroundPath = new SKPath();
@@ -423,7 +423,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     while (stepy > -1)
                     {
-                        double y = numsteps * stepy + _verticalSpace / 2;
+                        double y = stepHeight * stepy + _verticalSpace / 2;
 
                         int leftx = leftOffset;
 
@@ -446,22 +446,22 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     double gap = (info.Width - _horizontalSpace - leftOffset) / (dates.Count);
                     using var datePath = new SKPath();
                     int ind = 0;
-                    int menu = 0;
+                    int lastDay = 0;
                     var lastWidth = 0f;
 
 
-                    foreach (var pefdate in dates)
+                    foreach (var date in dates)
                     {
                         var cx = (float)(ind * gap + _horizontalSpace / 2) + leftOffset;
                         datePath.MoveTo(cx, (float)(info.Height - datesHeight));
 
                         // Paint date if day changes
-                        if (menu == 0)
+                        if (lastDay == 0)
                         {
-                            menu = pefdate.Day;
+                            lastDay = date.Day;
                             datePath.LineTo(cx, (float)(info.Height - _verticalSpace / 6 - datesHeight));
                         }
-                        else if (pefdate.Day != menu)
+                        else if (date.Day != lastDay)
                         {
                             using (SKPaint paintText = new SKPaint())
                             {
@@ -471,19 +471,19 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                                 paintText.TextSize = 10 * density;
                                 paintText.TextAlign = SKTextAlign.Center;
 
-                                var maxyText = $"{pefdate:dd.MM.}";
+                                var dateText = $"{date:dd.MM.}";
                                 var dateStringSKRect = new SKRect();
-                                paintText.MeasureText(maxyText, ref dateStringSKRect);
+                                paintText.MeasureText(dateText, ref dateStringSKRect);
 
-                                if (dateStringSKRect.Width + lastWidth + 20 < cx && pefdate != dates.LastOrDefault())
+                                if (dateStringSKRect.Width + lastWidth + 20 < cx && date != dates.LastOrDefault())
                                 {
-                                    canvas.DrawText(maxyText, cx, info.Height, paintText);
+                                    canvas.DrawText(dateText, cx, info.Height, paintText);
                                     lastWidth = cx;
                                 }
                             }
 
                             datePath.LineTo(cx, (float)(0 + _verticalSpace / 2)); //some offset for drawing
-                            menu = pefdate.Day;
+                            lastDay = date.Day;
                         }
                         else
                         {
@@ -515,17 +515,17 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         int pnt = 1;
                         bool fpnt = false;
 
-                        foreach (var vm in serie.Values)
+                        foreach (var pair in serie.Values)
                         {
                             double vaty;
                             if ((int)deltay != 0)
                             {
-                                if (!vm.Value.HasValue)
+                                if (!pair.Value.HasValue)
                                 {
                                     pnt++;
                                     continue;
                                 }
-                                vaty = dimy - dimy / deltay * (vm.Value.Value - miny) + _verticalSpace / 2;
+                                vaty = dimy - dimy / deltay * (pair.Value.Value - miny) + _verticalSpace / 2;
                             }
                             else
                             {
@@ -561,10 +561,10 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Draw value texts
                     stepy = deltay / 2;
-                    numsteps = dimy / stepy;
+                    stepHeight = dimy / stepy;
                     while (stepy > -1)
                     {
-                        double y = numsteps * stepy;
+                        double y = stepHeight * stepy;
                         y += _verticalSpace / 2;
 
                         using (SKPaint paintText = new SKPaint())
@@ -575,11 +575,11 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                             paintText.TextSize = 10 * density;
 
                             // For 0..10 the labels read 10, 8, ..., 0 from top to bottom.
-                            var maxyText = $"{maxy - 2 * stepy}";
-                            var dateStringSKRect = new SKRect();
-                            paintText.MeasureText(maxyText, ref dateStringSKRect);
+                            var valueText = $"{maxy - 2 * stepy}";
+                            var valueStringSKRect = new SKRect();
+                            paintText.MeasureText(valueText, ref valueStringSKRect);
 
-                            canvas.DrawText(maxyText, 10, (int)y + dateStringSKRect.Height / 2, paintText);
+                            canvas.DrawText(valueText, 10, (int)y + valueStringSKRect.Height / 2, paintText);
                         }
 
                         stepy--;
@@ -637,8 +637,8 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         stepSize++;
                         stepy = (int)(deltay / stepSize);
                     }
-                    // Calc num steps for lines
-                    double numsteps = dimy / stepy;
+                    // Calc step height for lines
+                    double stepHeight = dimy / stepy;
 
                     // Create path for background lines
                     using SKPath backgroundPath = new SKPath();
@@ -660,7 +660,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     while (stepy > -1)
                     {
-                        double y = numsteps * stepy + _verticalSpace / 2;
+                        double y = stepHeight * stepy + _verticalSpace / 2;
 
                         int leftx = leftOffset;
 
@@ -684,22 +684,22 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     double gap = (info.Width - _horizontalSpace - leftOffset) / (dates.Count);
                     using var datePath = new SKPath();
                     int ind = 0;
-                    int menu = 0;
+                    int lastDay = 0;
                     var lastWidth = 0f;
 
 
-                    foreach (var pefdate in dates)
+                    foreach (var date in dates)
                     {
                         var cx = (float)(ind * gap + _horizontalSpace / 2) + leftOffset;
                         datePath.MoveTo(cx, (float)(info.Height - datesHeight));
 
                         // Paint date if day changes
-                        if (menu == 0)
+                        if (lastDay == 0)
                         {
-                            menu = pefdate.Day;
+                            lastDay = date.Day;
                             datePath.LineTo(cx, (float)(info.Height - _verticalSpace / 6 - datesHeight));
                         }
-                        else if (pefdate.Day != menu)
+                        else if (date.Day != lastDay)
                         {
                             using (SKPaint paintText = new SKPaint())
                             {
@@ -709,19 +709,19 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                                 paintText.TextSize = 10 * density;
                                 paintText.TextAlign = SKTextAlign.Center;
 
-                                var maxyText = $"{pefdate:dd.MM.}";
+                                var dateText = $"{date:dd.MM.}";
                                 var dateStringSKRect = new SKRect();
-                                paintText.MeasureText(maxyText, ref dateStringSKRect);
+                                paintText.MeasureText(dateText, ref dateStringSKRect);
 
-                                if (dateStringSKRect.Width + lastWidth + 20 < cx && pefdate != dates.LastOrDefault())
+                                if (dateStringSKRect.Width + lastWidth + 20 < cx && date != dates.LastOrDefault())
                                 {
-                                    canvas.DrawText(maxyText, cx, info.Height, paintText);
+                                    canvas.DrawText(dateText, cx, info.Height, paintText);
                                     lastWidth = cx;
                                 }
                             }
 
                             datePath.LineTo(cx, (float)(0 + _verticalSpace / 2)); //some offset for drawing
-                            menu = pefdate.Day;
+                            lastDay = date.Day;
                         }
                         else
                         {
@@ -754,17 +754,17 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         int pnt = 1;
                         bool fpnt = false;
 
-                        foreach (var vm in serie.Values)
+                        foreach (var pair in serie.Values)
                         {
                             double vaty;
                             if ((int)deltay != 0)
                             {
-                                if (!vm.Value.HasValue)
+                                if (!pair.Value.HasValue)
                                 {
                                     pnt++;
                                     continue;
                                 }
-                                vaty = dimy - dimy / deltay * (vm.Value.Value - miny) + _verticalSpace / 2;
+                                vaty = dimy - dimy / deltay * (pair.Value.Value - miny) + _verticalSpace / 2;
                             }
                             else
                             {
@@ -800,10 +800,10 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Draw value texts
                     stepy = (int)(deltay / stepSize);
-                    numsteps = dimy / stepy;
+                    stepHeight = dimy / stepy;
                     while (stepy > -1)
                     {
-                        double y = numsteps * stepy;
+                        double y = stepHeight * stepy;
                         y += _verticalSpace / 2;
 
                         using (SKPaint paintText = new SKPaint())
@@ -814,11 +814,11 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                             paintText.TextSize = 10 * density;
 
                             // For 1000..1020 with step 4, the labels read 1020, 1016, ..., 1000.
-                            var maxyText = $"{maxy - stepSize * stepy}";
-                            var dateStringSKRect = new SKRect();
-                            paintText.MeasureText(maxyText, ref dateStringSKRect);
+                            var valueText = $"{maxy - stepSize * stepy}";
+                            var valueStringSKRect = new SKRect();
+                            paintText.MeasureText(valueText, ref valueStringSKRect);
 
-                            canvas.DrawText(maxyText, 10, (int)y + dateStringSKRect.Height / 2, paintText);
+                            canvas.DrawText(valueText, 10, (int)y + valueStringSKRect.Height / 2, paintText);
                         }
 
                         stepy--;
@@ -876,8 +876,8 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Calc number of steps
                     double stepy = deltay / step;
-                    // Calc num steps for lines
-                    double numsteps = dimy / stepy;
+                    // Calc step height for lines
+                    double stepHeight = dimy / stepy;
 
                     // Create path for background lines
                     using SKPath backgroundPath = new SKPath();
@@ -899,7 +899,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     while (stepy > -1)
                     {
-                        double y = numsteps * stepy + _verticalSpace / 2;
+                        double y = stepHeight * stepy + _verticalSpace / 2;
 
                         int leftx = leftOffset;
 
@@ -921,22 +921,22 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     double gap = (info.Width - _horizontalSpace - leftOffset) / (dates.Count);
                     using var datePath = new SKPath();
                     int ind = 0;
-                    int menu = 0;
+                    int lastDay = 0;
                     var lastWidth = 0f;
 
 
-                    foreach (var pefdate in dates)
+                    foreach (var date in dates)
                     {
                         var cx = (float)(ind * gap + _horizontalSpace / 2) + leftOffset;
                         datePath.MoveTo(cx, (float)(info.Height - datesHeight));
 
                         // Paint date if day changes
-                        if (menu == 0)
+                        if (lastDay == 0)
                         {
-                            menu = pefdate.Day;
+                            lastDay = date.Day;
                             datePath.LineTo(cx, (float)(info.Height - _verticalSpace / 6 - datesHeight));
                         }
-                        else if (pefdate.Day != menu)
+                        else if (date.Day != lastDay)
                         {
                             using (SKPaint paintText = new SKPaint())
                             {
@@ -946,19 +946,19 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                                 paintText.TextSize = 10 * density;
                                 paintText.TextAlign = SKTextAlign.Center;
 
-                                var maxyText = $"{pefdate:dd.MM.}";
+                                var dateText = $"{date:dd.MM.}";
                                 var dateStringSKRect = new SKRect();
-                                paintText.MeasureText(maxyText, ref dateStringSKRect);
+                                paintText.MeasureText(dateText, ref dateStringSKRect);
 
-                                if (dateStringSKRect.Width + lastWidth + 20 < cx && pefdate != dates.LastOrDefault())
+                                if (dateStringSKRect.Width + lastWidth + 20 < cx && date != dates.LastOrDefault())
                                 {
-                                    canvas.DrawText(maxyText, cx, info.Height, paintText);
+                                    canvas.DrawText(dateText, cx, info.Height, paintText);
                                     lastWidth = cx;
                                 }
                             }
 
                             datePath.LineTo(cx, (float)(0 + _verticalSpace / 2)); //some offset for drawing
-                            menu = pefdate.Day;
+                            lastDay = date.Day;
                         }
                         else
                         {
@@ -991,17 +991,17 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         int pnt = 1;
                         bool fpnt = false;
 
-                        foreach (var vm in serie.Values)
+                        foreach (var pair in serie.Values)
                         {
                             double vaty;
                             if ((int)deltay != 0)
                             {
-                                if (!vm.Value.HasValue)
+                                if (!pair.Value.HasValue)
                                 {
                                     pnt++;
                                     continue;
                                 }
-                                vaty = dimy - dimy / deltay * (vm.Value.Value - miny) + _verticalSpace / 2;
+                                vaty = dimy - dimy / deltay * (pair.Value.Value - miny) + _verticalSpace / 2;
                             }
                             else
                             {
@@ -1036,10 +1036,10 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Draw value texts
                     stepy = deltay / step;
-                    numsteps = dimy / stepy;
+                    stepHeight = dimy / stepy;
                     while (stepy > -1)
                     {
-                        double y = numsteps * stepy;
+                        double y = stepHeight * stepy;
                         y += _verticalSpace / 2;
 
                         using (SKPaint paintText = new SKPaint())
@@ -1050,11 +1050,11 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                             paintText.TextSize = 10 * density;
 
                             // With band index i, the label is maxy - step * i.
-                            var maxyText = $"{maxy - step * stepy}";
-                            var dateStringSKRect = new SKRect();
-                            paintText.MeasureText(maxyText, ref dateStringSKRect);
+                            var valueText = $"{maxy - step * stepy}";
+                            var valueStringSKRect = new SKRect();
+                            paintText.MeasureText(valueText, ref valueStringSKRect);
 
-                            canvas.DrawText(maxyText, 10, (int)y + dateStringSKRect.Height / 2, paintText);
+                            canvas.DrawText(valueText, 10, (int)y + valueStringSKRect.Height / 2, paintText);
                         }
 
                         stepy--;
@@ -1111,8 +1111,8 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Calc number of steps
                     double stepy = deltay / step;
-                    // Calc num steps for lines
-                    double numsteps = dimy / stepy;
+                    // Calc step height for lines
+                    double stepHeight = dimy / stepy;
 
                     // Create path for background lines
                     using SKPath backgroundPath = new SKPath();
@@ -1134,7 +1134,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     while (stepy > -1)
                     {
-                        double y = numsteps * stepy + _verticalSpace / 2;
+                        double y = stepHeight * stepy + _verticalSpace / 2;
 
                         int leftx = leftOffset;
 
@@ -1157,22 +1157,22 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     double gap = (info.Width - _horizontalSpace - leftOffset) / (dates.Count);
                     using var datePath = new SKPath();
                     int ind = 0;
-                    int menu = 0;
+                    int lastDay = 0;
                     var lastWidth = 0f;
 
 
-                    foreach (var pefdate in dates)
+                    foreach (var date in dates)
                     {
                         var cx = (float)(ind * gap + _horizontalSpace / 2) + leftOffset;
                         datePath.MoveTo(cx, (float)(info.Height - datesHeight));
 
                         // Paint date if day changes
-                        if (menu == 0)
+                        if (lastDay == 0)
                         {
-                            menu = pefdate.Day;
+                            lastDay = date.Day;
                             datePath.LineTo(cx, (float)(info.Height - _verticalSpace / 6 - datesHeight));
                         }
-                        else if (pefdate.Day != menu)
+                        else if (date.Day != lastDay)
                         {
                             using (SKPaint paintText = new SKPaint())
                             {
@@ -1182,19 +1182,19 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                                 paintText.TextSize = 10 * density;
                                 paintText.TextAlign = SKTextAlign.Center;
 
-                                var maxyText = $"{pefdate:dd.MM.}";
+                                var dateText = $"{date:dd.MM.}";
                                 var dateStringSKRect = new SKRect();
-                                paintText.MeasureText(maxyText, ref dateStringSKRect);
+                                paintText.MeasureText(dateText, ref dateStringSKRect);
 
-                                if (dateStringSKRect.Width + lastWidth + 20 < cx && pefdate != dates.LastOrDefault())
+                                if (dateStringSKRect.Width + lastWidth + 20 < cx && date != dates.LastOrDefault())
                                 {
-                                    canvas.DrawText(maxyText, cx, info.Height, paintText);
+                                    canvas.DrawText(dateText, cx, info.Height, paintText);
                                     lastWidth = cx;
                                 }
                             }
 
                             datePath.LineTo(cx, (float)(0 + _verticalSpace / 2)); //some offset for drawing
-                            menu = pefdate.Day;
+                            lastDay = date.Day;
                         }
                         else
                         {
@@ -1227,17 +1227,17 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         int pnt = 1;
                         bool fpnt = false;
 
-                        foreach (var vm in serie.Values)
+                        foreach (var pair in serie.Values)
                         {
                             double vaty;
                             if ((int)deltay != 0)
                             {
-                                if (!vm.Value.HasValue)
+                                if (!pair.Value.HasValue)
                                 {
                                     pnt++;
                                     continue;
                                 }
-                                vaty = dimy - dimy / deltay * (vm.Value.Value - miny) + _verticalSpace / 2;
+                                vaty = dimy - dimy / deltay * (pair.Value.Value - miny) + _verticalSpace / 2;
                             }
                             else
                             {
@@ -1273,10 +1273,10 @@ namespace ELNORO.RalnoRo.PageModels.Trend
 
                     // Draw value texts
                     stepy = deltay / step;
-                    numsteps = dimy / stepy;
+                    stepHeight = dimy / stepy;
                     while (stepy > -1)
                     {
-                        double y = numsteps * stepy;
+                        double y = stepHeight * stepy;
                         y += _verticalSpace / 2;
 
                         using (SKPaint paintText = new SKPaint())
@@ -1286,11 +1286,11 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                             paintText.Color = SKColor.Parse(((Color)Application.Current.Resources["GraphLegendColor"]).ToHexString());
                             paintText.TextSize = 10 * density;
 
-                            var maxyText = $"{maxy - step * stepy}";
-                            var dateStringSKRect = new SKRect();
-                            paintText.MeasureText(maxyText, ref dateStringSKRect);
+                            var valueText = $"{maxy - step * stepy}";
+                            var valueStringSKRect = new SKRect();
+                            paintText.MeasureText(valueText, ref valueStringSKRect);
 
-                            canvas.DrawText(maxyText, 10, (int)y + dateStringSKRect.Height / 2, paintText);
+                            canvas.DrawText(valueText, 10, (int)y + valueStringSKRect.Height / 2, paintText);
                         }
 
                         stepy--;
@@ -1327,23 +1327,23 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                 if (v.Temperature == null || v.Temperature.Count <= 0) continue;
                 foreach (var td in v.Temperature)
                 {
-                    var vr = td.Timestamp;
+                    var timestamp = td.Timestamp;
 
                     // The break assumes each model's series is in ascending time order. Any later
                     // timestamp that comes after one past the window is dropped.
-                    if (vr > maxTime) break;
-                    if (vr < minTime) continue;
+                    if (timestamp > maxTime) break;
+                    if (timestamp < minTime) continue;
 
 
                     // A linear insertion sort: find the first existing date that is not earlier.
                     // Append at the end, insert before a later date, and skip an equal date so no
                     // duplicates are kept.
                     int ix = 0;
-                    while (ix < dates.Count && dates[ix] < vr) ix++;
+                    while (ix < dates.Count && dates[ix] < timestamp) ix++;
 
                     if (dates.Count == ix)
-                        dates.Add(vr);
-                    else if (dates[ix] > vr) dates.Insert(ix, vr);
+                        dates.Add(timestamp);
+                    else if (dates[ix] > timestamp) dates.Insert(ix, timestamp);
                 }
             }
 
@@ -1415,18 +1415,18 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                 if (v.PressureMsl == null || v.PressureMsl.Count <= 0) continue;
                 foreach (var td in v.PressureMsl)
                 {
-                    var vr = td.Timestamp;
+                    var timestamp = td.Timestamp;
 
-                    if (vr > maxTime) break;
-                    if (vr < minTime) continue;
+                    if (timestamp > maxTime) break;
+                    if (timestamp < minTime) continue;
 
 
                     int ix = 0;
-                    while (ix < dates.Count && dates[ix] < vr) ix++;
+                    while (ix < dates.Count && dates[ix] < timestamp) ix++;
 
                     if (dates.Count == ix)
-                        dates.Add(vr);
-                    else if (dates[ix] > vr) dates.Insert(ix, vr);
+                        dates.Add(timestamp);
+                    else if (dates[ix] > timestamp) dates.Insert(ix, timestamp);
                 }
             }
 
@@ -1491,18 +1491,18 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                 if (v.Gusts == null || v.Gusts.Count <= 0) continue;
                 foreach (var td in v.Gusts)
                 {
-                    var vr = td.Timestamp;
+                    var timestamp = td.Timestamp;
 
-                    if (vr > maxTime) break;
-                    if (vr < minTime) continue;
+                    if (timestamp > maxTime) break;
+                    if (timestamp < minTime) continue;
 
 
                     int ix = 0;
-                    while (ix < dates.Count && dates[ix] < vr) ix++;
+                    while (ix < dates.Count && dates[ix] < timestamp) ix++;
 
                     if (dates.Count == ix)
-                        dates.Add(vr);
-                    else if (dates[ix] > vr) dates.Insert(ix, vr);
+                        dates.Add(timestamp);
+                    else if (dates[ix] > timestamp) dates.Insert(ix, timestamp);
                 }
             }
 
@@ -1573,19 +1573,19 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                 if (v.WindSpeed is { Count: > 0 })
                     foreach (var td in v.WindSpeed)
                     {
-                        var vr = td.Timestamp;
+                        var timestamp = td.Timestamp;
 
-                        if (vr > maxTime) break;
-                        if (vr < minTime) continue;
+                        if (timestamp > maxTime) break;
+                        if (timestamp < minTime) continue;
 
 
                         var ix = 0;
-                        while (ix < dates.Count && dates[ix] < vr) ix++;
+                        while (ix < dates.Count && dates[ix] < timestamp) ix++;
 
                         if (dates.Count == ix)
-                            dates.Add(vr);
-                        else if (dates[ix] > vr)
-                            dates.Insert(ix, vr);
+                            dates.Add(timestamp);
+                        else if (dates[ix] > timestamp)
+                            dates.Insert(ix, timestamp);
                     }
             }
 
@@ -1653,18 +1653,18 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                 if (v.Precipitation == null || v.Precipitation.Count <= 0) continue;
                 foreach (var td in v.Precipitation)
                 {
-                    var vr = td.Timestamp;
+                    var timestamp = td.Timestamp;
 
-                    if (vr > maxTime) break;
-                    if (vr < minTime) continue;
+                    if (timestamp > maxTime) break;
+                    if (timestamp < minTime) continue;
 
 
                     int ix = 0;
-                    while (ix < dates.Count && dates[ix] < vr) ix++;
+                    while (ix < dates.Count && dates[ix] < timestamp) ix++;
 
                     if (dates.Count == ix)
-                        dates.Add(vr);
-                    else if (dates[ix] > vr) dates.Insert(ix, vr);
+                        dates.Add(timestamp);
+                    else if (dates[ix] > timestamp) dates.Insert(ix, timestamp);
                 }
             }
 
