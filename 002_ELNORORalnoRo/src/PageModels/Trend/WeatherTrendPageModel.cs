@@ -99,8 +99,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     var info = args.EventArgs.Info;
                     var canvas = args.EventArgs.Surface.Canvas;
 
-                    var displayInfo = DeviceDisplay.MainDisplayInfo;
-                    var density = (float)displayInfo.Density;
+                    var density = (float)DeviceDisplay.MainDisplayInfo.Density;
 
                     canvas.Clear();
 
@@ -147,8 +146,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         paintTemp.Style = SKPaintStyle.Fill;
                         paintTemp.TextSize = 10 * density;
 
-                        var maxyText = string.Format("{0}", maxy);
-                        paintTemp.MeasureText(maxyText, ref bounds);
+                        paintTemp.MeasureText(string.Format("{0}", maxy), ref bounds);
                     }
 
                     //Расчет отступа для вывода значений (сделал по максимальному значеннию)
@@ -164,9 +162,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         // and the highest index lands at the bottom of the diagram.
                         double y = stepHeight * stepy + _verticalSpace / 2;
 
-                        int leftx = leftOffset;
-
-                        backgroundPath.MoveTo(leftx, (int)y);
+                        backgroundPath.MoveTo(leftOffset, (int)y);
                         backgroundPath.LineTo(info.Width, (int)y);
 
                         stepy--;
@@ -371,8 +367,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     var info = args.EventArgs.Info;
                     var canvas = args.EventArgs.Surface.Canvas;
 
-                    var displayInfo = DeviceDisplay.MainDisplayInfo;
-                    var density = (float)displayInfo.Density;
+                    var density = (float)DeviceDisplay.MainDisplayInfo.Density;
 
                     canvas.Clear();
 
@@ -414,8 +409,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         paintTemp.Style = SKPaintStyle.Fill;
                         paintTemp.TextSize = 10 * density;
 
-                        var maxyText = string.Format("{0}", maxy);
-                        paintTemp.MeasureText(maxyText, ref bounds);
+                        paintTemp.MeasureText(string.Format("{0}", maxy), ref bounds);
                     }
 
                     //Расчет отступа для вывода значений (сделал по максимальному значеннию)
@@ -425,9 +419,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     {
                         double y = stepHeight * stepy + _verticalSpace / 2;
 
-                        int leftx = leftOffset;
-
-                        backgroundPath.MoveTo(leftx, (int)y);
+                        backgroundPath.MoveTo(leftOffset, (int)y);
                         backgroundPath.LineTo(info.Width, (int)y);
 
                         stepy--;
@@ -601,8 +593,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     var info = args.EventArgs.Info;
                     var canvas = args.EventArgs.Surface.Canvas;
 
-                    var displayInfo = DeviceDisplay.MainDisplayInfo;
-                    var density = (float)displayInfo.Density;
+                    var density = (float)DeviceDisplay.MainDisplayInfo.Density;
 
                     canvas.Clear();
 
@@ -651,8 +642,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         paintTemp.Style = SKPaintStyle.Fill;
                         paintTemp.TextSize = 10 * density;
 
-                        var maxyText = string.Format("{0}", maxy);
-                        paintTemp.MeasureText(maxyText, ref bounds);
+                        paintTemp.MeasureText(string.Format("{0}", maxy), ref bounds);
                     }
 
                     //Расчет отступа для вывода значений
@@ -662,9 +652,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     {
                         double y = stepHeight * stepy + _verticalSpace / 2;
 
-                        int leftx = leftOffset;
-
-                        backgroundPath.MoveTo(leftx, (int)y);
+                        backgroundPath.MoveTo(leftOffset, (int)y);
                         backgroundPath.LineTo(info.Width, (int)y);
 
                         stepy--;
@@ -890,8 +878,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         paintTemp.Style = SKPaintStyle.Fill;
                         paintTemp.TextSize = 10 * density;
 
-                        var maxyText = string.Format("{0}", maxy);
-                        paintTemp.MeasureText(maxyText, ref bounds);
+                        paintTemp.MeasureText(string.Format("{0}", maxy), ref bounds);
                     }
 
                     //Расчет отступа для вывода значений (сделал по максимальному значеннию)
@@ -901,9 +888,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     {
                         double y = stepHeight * stepy + _verticalSpace / 2;
 
-                        int leftx = leftOffset;
-
-                        backgroundPath.MoveTo(leftx, (int)y);
+                        backgroundPath.MoveTo(leftOffset, (int)y);
                         backgroundPath.LineTo(info.Width, (int)y);
 
                         stepy--;
@@ -1079,8 +1064,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     var info = args.EventArgs.Info;
                     var canvas = args.EventArgs.Surface.Canvas;
 
-                    var displayInfo = DeviceDisplay.MainDisplayInfo;
-                    var density = (float)displayInfo.Density;
+                    var density = (float)DeviceDisplay.MainDisplayInfo.Density;
 
                     canvas.Clear();
 
@@ -1125,8 +1109,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                         paintTemp.Style = SKPaintStyle.Fill;
                         paintTemp.TextSize = 10 * density;
 
-                        var maxyText = string.Format("{0}", maxy);
-                        paintTemp.MeasureText(maxyText, ref bounds);
+                        paintTemp.MeasureText(string.Format("{0}", maxy), ref bounds);
                     }
 
                     //Расчет отступа для вывода значений (сделал по максимальному значеннию)
@@ -1136,9 +1119,7 @@ namespace ELNORO.RalnoRo.PageModels.Trend
                     {
                         double y = stepHeight * stepy + _verticalSpace / 2;
 
-                        int leftx = leftOffset;
-
-                        backgroundPath.MoveTo(leftx, (int)y);
+                        backgroundPath.MoveTo(leftOffset, (int)y);
                         backgroundPath.LineTo(info.Width, (int)y);
 
                         stepy--;
