@@ -15,8 +15,7 @@ namespace ELNORO.RalnoRo.Classes
             var red = (int)(color.R * 255);
             var green = (int)(color.G * 255);
             var blue = (int)(color.B * 255);
-            var hex = $"#{red:X2}{green:X2}{blue:X2}";
-            return hex;
+            return $"#{red:X2}{green:X2}{blue:X2}";
         }
 
         /// <summary>
@@ -29,8 +28,7 @@ namespace ELNORO.RalnoRo.Classes
             var green = (int)(color.G * 255);
             var blue = (int)(color.B * 255);
             // Eight digits are read as ARGB, e.g. alpha 128 on red gives "#80FF0000".
-            var result = Color.FromHex($"#{alpha:X2}{red:X2}{green:X2}{blue:X2}");
-            return result;
+            return Color.FromHex($"#{alpha:X2}{red:X2}{green:X2}{blue:X2}");
         }
         
         public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
