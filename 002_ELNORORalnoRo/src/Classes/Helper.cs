@@ -137,8 +137,7 @@ namespace ELNORO.RalnoRo.Classes
 
 		public static string EncodeToUtf8(string value)
 		{
-			var p = System.Text.Encoding.Default.GetBytes(value);
-			return System.Text.Encoding.UTF8.GetString(p);
+			return System.Text.Encoding.UTF8.GetString(System.Text.Encoding.Default.GetBytes(value));
 		}
 
 		public static async Task<Location> GetLastKnownLocationFromPhone()
