@@ -22,10 +22,10 @@ namespace ELNORO.RalnoRo.Classes
         public static async Task<T> Post<T>(HttpClient httpClient, string url, object data,
             TimeSpan? timeout = null, string user = null, string password = null, string token = null)
         {
-            var c = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
+            var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
             using (var requestMessage = new HttpRequestMessage(HttpMethod.Post, url))
             {
-                requestMessage.Content = c;
+                requestMessage.Content = content;
                 // Basic auth is set only when both user and password are non-blank.
                 if (!string.IsNullOrWhiteSpace(user) && !string.IsNullOrWhiteSpace(password))
                     requestMessage.Headers.Authorization = new AuthenticationHeaderValue("Basic",
@@ -44,10 +44,10 @@ namespace ELNORO.RalnoRo.Classes
                 {
                     if (response.IsSuccessStatusCode)
                     {
-                        var t = await response.Content.ReadAsStringAsync();
+                        var json = await response.Content.ReadAsStringAsync();
                         // A body of "null" in any case gives default without calling the
                         // deserializer.
-                        return t.ToLower().Equals("null") ? default : JsonConvert.DeserializeObject<T>(t);
+                        return json.ToLower().Equals("null") ? default : JsonConvert.DeserializeObject<T>(json);
                     }
 
                     return default;
@@ -87,9 +87,9 @@ namespace ELNORO.RalnoRo.Classes
             {
                 if (response.IsSuccessStatusCode)
                 {
-                    var t = await response.Content.ReadAsStringAsync();
+                    var json = await response.Content.ReadAsStringAsync();
                     // Unlike the other methods, a "null" body goes straight to the deserializer.
-                    return JsonConvert.DeserializeObject<T>(t);
+                    return JsonConvert.DeserializeObject<T>(json);
                 }
 
                 return default;
@@ -116,8 +116,8 @@ namespace ELNORO.RalnoRo.Classes
             {
                 if (response.IsSuccessStatusCode)
                 {
-                    var t = await response.Content.ReadAsStringAsync();
-                    return t.ToLower().Equals("null") ? default : JsonConvert.DeserializeObject<T>(t);
+                    var json = await response.Content.ReadAsStringAsync();
+                    return json.ToLower().Equals("null") ? default : JsonConvert.DeserializeObject<T>(json);
                 }
 
                 return default;
