@@ -65,12 +65,10 @@ namespace ELNORO.RalnoRo.Classes
             };
 
             IRaster raster = null;
-            var result = GetOverlay(viewPort, ref raster);
-
-            if (result)
+            if (GetOverlay(viewPort, ref raster))
             {
                 var feature = features.New();
-                feature.Geometry = (IGeometry)raster;
+                feature.Geometry = raster;
                 features.Add(feature);
             }
             return features;
@@ -106,8 +104,8 @@ namespace ELNORO.RalnoRo.Classes
                 if (_httpClient == null)
                 {
                     _httpClient = new HttpClient();
-                    var encoding = Encoding.ASCII.GetBytes(Settings.KachelmannServiceUser + ":" + Settings.KachelmannServicePassword);
-                    _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(encoding));
+                    var credentials = Encoding.ASCII.GetBytes(Settings.KachelmannServiceUser + ":" + Settings.KachelmannServicePassword);
+                    _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(credentials));
                 }
                 // Blocks on the result because the provider interface is synchronous.
                 var response = _httpClient.GetAsync(url).Result;
