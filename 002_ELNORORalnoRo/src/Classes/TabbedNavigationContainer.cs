@@ -87,8 +87,8 @@ namespace ELNORO.RalnoRo.Classes
                         // The default navigation service is resolved by name; the search page is
                         // pushed on it after home has been selected.
                         IFreshNavigationService navigationService = FreshIOC.Container.Resolve<IFreshNavigationService>("DefaultNavigationServiceName");
-                        Page page2 = FreshPageModelResolver.ResolvePageModel<SearchPageModel>(searchRequest);
-                        await navigationService.PushPage(page2, null, modal: false);
+                        Page searchPage = FreshPageModelResolver.ResolvePageModel<SearchPageModel>(searchRequest);
+                        await navigationService.PushPage(searchPage, null, modal: false);
                     }
                     catch
                     {
@@ -264,7 +264,7 @@ namespace ELNORO.RalnoRo.Classes
                 }
             }, Xamarin.Forms.Application.Current);
 
-            MessagingCenter.Subscribe<Repository, ServiceResult<List<AppContentPage>>>(this, "AppContentPagesUpdate", AppContentPageSelectionChanged);
+            MessagingCenter.Subscribe<Repository, ServiceResult<List<AppContentPage>>>(this, "AppContentPagesUpdate", AppContentPagesUpdated);
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace ELNORO.RalnoRo.Classes
             }
             else
             {
-                pageModel = (CurrentPage as Page).BindingContext as FreshBasePageModel;
+                pageModel = CurrentPage.BindingContext as FreshBasePageModel;
             }
 
             return pageModel;
@@ -294,7 +294,7 @@ namespace ELNORO.RalnoRo.Classes
         /// Shows the newest "AppNews" page that is valid for this app version and should still be
         /// shown; a null result or a null value does nothing.
         /// </summary>
-        private void AppContentPageSelectionChanged(Repository sender, ServiceResult<List<AppContentPage>> result)
+        private void AppContentPagesUpdated(Repository sender, ServiceResult<List<AppContentPage>> result)
         {
             List<AppContentPage> list = null;
 
