@@ -44,12 +44,12 @@ namespace ELNORO.RalnoRo.Classes
         private const string AppListDocumentId = "Apps";
         private const string WeatherModelTypeDocumentId = "WeatherModelTypes";
         private const string AppContentPagesDocumentId = "AppContentPages";
-        private readonly string _folderPath;
+        private readonly string _databasePath;
 
         public Cache()
         {
             // The path already includes the database file name, not just a folder.
-            _folderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "cache.db");
+            _databasePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "cache.db");
             InitializeDatabase();
         }
 
@@ -272,7 +272,7 @@ namespace ELNORO.RalnoRo.Classes
         {
             try
             {
-                using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                 {
                     // Keys are matched exactly, including case.
                     var data = conn.Table<LoginEntry>()?.FirstOrDefault(e => e.Key.Equals(key));
@@ -310,7 +310,7 @@ namespace ELNORO.RalnoRo.Classes
                 if (value != null)
                 {
                     var jsonData = JsonConvert.SerializeObject(value);
-                    using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                    using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                     {
                         var data = conn.Table<LoginEntry>()?.FirstOrDefault(e => e.Key.Equals(key));
                         if (data != null)
@@ -342,7 +342,7 @@ namespace ELNORO.RalnoRo.Classes
         {
             try
             {
-                using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                 {
                     var data = conn.Table<SettingsEntry>()?.FirstOrDefault(e => e.Key.Equals(key));
                     if (data != null)
@@ -375,7 +375,7 @@ namespace ELNORO.RalnoRo.Classes
                 if (value != null)
                 {
                     var jsonData = JsonConvert.SerializeObject(value);
-                    using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                    using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                     {
                         var data = conn.Table<SettingsEntry>()?.FirstOrDefault(e => e.Key.Equals(key));
                         if (data != null)
@@ -404,7 +404,7 @@ namespace ELNORO.RalnoRo.Classes
         {
             try
             {
-                using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                 {
                     var data = conn.Table<SettingsEntry>()?.FirstOrDefault(e => e.Key.Equals(key));
                     if (data != null)
@@ -442,7 +442,7 @@ namespace ELNORO.RalnoRo.Classes
                     // Must use the same converter as GetVersionValue so the stored text can be
                     // read back.
                     var jsonData = JsonConvert.SerializeObject(value, new Newtonsoft.Json.Converters.VersionConverter());
-                    using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                    using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                     {
                         var data = conn.Table<SettingsEntry>()?.FirstOrDefault(e => e.Key.Equals(key));
                         if (data != null)
@@ -488,9 +488,9 @@ namespace ELNORO.RalnoRo.Classes
             try
             {
                 // A new database file gets all five tables at once.
-                if (!File.Exists(_folderPath))
+                if (!File.Exists(_databasePath))
                 {
-                    using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                    using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                     {
                         conn.CreateTable<CacheEntry>();
                         conn.CreateTable<SettingsEntry>();
@@ -503,7 +503,7 @@ namespace ELNORO.RalnoRo.Classes
                 {
                     // An existing file only gets the tables it lacks; existing tables and their
                     // rows are kept as they are.
-                    using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                    using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                     {
                         var cacheTableSchema = conn.GetTableInfo("Cache");
                         if (cacheTableSchema == null || cacheTableSchema.Count == 0)
@@ -559,18 +559,18 @@ namespace ELNORO.RalnoRo.Classes
             // without a date, an entry saved 31 days ago is downloaded again, one saved 29 days
             // ago is served from the database.
             var dateToCheck = cacheDate == DateTime.MinValue ? DateTime.Now.AddDays(-30) : cacheDate;
-            // Here reload set to false means "download first"; it stays true only for a fresh
-            // entry whose URL still matches.
-            var reload = true;
+            // Here imageIsCurrent set to false means "download first"; it stays true only for a
+            // fresh entry whose URL still matches.
+            var imageIsCurrent = true;
 
             try
             {
-                using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                 {
                     var imageCache = conn.Table<ImageCacheEntry>().FirstOrDefault(e => e.Key.Equals(imageId));
                     if (imageCache == null)
                     {
-                        reload = false;
+                        imageIsCurrent = false;
                     }
                     else
                     {
@@ -581,18 +581,18 @@ namespace ELNORO.RalnoRo.Classes
                         // its date alone.
                         if (cachedDate < dateToCheck || (!string.IsNullOrEmpty(cachedUrl) && !cachedUrl.Equals(url)))
                         {
-                            reload = false;
+                            imageIsCurrent = false;
                         }
                     }
 
-                    if (!reload)
+                    if (!imageIsCurrent)
                     {
                         // The stored row takes the caller's cacheDate; if none was given, the byte
                         // overload stamps it with the current time. A failed download leaves
-                        // reload false, so null is returned even if an older row exists.
-                        reload = await SaveImage(url, imageId, cacheDate);
+                        // imageIsCurrent false, so null is returned even if an older row exists.
+                        imageIsCurrent = await SaveImage(url, imageId, cacheDate);
                     }
-                    if (reload)
+                    if (imageIsCurrent)
                     { 
                         // The row is read again after any download so the returned bytes and date
                         // are the ones now stored.
@@ -625,7 +625,7 @@ namespace ELNORO.RalnoRo.Classes
 
                 try
                 {
-                    using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                    using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                     {
                         var data = conn.Table<ImageCacheEntry>().FirstOrDefault(e => e.Key.Equals(imageId));
                         if (data == null)
@@ -663,7 +663,7 @@ namespace ELNORO.RalnoRo.Classes
         {
             try
             {
-                using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                 {
                     var cacheData = conn.Table<CacheEntry>().FirstOrDefault(e => e.Key.Equals(documentId));
                     if (cacheData != null)
@@ -751,7 +751,7 @@ namespace ELNORO.RalnoRo.Classes
         {
             try
             {
-                using (var conn = new SQLiteConnection(_folderPath, true))
+                using (var conn = new SQLiteConnection(_databasePath, true))
                 {
                     var cacheData = conn.Table<CacheEntry>()?.FirstOrDefault(e => e.Key.Equals(documentId));
                     if (cacheData != null)
@@ -784,7 +784,7 @@ namespace ELNORO.RalnoRo.Classes
                         DateTimeZoneHandling = Newtonsoft.Json.DateTimeZoneHandling.Utc
                     });
                     var jsonData = JsonConvert.SerializeObject(data);
-                    using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                    using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                     {
                         var cacheData = conn.Table<CacheEntry>()?.FirstOrDefault(e => e.Key.Equals(documentId));
                         if (cacheData != null)
@@ -833,7 +833,7 @@ namespace ELNORO.RalnoRo.Classes
                     }
 
                     var jsonData = JsonConvert.SerializeObject(data);
-                    using (var conn = new SQLiteConnection(_folderPath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
+                    using (var conn = new SQLiteConnection(_databasePath, true) { BusyTimeout = TimeSpan.FromSeconds(2) })
                     {
                         var cacheData = conn.Table<CacheEntry>().FirstOrDefault(e => e.Key.Equals(documentId));
                         if (cacheData != null)
@@ -858,12 +858,12 @@ namespace ELNORO.RalnoRo.Classes
                     if (images)
                     {
                         // Items that do not implement IImage or have no image URL are left out.
-                        var images2 = data
+                        var imageItems = data
                             .Where(item => item != null)
                             .Select(item => item as IImage)
                             .Where(image => !string.IsNullOrEmpty(image?.ImageUrl));
 
-                        foreach (var image in images2)
+                        foreach (var image in imageItems)
                         {
                             // The download is started without awaiting it, so this save returns
                             // before the images are stored, and its result reflects only the list
@@ -920,7 +920,7 @@ namespace ELNORO.RalnoRo.Classes
 
                     if (currentImages.Any())
                     {
-                        using (var conn = new SQLiteConnection(_folderPath, true))
+                        using (var conn = new SQLiteConnection(_databasePath, true))
                         {
                             foreach (var currentImage in currentImages)
                             {
