@@ -544,14 +544,14 @@ namespace ELNORO.RalnoRo.Classes
             // This is an upsert by Id. An existing entry is replaced at the same position and a
             // new one is appended, so the list never holds two configs with the same Id.
             var warningConfig = _cache.GetStormWarningConfig()?.Value ?? new List<LocationStormWarningConfig>();
-            var exists = warningConfig.FirstOrDefault(wc => wc != null && wc.Id == config.Id);
-            if (exists == null)
+            var existing = warningConfig.FirstOrDefault(wc => wc != null && wc.Id == config.Id);
+            if (existing == null)
             {
                 warningConfig.Add(config);
             }
             else
             {
-                warningConfig[warningConfig.IndexOf(exists)] = config;
+                warningConfig[warningConfig.IndexOf(existing)] = config;
             }
 
             if (_cache.SaveStormWarningConfig(warningConfig))
@@ -609,47 +609,47 @@ namespace ELNORO.RalnoRo.Classes
                     var warningConfigs = _cache.GetStormWarningConfig();
                     if (warningConfigs?.Value != null)
                     {
-                        foreach (var allLocationStormWarningConfig in warningConfigs.Value.Where(wc => wc != null && wc.WarningsEnabled && wc.WarningConfig != null))
+                        foreach (var locationConfig in warningConfigs.Value.Where(wc => wc != null && wc.WarningsEnabled && wc.WarningConfig != null))
                         {
                             var stormWarning = new StormWarnings
                             {
-                                Longitude = allLocationStormWarningConfig.Longitude,
-                                Latitude = allLocationStormWarningConfig.Latitude,
-                                CountryCode = allLocationStormWarningConfig.CountryCode,
-                                AdminName = allLocationStormWarningConfig.AdminName,
-                                Name = allLocationStormWarningConfig.Name,
-                                PostalCode = allLocationStormWarningConfig.PostalCode
+                                Longitude = locationConfig.Longitude,
+                                Latitude = locationConfig.Latitude,
+                                CountryCode = locationConfig.CountryCode,
+                                AdminName = locationConfig.AdminName,
+                                Name = locationConfig.Name,
+                                PostalCode = locationConfig.PostalCode
                             };
 
                             // Abfrage, ob Konfiguration zu diesem Ort mehr als Ausgeschaltet
-                            var types = allLocationStormWarningConfig.WarningConfig.Where(c => c != null && c.Enabled).Select(c => c.Type.Type).ToList();
+                            var types = locationConfig.WarningConfig.Where(c => c != null && c.Enabled).Select(c => c.Type.Type).ToList();
 
                             if (types.Any())
                             {
-                                var warnings = await _welvaZoService.StormWarnings(allLocationStormWarningConfig.Latitude, allLocationStormWarningConfig.Longitude);
+                                var warnings = await _welvaZoService.StormWarnings(locationConfig.Latitude, locationConfig.Longitude);
                                 if (warnings?.Warnings != null && warnings.Warnings.Any())
                                 {
                                     // Incoming warnings are filtered to the enabled types, and
                                     // entries that are null are dropped, so the saved list holds
                                     // only what the user asked to be warned about.
-                                    var nWarnings = warnings.Warnings.Where(w => w != null && types.Contains(w.Type.Type)).ToList();
+                                    var matchingWarnings = warnings.Warnings.Where(w => w != null && types.Contains(w.Type.Type)).ToList();
                                     var resources = FreshIOC.Container.Resolve<IResources>();
 
-                                    if (nWarnings.Any())
+                                    if (matchingWarnings.Any())
                                     {
                                         // Each warning is stamped with the saved location's name,
                                         // region, postal code and country. Screens can then show
                                         // which favourite it belongs to without looking it up
                                         // again.
-                                        foreach (StormWarning warning in nWarnings)
+                                        foreach (StormWarning warning in matchingWarnings)
                                         {
-                                            warning.CountryCode = allLocationStormWarningConfig.CountryCode;
-                                            warning.PostalCode = allLocationStormWarningConfig.PostalCode;
-                                            warning.Name = allLocationStormWarningConfig.Name;
-                                            warning.AdminName = allLocationStormWarningConfig.AdminName;
+                                            warning.CountryCode = locationConfig.CountryCode;
+                                            warning.PostalCode = locationConfig.PostalCode;
+                                            warning.Name = locationConfig.Name;
+                                            warning.AdminName = locationConfig.AdminName;
                                         }
                                     }
-                                    stormWarning.Warnings = nWarnings;
+                                    stormWarning.Warnings = matchingWarnings;
                                 }
                             }
                             // Locations that end with no matching warnings are left out, so an
@@ -797,8 +797,7 @@ namespace ELNORO.RalnoRo.Classes
         /// </summary>
         public async Task<bool> PostSupportRequest(SupportData data)
         {
-            var result = await _welvaZoService.PostSupportRequest(data);
-            return result;
+            return await _welvaZoService.PostSupportRequest(data);
         }
         #endregion
 
@@ -832,25 +831,25 @@ namespace ELNORO.RalnoRo.Classes
                     var configs = GetStormWarningConfig();
                     if (configs?.Value != null)
                     {
-                        foreach (LocationStormWarningConfig allLocationStormWarningConfig in configs.Value)
+                        foreach (LocationStormWarningConfig locationConfig in configs.Value)
                         {
                             // A location is only sent for push when warnings are enabled and at
                             // least one type is switched on. Disabled locations are left out of
                             // the list entirely.
-                            if (allLocationStormWarningConfig.WarningsEnabled && allLocationStormWarningConfig.WarningConfig != null && allLocationStormWarningConfig.WarningConfig.Any())
+                            if (locationConfig.WarningsEnabled && locationConfig.WarningConfig != null && locationConfig.WarningConfig.Any())
                             {
                                 // Abfrage, ob Konfiguration zu diesem Ort mehr als Ausgeschaltet
-                                var types = allLocationStormWarningConfig.WarningConfig.Where(wc => wc.Enabled).Select(wc => wc.Type.Type).ToList();
+                                var types = locationConfig.WarningConfig.Where(wc => wc.Enabled).Select(wc => wc.Type.Type).ToList();
 
                                 if (types.Any())
                                 {
                                     list.Add(new PushLocation
                                     {
                                         ListOfStormTypes = types,
-                                        LocationId = allLocationStormWarningConfig.Id.ToString(),
-                                        LocationLat = allLocationStormWarningConfig.Latitude,
-                                        LocationLong = allLocationStormWarningConfig.Longitude,
-                                        LocationName = allLocationStormWarningConfig.Name + " (" + allLocationStormWarningConfig.AdminName + ")"
+                                        LocationId = locationConfig.Id.ToString(),
+                                        LocationLat = locationConfig.Latitude,
+                                        LocationLong = locationConfig.Longitude,
+                                        LocationName = locationConfig.Name + " (" + locationConfig.AdminName + ")"
                                     });
                                 }
                             }
