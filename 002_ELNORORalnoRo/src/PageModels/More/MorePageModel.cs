@@ -134,7 +134,7 @@ namespace ELNORO.RalnoRo.PageModels.More
 
             // This subscription is made once, in the constructor, and is never removed, so it
             // stays active while the page model lives, not only while it is visible.
-            this.InitMessagess();
+            this.InitMessages();
         }
 
         public override void Init(object initData)
@@ -142,7 +142,7 @@ namespace ELNORO.RalnoRo.PageModels.More
             this.ItemList = new ObservableCollection<GroupedCollectionData<NavItem>>(this._itemList);
         }
 
-        private void InitMessagess()
+        private void InitMessages()
         {
             MessagingCenter.Subscribe<App>(this, "GoToLogin", async s =>
             {
@@ -178,12 +178,10 @@ namespace ELNORO.RalnoRo.PageModels.More
                     await this.CoreMethods.PushPageModel<LegalInfomationPageModel>();
                     break;
                 case NavType.Reccomend:
-                    var recommd = DependencyService.Get<IRecommendApp>();
-                    recommd.SendAppRecMail(this.Settings.AppId, this.BoilerPlate, Classes.Layout.CommonMainTintColor);
+                    DependencyService.Get<IRecommendApp>().SendAppRecMail(this.Settings.AppId, this.BoilerPlate, Classes.Layout.CommonMainTintColor);
                     break;
                 case NavType.Rate:
-                    var rate = DependencyService.Get<IRateApp>();
-                    rate.RateApp(this.Settings.AppId, this.BoilerPlate, Classes.Layout.CommonMainTintColor);
+                    DependencyService.Get<IRateApp>().RateApp(this.Settings.AppId, this.BoilerPlate, Classes.Layout.CommonMainTintColor);
                     break;
                 case NavType.More:
                     await this.CoreMethods.PushPageModel<MoreAppsPageModel>();
