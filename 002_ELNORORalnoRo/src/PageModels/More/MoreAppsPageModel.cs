@@ -188,9 +188,7 @@ namespace ELNORO.RalnoRo.PageModels.More
             // Clearing the selection lets the same app be tapped again; the null value does not
             // re-enter this method.
             this.SelectedItem = null;
-            var linkItem =
-                Device.RuntimePlatform == "iOS" ? appItem.AppStoreId : appItem.PlayStoreId;
-            DependencyService.Get<IOpenStore>().OpenStoreLink(linkItem);
+            DependencyService.Get<IOpenStore>().OpenStoreLink(Device.RuntimePlatform == "iOS" ? appItem.AppStoreId : appItem.PlayStoreId);
         }
 
         #endregion
