@@ -41,9 +41,9 @@ namespace ELNORO.RalnoRo.PageModels.More
                 {
                     oldVal.IsSelected = false;
                 }
-                var n = (SegmentedItem) item;
-                n.IsSelected = true;
-                Settings.WindType = n.Type;
+                var segment = (SegmentedItem) item;
+                segment.IsSelected = true;
+                Settings.WindType = segment.Type;
             }));
 
         #endregion
