@@ -193,8 +193,7 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
                 // Ignores toggles fired while SetData is running or after the page has started to
                 // disappear.
                 if (!_doTrigger) return;
-                var enabled = LocationWarningConfig?.WarningsEnabled ?? false;
-                SetData(enabled);
+                SetData(LocationWarningConfig?.WarningsEnabled ?? false);
             }));
 
 
@@ -281,19 +280,19 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
             _doTrigger = false;
             var cache = Repository.GetStormWarningConfig();
             int configCount;
-            LocationStormWarningConfig tmpConfig;
+            LocationStormWarningConfig locationConfig;
             // A null cache counts as zero enabled locations, so enabling is always allowed in that
             // case.
             if (cache?.Value != null)
             {
-                tmpConfig = cache.Value.FirstOrDefault(wc => wc != null && wc.Id == _location.GeoId);
+                locationConfig = cache.Value.FirstOrDefault(wc => wc != null && wc.Id == _location.GeoId);
                 // Can be invoked from init method...
                 if (!fromInit)
                 {
                     // new value comes from the toggle switch...
-                    if (tmpConfig == null)
+                    if (locationConfig == null)
                     {
-                        tmpConfig = new LocationStormWarningConfig(
+                        locationConfig = new LocationStormWarningConfig(
                             _location.GeoId,
                             _location.Latitude,
                             _location.Longitude,
@@ -304,7 +303,7 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
                     }
                     // A toggle writes straight into the cached object when one exists, so the
                     // cached entry changes too, before any save.
-                    tmpConfig.WarningsEnabled = enabled;
+                    locationConfig.WarningsEnabled = enabled;
                 }
 
                 // The current location is excluded so re-enabling it does not count against the
@@ -315,7 +314,7 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
             }
             else
             {
-                tmpConfig = null;
+                locationConfig = null;
                 // No data found for any storm warning config
                 configCount = 0;
             }
@@ -333,10 +332,10 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
 
             // Ensures LocationWarningConfig is never null after this point; a new config stays at
             // the constructor default when called from ViewIsAppearing.
-            if (tmpConfig == null)
+            if (locationConfig == null)
             {
                 // No warning config for this location found. Create a dynamic and selected default config...
-                tmpConfig = new LocationStormWarningConfig(
+                locationConfig = new LocationStormWarningConfig(
                     _location.GeoId,
                     _location.Latitude,
                     _location.Longitude,
@@ -347,11 +346,11 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
                 if (!fromInit)
                 {
                     // In this case the value and parameter "enabled" are always the same.
-                    tmpConfig.WarningsEnabled = enabled;
+                    locationConfig.WarningsEnabled = enabled;
                 }
             }
 
-            LocationWarningConfig = tmpConfig;
+            LocationWarningConfig = locationConfig;
 
             var stormWarningTypes = await Repository.GetStormWarningTypes(false);
             // The page left while the alert types loaded: its config is saved already, and the
@@ -364,18 +363,18 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
                 {
                     var list = new List<StormWarningConfig>();
                     // default type first...
-                    foreach (var mainType in new[] { false, true })
+                    foreach (var welvaZoGroup in new[] { false, true })
                     {
                         // Der Header...
                         list.Add(new StormWarningConfig
                         {
-                            Headline = !mainType
+                            Headline = !welvaZoGroup
                                 ? Lang.GetString("DWD")
                                 : Lang.GetString("Meteosafe"),
                             LayoutType = 1,
                         });
                         // Befuellen...
-                        foreach (var type in stormWarningTypes.Where(t => t.WelvaZo == mainType))
+                        foreach (var type in stormWarningTypes.Where(t => t.WelvaZo == welvaZoGroup))
                         {
                             // IF NOT; create a new default dynamic config...
                             var conf = LocationWarningConfig.WarningConfig.FirstOrDefault(
