@@ -122,8 +122,7 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
 							// success.
 							new Task(async () =>
 							{
-								var registered = await Repository.RegisterPush(CrossPushNotification.Current.Token);
-								if (registered) Settings.LastPushReg = DateTime.Now;//wenn erfolgreich dann lastpushreg setzen
+								if (await Repository.RegisterPush(CrossPushNotification.Current.Token)) Settings.LastPushReg = DateTime.Now;//wenn erfolgreich dann lastpushreg setzen
 							}).Start();
 						}
 						else
@@ -291,8 +290,7 @@ namespace ELNORO.RalnoRo.PageModels.More.Warnings
 				var order = new List<string> { Lang.GetString("Favoriten") };
 				// Groups are ordered by their position in order; names not in it get IndexOf -1
 				// and sort before "Favoriten".
-				var result = resultList.Select(f => f.GroupName).Distinct().OrderBy(f => order.IndexOf(f)).Select(grName => new GroupedCollectionData<WarningWeatherLocation>(grName, resultList.Where(f => f.GroupName.Equals(grName))));
-				ResultList = new ObservableCollection<GroupedCollectionData<WarningWeatherLocation>>(result);
+				ResultList = new ObservableCollection<GroupedCollectionData<WarningWeatherLocation>>(resultList.Select(f => f.GroupName).Distinct().OrderBy(f => order.IndexOf(f)).Select(grName => new GroupedCollectionData<WarningWeatherLocation>(grName, resultList.Where(f => f.GroupName.Equals(grName)))));
 			}
 			else
 			{
