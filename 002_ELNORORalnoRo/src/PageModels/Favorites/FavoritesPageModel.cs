@@ -86,10 +86,9 @@ namespace ELNORO.RalnoRo.PageModels.Favorites
 
                 if (Device.RuntimePlatform == Device.Android)
                 {
-                    bool result = await CoreMethods.DisplayAlert(Lang.GetString("Favorit löschen"),
+                    if (await CoreMethods.DisplayAlert(Lang.GetString("Favorit löschen"),
                         deleteString,
-                        Lang.GetString("Okay"), Lang.GetString("Abbrechen"));
-                    if (result)
+                        Lang.GetString("Okay"), Lang.GetString("Abbrechen")))
                         Repository.DeleteFavorite(locationItem.LocationId, locationItem.GeoId, true);
                 }
 
@@ -174,10 +173,9 @@ namespace ELNORO.RalnoRo.PageModels.Favorites
                 // The "Favoriten" group sorts first; every other group gets index -1 and so sorts
                 // ahead of it, keeping first-seen order among themselves because OrderBy is
                 // stable.
-                IEnumerable<GroupedCollectionData<WeatherLocation>> favs = cachedFavs.Value.Select(f => f.GroupName)
+                ResultList = new ObservableCollection<GroupedCollectionData<WeatherLocation>>(cachedFavs.Value.Select(f => f.GroupName)
                     .Distinct().OrderBy(f => sortList.IndexOf(f)).Select(grName => new GroupedCollectionData<WeatherLocation>(grName,
-                        cachedFavs.Value.Where(f => f.GroupName.Equals(grName))));
-                ResultList = new ObservableCollection<GroupedCollectionData<WeatherLocation>>(favs);
+                        cachedFavs.Value.Where(f => f.GroupName.Equals(grName)))));
             }
             else
             {
