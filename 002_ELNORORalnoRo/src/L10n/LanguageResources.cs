@@ -30,9 +30,9 @@ namespace ELNORO.RalnoRo.L10n
                 return key;
             }
 
-            var val = _strings.TryGetValue(key, out string result);
+            var found = _strings.TryGetValue(key, out string result);
 
-            if(!val)
+            if(!found)
             {
                 return key;
             }
@@ -70,8 +70,7 @@ namespace ELNORO.RalnoRo.L10n
 
                         // A line without the quoted key = value form yields empty groups, so it is
                         // stored under the empty key.
-                        var regex = new Regex("\"(.*)\" = \"(.*)\"");
-                        var match = regex.Match(line);
+                        var match = new Regex("\"(.*)\" = \"(.*)\"").Match(line);
 
                         var key = match.Groups[1].ToString();
                         var value = match.Groups[2].ToString();
