@@ -25,7 +25,7 @@ namespace ELNORO.RalnoRo.Interfaces
         Task<List<WeatherModel>> XlForecast(double latitude, double longitude);
         Task<List<WeatherModel>> XlForecastFree(double latitude, double longitude);
         Task<List<WeatherModelType>> WeatherModelTypes();
-        Task<List<WeatherLocation>> GeoSearch(string id);
+        Task<List<WeatherLocation>> GeoSearch(string searchString);
         Task<List<Models.Maps.MapType>> WeatherMapTypes(CountryCode countryCode);
         /// <summary>
         /// This MapType comes from FENRATRA.Weather.Models, not from Models.Maps used by WeatherMapTypes
