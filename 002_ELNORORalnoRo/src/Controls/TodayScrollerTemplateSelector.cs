@@ -20,10 +20,10 @@ namespace ELNORO.RalnoRo.Controls
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
             // The cast throws when an item is not ScrollerData.
-            ScrollerData position = (ScrollerData)item;
+            ScrollerData scrollerData = (ScrollerData)item;
 
             // Type 3 items are day headers; every other type uses the data cell.
-            if (position.Type == 3)
+            if (scrollerData.Type == 3)
             {
                 return DayTemplate;
             }
