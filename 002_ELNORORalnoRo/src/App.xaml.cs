@@ -97,8 +97,7 @@ namespace ELNORO.RalnoRo
             // always delivered on the main thread.
             DeviceDisplay.MainDisplayInfoChanged += (sender, args) => 
             {
-                var orientation = args.DisplayInfo.Orientation;
-                var msg = new DeviceOrientationChangeMessage() { Orientation = orientation };
+                var msg = new DeviceOrientationChangeMessage() { Orientation = args.DisplayInfo.Orientation };
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     MessagingCenter.Send<DeviceOrientationChangeMessage>(msg, DeviceOrientationChangeMessage.MessageId);
