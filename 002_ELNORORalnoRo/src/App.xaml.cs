@@ -231,11 +231,11 @@ namespace ELNORO.RalnoRo
             };
             CrossPushNotification.Current.OnNotificationAction += (s, p) => 
             {
-                HandelPush(p);
+                HandlePush(p);
             };
             CrossPushNotification.Current.OnNotificationOpened += (s, p) => 
             {                
-                HandelPush(p);
+                HandlePush(p);
             };
             CrossPushNotification.Current.OnNotificationError += (source, args) => 
             {
@@ -269,7 +269,7 @@ namespace ELNORO.RalnoRo
             }
         }
 
-        private void HandelPush(PushNotificationResponseEventArgs p) {
+        private void HandlePush(PushNotificationResponseEventArgs p) {
             var lang = FreshIOC.Container.Resolve<IResources>();
             // Only pushes whose pushType is exactly "WeatherWarning" are handled. All other pushes
             // are ignored.
