@@ -41,23 +41,19 @@ namespace ELNORO.RalnoRo.Droid.AppServices
                     switch (widget.Type)
                     {
                         case 0:
-                            var iWidget1 = new WidgetHeute();
-                            iWidget1.UpdateWidget(Application.Context, new int[] { widget.Id });
+                            new WidgetHeute().UpdateWidget(Application.Context, new int[] { widget.Id });
                             break;
 
                         case 1:
-                            var iWidget2 = new WidgetHeuteUhr();
-                            iWidget2.UpdateWidget(Application.Context, new int[] { widget.Id });
+                            new WidgetHeuteUhr().UpdateWidget(Application.Context, new int[] { widget.Id });
                             break;
 
                         case 2:
-                            var iWidget3 = new WidgetDetail();
-                            iWidget3.UpdateWidget(Application.Context, new int[] { widget.Id });
+                            new WidgetDetail().UpdateWidget(Application.Context, new int[] { widget.Id });
                             break;
 
                         case 3:
-                            var iWidget4 = new WidgetUebersicht();
-                            iWidget4.UpdateWidget(Application.Context, new int[] { widget.Id });
+                            new WidgetUebersicht().UpdateWidget(Application.Context, new int[] { widget.Id });
                             break;
                     }
                 }

@@ -13,7 +13,7 @@ namespace ELNORO.RalnoRo.Droid.AppServices
             try
             {
                 var metrics =
-                    ((Context)CrossCurrentActivity.Current.Activity).Resources.DisplayMetrics;
+                    CrossCurrentActivity.Current.Activity.Resources.DisplayMetrics;
 
                 // Density-independent size, e.g. 1080 px at density 3 gives 360 dp.
                 int dp_x = ConvertPixelsToDp(metrics.WidthPixels);
@@ -42,8 +42,7 @@ namespace ELNORO.RalnoRo.Droid.AppServices
 
         private static int ConvertPixelsToDp(float pixelValue)
         {
-            int dp = (int)(pixelValue / ((Context)CrossCurrentActivity.Current.Activity).Resources.DisplayMetrics.Density);
-            return dp;
+            return (int)(pixelValue / CrossCurrentActivity.Current.Activity.Resources.DisplayMetrics.Density);
         }
     }
 }

@@ -26,11 +26,11 @@ namespace ELNORO.RalnoRo.Droid.AppServices
             // dialog is shown instead.
             try
             {
-                ((Context)CrossCurrentActivity.Current.Activity).StartActivity(Intent.CreateChooser(emailIntent, FreshMvvm.FreshIOC.Container.Resolve<IResources>().GetString("Sende E-Mail...")));
+                CrossCurrentActivity.Current.Activity.StartActivity(Intent.CreateChooser(emailIntent, FreshMvvm.FreshIOC.Container.Resolve<IResources>().GetString("Sende E-Mail...")));
             }
             catch (ActivityNotFoundException)
             {
-                new AlertDialog.Builder((Context)CrossCurrentActivity.Current.Activity)
+                new AlertDialog.Builder(CrossCurrentActivity.Current.Activity)
                     .SetTitle(boilerPlate.AppRecMailErrorTitle)
                     .SetMessage(boilerPlate.AppRecMailError)
                     .SetNegativeButton(boilerPlate.AppRecMailErrorButton, (c, d) => { })

@@ -25,7 +25,7 @@ namespace ELNORO.RalnoRo.Droid.Controls
             // reused for another one.
             if (e.OldElement == null)
             {
-                var nativeEditText = (Control as FormsEditText);
+                var nativeEditText = Control;
                 var shape = new ShapeDrawable(new RectShape());
                 // Requires a MidBlue color resource in the application resources; a missing key
                 // throws here.
