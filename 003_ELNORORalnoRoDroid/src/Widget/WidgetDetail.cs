@@ -41,7 +41,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 				// Materialises the ids once so the sequence is not enumerated again for each
 				// widget.
 				var widgetIdsInt = appWidgetIds as int[] ?? appWidgetIds.ToArray();
-				var offline = DeviceIsOnline(context);
+				var online = DeviceIsOnline(context);
 
 				foreach (var widgetId in widgetIdsInt)
 				{
@@ -65,7 +65,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						// This branch runs when DeviceIsOnline returns false. It redraws only on
 						// the first change into the offline state, so repeated broadcasts do not
 						// start the notifier again.
-						if (!offline)
+						if (!online)
 						{
 							if (GetState(widgetId) != WidgetState.Offline)
 							{

@@ -57,7 +57,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
 				var appWidgetManager = AppWidgetManager.GetInstance(context);
 				var widgetIds = appWidgetIds as int[] ?? appWidgetIds.ToArray();
-				var offline = DeviceIsOnline(context);
+				var online = DeviceIsOnline(context);
 
 				// Each widget has its own try block, so a failure in one widget marks only that
 				// widget as errored and the loop moves on to the next.
@@ -80,7 +80,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 							continue;
 						}
 
-						if (!offline)
+						if (!online)
 						{
 							// The offline view and the online notifier start only on the change
 							// into the offline state, so repeated updates while offline do not

@@ -40,9 +40,9 @@ namespace ELNORO.RalnoRo.Droid.Widget
                 // This copies the ids once so the sequence is not enumerated again for each
                 // widget.
                 int[] ids = appWidgetIds as int[] ?? appWidgetIds.ToArray();
-                // This holds the result of DeviceIsOnline, so the !offline branch below runs when
+                // This holds the result of DeviceIsOnline, so the !online branch below runs when
                 // the device is not online.
-                bool offline = DeviceIsOnline(context);
+                bool online = DeviceIsOnline(context);
                 foreach (int widgetId in ids)
                 {
                     try
@@ -62,7 +62,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                             SetState(context, widgetId, WidgetState.NoLocation);
                             continue;
                         }
-                        if (!offline)
+                        if (!online)
                         {
                             // The offline view and the online notifier are started only on
                             // entering the Offline state. Repeated updates while offline leave

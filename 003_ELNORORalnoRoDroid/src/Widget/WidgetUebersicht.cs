@@ -56,8 +56,8 @@ namespace ELNORO.RalnoRo.Droid.Widget
                 var manager = AppWidgetManager.GetInstance(context);
                 // Avoids enumerating the incoming sequence twice when it is already an array.
                 int[] idsArray = appWidgetIds as int[] ?? appWidgetIds.ToArray();
-                // The result is used inverted: the offline branch below runs when this is false.
-                bool offline = DeviceIsOnline(context);
+                // The offline branch below runs when this is false.
+                bool online = DeviceIsOnline(context);
 
                 foreach (int widgetId in idsArray)
                 {
@@ -78,7 +78,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                             continue;
                         }
 
-                        if (!offline)
+                        if (!online)
                         {
                             // The offline view and the online notifier are set up only on the
                             // first pass into the offline state; later updates while still offline
