@@ -92,8 +92,8 @@ namespace ELNORO.RalnoRo.Droid.Widget
 							continue;
 						}
 
-						var forecast = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
-						if (forecast == null)
+						var forecasts = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
+						if (forecasts == null)
 						{
 							SetState(context, widgetId, WidgetState.Error);
 							ShowError(context, widgetId, location);
@@ -101,14 +101,14 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						}
 
 						// The result is keyed by widget id.
-						var f = forecast[widgetId];
+						var forecast = forecasts[widgetId];
 						// A location saved without a name takes the name, admin name and country
 						// code from the forecast. The current run still shows the stored, empty
 						// name.
-						if (string.IsNullOrWhiteSpace(location.Name) && f != null)
-							MainApplication.SaveWidgetLocation(location.Latitude, location.Longitude, f.Name, f.AdminName, f.CountryCode, widgetId);
+						if (string.IsNullOrWhiteSpace(location.Name) && forecast != null)
+							MainApplication.SaveWidgetLocation(location.Latitude, location.Longitude, forecast.Name, forecast.AdminName, forecast.CountryCode, widgetId);
 
-						if (f?.Days == null)
+						if (forecast?.Days == null)
 						{
 							SetState(context, widgetId, WidgetState.Error);
 							ShowError(context, widgetId, location);
@@ -122,10 +122,10 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						var now = DateTime.Now;
 						var hour = now.Hour + 1;
 
-						var day = f.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date);
+						var day = forecast.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date);
 						if (now.Hour > 22 || day?.Forecast.Any(c => c.Time.Hour >= hour) == false)
 						{
-							day = f.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date.AddDays(1));
+							day = forecast.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date.AddDays(1));
 							hour = 0;
 						}
 

@@ -110,8 +110,8 @@ namespace ELNORO.RalnoRo.Droid.Widget
 							continue;
 						}
 
-						var fc = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
-						if (fc == null)
+						var forecasts = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
+						if (forecasts == null)
 						{
 							SetState(context, widgetId, WidgetState.Error);
 							ShowError(context, widgetId, location);
@@ -120,7 +120,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
 						// The repository result is keyed by widget id, so it only holds this
 						// widget's forecast under its own id.
-						var forecast = fc[widgetId];
+						var forecast = forecasts[widgetId];
 						// A location saved without a name is filled in from the place name the
 						// forecast returns, so later updates have a city to show.
 						if (String.IsNullOrWhiteSpace(location.Name) && forecast != null)

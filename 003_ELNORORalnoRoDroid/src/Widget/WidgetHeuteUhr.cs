@@ -99,9 +99,9 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
                         // Any exception from this await, or from the drawing below, is caught per
                         // widget, so one widget failing does not stop the others.
-                        var val = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
+                        var forecasts = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
 
-                        if (val == null)
+                        if (forecasts == null)
                         {
                             SetState(context, widgetId, WidgetState.Error);
                             ShowError(context, widgetId, location);
@@ -110,7 +110,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
                         // The indexer throws if the result has no entry for this id. The catch
                         // below then puts this widget into the Error state.
-                        Forecast forecast = val[widgetId];
+                        Forecast forecast = forecasts[widgetId];
 
 
                         // A location saved without a name gets the name, admin name and country

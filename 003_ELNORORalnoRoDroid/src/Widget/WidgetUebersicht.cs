@@ -111,15 +111,15 @@ namespace ELNORO.RalnoRo.Droid.Widget
                         // The result is keyed by widget id, so the lookup below throws if the
                         // repository leaves this widget out, and the catch below then shows the
                         // error view.
-                        Dictionary<int, ELNORO.RalnoRo.Models.Forecast.Forecast> forecast = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
-                        if (forecast == null)
+                        Dictionary<int, ELNORO.RalnoRo.Models.Forecast.Forecast> forecasts = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
+                        if (forecasts == null)
                         {
                             SetState(context, widgetId, WidgetState.Error);
                             ShowError(context, widgetId, location);
                             continue;
                         }
 
-                        Models.Forecast.Forecast daily = forecast[widgetId];
+                        Models.Forecast.Forecast daily = forecasts[widgetId];
 
                         // A place saved without a name takes the name, admin name and country code
                         // that came back with the forecast.
