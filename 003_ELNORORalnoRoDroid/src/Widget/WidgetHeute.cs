@@ -139,9 +139,9 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						// Only today's and tomorrow's days are considered, then every slot after
 						// the current time, earliest first, capped at four. At 22:00, for example,
 						// the later slots come from tomorrow's forecast.
-						var days = forecast.Days.Where(fc => fc.Date.Date >= now.Date).OrderBy(d => d.Date).Take(2)
+						var slots = forecast.Days.Where(fc => fc.Date.Date >= now.Date).OrderBy(d => d.Date).Take(2)
 							.SelectMany(fc => fc.Forecast).Where(fc => fc.Time > now).OrderBy(d => d.Time).Take(4).ToArray();
-						if (days == null || !days.Any())
+						if (slots == null || !slots.Any())
 						{
 							SetState(context, widgetId, WidgetState.Error);
 							ShowError(context, widgetId, location);
@@ -158,7 +158,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						var views = new RemoteViews(context.PackageName, resource);
 						// The header date comes from the first slot rather than the clock, so it
 						// shows tomorrow's date when every remaining slot lies past midnight.
-						var date = days.Any() ? days.FirstOrDefault().Time : DateTime.Now;
+						var date = slots.Any() ? slots.FirstOrDefault().Time : DateTime.Now;
 						views.SetTextViewText(Resource.Id.city, location.Name);
 						views.SetTextViewText(Resource.Id.date, $"{date:ddd, d/M/yyyy}");
 
@@ -181,18 +181,18 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
 						for (var i = 0; i < 4; i++)
 						{
-							if (days.Length >= (i + 1))
+							if (slots.Length >= (i + 1))
 							{
-								var data = days[i];
+								var data = slots[i];
 								// A missing precipitation or wind value is shown as "--" instead
 								// of an empty text.
-								var qPop = String.IsNullOrEmpty(data.Precipitation?.PoPTextWoUnit) ? "--" : data.Precipitation.PoPTextWoUnit;
-								var qLow = String.IsNullOrEmpty(data.Precipitation?.AmountTextWoUnit) ? "--" : data.Precipitation.AmountTextWoUnit;
+								var pop = String.IsNullOrEmpty(data.Precipitation?.PoPTextWoUnit) ? "--" : data.Precipitation.PoPTextWoUnit;
+								var amount = String.IsNullOrEmpty(data.Precipitation?.AmountTextWoUnit) ? "--" : data.Precipitation.AmountTextWoUnit;
 								time = $"{data.Time:HH:mm}";
 								icon = GetStatusImage(data.StatusSymbol);
 								temp = data.Temperature.TempText + context.GetString(Resource.String.unit_celsius);
 								text = String.IsNullOrEmpty(data.WeatherSymbol?.Description) ? "--" : data.WeatherSymbol?.Description;
-								prec = qPop + context.GetString(Resource.String.unit_percent) + " / " + qLow + context.GetString(Resource.String.unit_ml);
+								prec = pop + context.GetString(Resource.String.unit_percent) + " / " + amount + context.GetString(Resource.String.unit_ml);
 								windIcon = GetWindImage(data.Wind?.WindSymbol);
 								windDir = String.IsNullOrEmpty(data.Wind?.WindDirection?.Direction) ? "--" : data.Wind?.WindDirection?.Direction;
 								wind = String.IsNullOrEmpty(data.Wind?.WindSpeedText) ? "--" : data.Wind?.WindSpeedText;

@@ -189,7 +189,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                                 string txtHourPop = string.IsNullOrEmpty(fcData.Precipitation?.PoPTextWoUnit)
                                 ? "--"
                                 : fcData.Precipitation.PoPTextWoUnit;
-                                string txtHour = string.IsNullOrEmpty(fcData.Precipitation?.AmountTextWoUnit)
+                                string txtHourAmount = string.IsNullOrEmpty(fcData.Precipitation?.AmountTextWoUnit)
                                     ? "--"
                                     : fcData.Precipitation.AmountTextWoUnit;
 
@@ -201,7 +201,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                                 txtLbWeather = string.IsNullOrEmpty(fcData.WeatherSymbol?.Description) ? "--" : fcData.WeatherSymbol?.Description;
                                 // The rain text is chance, then the header_pop string, then the
                                 // amount in mm. A missing part becomes "--".
-                                txtRain = txtHourPop + context.GetString(Resource.String.header_pop) + " / " + txtHour + context.GetString(Resource.String.u_mm);
+                                txtRain = txtHourPop + context.GetString(Resource.String.header_pop) + " / " + txtHourAmount + context.GetString(Resource.String.u_mm);
                             }
                             else
                             {
