@@ -164,10 +164,10 @@ namespace ELNORO.RalnoRo.Droid.Widget
                         DateTime dt = data.Length != 0 ? data[0].Time : DateTime.Now;
 
                         // location
-                        remoteViews.SetTextViewText((int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtLocation, location.Name);
+                        remoteViews.SetTextViewText(Resource.Id.txtLocation, location.Name);
                         // The day name follows the current culture. Day and month have no leading
                         // zeros, for example "Monday, 3/6/2024".
-                        remoteViews.SetTextViewText((int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtDate, string.Format("{0:dddd, d/M/yyyy}", dt));
+                        remoteViews.SetTextViewText(Resource.Id.txtDate, string.Format("{0:dddd, d/M/yyyy}", dt));
 
                         // forecast data
                         int resTxtTime = 0, resImgSymbol = 0, resTxtTemp = 0, resTxtLbWeather = 0, resTxtRain = 0;
@@ -211,37 +211,37 @@ namespace ELNORO.RalnoRo.Droid.Widget
                             switch (i)
                             {
                                 case 0:
-                                    resTxtTime = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtHour1;
-                                    resImgSymbol = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.imgSymbol1;
-                                    resTxtTemp = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtTemp1;
-                                    resTxtLbWeather = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtLbWeather1;
-                                    resTxtRain = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtLine3;
+                                    resTxtTime = Resource.Id.txtHour1;
+                                    resImgSymbol = Resource.Id.imgSymbol1;
+                                    resTxtTemp = Resource.Id.txtTemp1;
+                                    resTxtLbWeather = Resource.Id.txtLbWeather1;
+                                    resTxtRain = Resource.Id.txtLine3;
                                     // Slot 0 also fills the header bar with the first hour's
                                     // symbol, temperature and description.
-                                    remoteViews.SetImageViewResource((int)global::ELNORO.RalnoRo.Droid.Resource.Id.imgStatusIndicator, imgSymbol);
-                                    remoteViews.SetTextViewText((int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtWarningHint, txtTemp);
-                                    remoteViews.SetTextViewText((int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtLbWarningHint, txtLbWeather);
+                                    remoteViews.SetImageViewResource(Resource.Id.imgStatusIndicator, imgSymbol);
+                                    remoteViews.SetTextViewText(Resource.Id.txtWarningHint, txtTemp);
+                                    remoteViews.SetTextViewText(Resource.Id.txtLbWarningHint, txtLbWeather);
                                     break;
                                 case 1:
-                                    resTxtTime = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtHour2;
-                                    resImgSymbol = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.imgSymbol2;
-                                    resTxtTemp = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtTemp2;
-                                    resTxtLbWeather = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtLbWeather2;
-                                    resTxtRain = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtLine4;
+                                    resTxtTime = Resource.Id.txtHour2;
+                                    resImgSymbol = Resource.Id.imgSymbol2;
+                                    resTxtTemp = Resource.Id.txtTemp2;
+                                    resTxtLbWeather = Resource.Id.txtLbWeather2;
+                                    resTxtRain = Resource.Id.txtLine4;
                                     break;
                                 case 2:
-                                    resTxtTime = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtHour3;
-                                    resImgSymbol = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.imgSymbol3;
-                                    resTxtTemp = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtTemp3;
-                                    resTxtLbWeather = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtLbWeather3;
-                                    resTxtRain = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtLine5;
+                                    resTxtTime = Resource.Id.txtHour3;
+                                    resImgSymbol = Resource.Id.imgSymbol3;
+                                    resTxtTemp = Resource.Id.txtTemp3;
+                                    resTxtLbWeather = Resource.Id.txtLbWeather3;
+                                    resTxtRain = Resource.Id.txtLine5;
                                     break;
                                 case 3:
-                                    resTxtTime = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtHour4;
-                                    resImgSymbol = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.imgSymbol4;
-                                    resTxtTemp = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtTemp4;
-                                    resTxtLbWeather = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtLbWeather4;
-                                    resTxtRain = (int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtLine6;
+                                    resTxtTime = Resource.Id.txtHour4;
+                                    resImgSymbol = Resource.Id.imgSymbol4;
+                                    resTxtTemp = Resource.Id.txtTemp4;
+                                    resTxtLbWeather = Resource.Id.txtLbWeather4;
+                                    resTxtRain = Resource.Id.txtLine6;
                                     break;
                             }
 
@@ -255,19 +255,19 @@ namespace ELNORO.RalnoRo.Droid.Widget
                         // UpdateAppWidget replaces the whole view. Every panel that the loading,
                         // error or configure views may have hidden or shown is therefore set
                         // explicitly here.
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.progressBar1, ViewStates.Gone);
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.warningHintBar, ViewStates.Visible);
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.currentTemp, ViewStates.Visible);
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtDate, ViewStates.Visible);
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout1, ViewStates.Visible);
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout2, ViewStates.Visible);
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout3, ViewStates.Visible);
+                        remoteViews.SetViewVisibility(Resource.Id.progressBar1, ViewStates.Gone);
+                        remoteViews.SetViewVisibility(Resource.Id.warningHintBar, ViewStates.Visible);
+                        remoteViews.SetViewVisibility(Resource.Id.currentTemp, ViewStates.Visible);
+                        remoteViews.SetViewVisibility(Resource.Id.txtDate, ViewStates.Visible);
+                        remoteViews.SetViewVisibility(Resource.Id.relativeLayout1, ViewStates.Visible);
+                        remoteViews.SetViewVisibility(Resource.Id.relativeLayout2, ViewStates.Visible);
+                        remoteViews.SetViewVisibility(Resource.Id.relativeLayout3, ViewStates.Visible);
 
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.errorTextView, ViewStates.Gone);
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.imgError, ViewStates.Gone);
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.position, ViewStates.Gone);
+                        remoteViews.SetViewVisibility(Resource.Id.errorTextView, ViewStates.Gone);
+                        remoteViews.SetViewVisibility(Resource.Id.imgError, ViewStates.Gone);
+                        remoteViews.SetViewVisibility(Resource.Id.position, ViewStates.Gone);
 
-                        remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.emptyView, ViewStates.Gone);
+                        remoteViews.SetViewVisibility(Resource.Id.emptyView, ViewStates.Gone);
 
                         // Click handlers must be attached to this new RemoteViews, because a full
                         // update drops the ones set earlier.
@@ -317,25 +317,25 @@ namespace ELNORO.RalnoRo.Droid.Widget
             }
 
             RemoteViews remoteViews = new RemoteViews(context.PackageName, widgetLayout);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout1, ViewStates.Visible);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.warningHintBar, ViewStates.Visible);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.progressBar1, ViewStates.Gone);
-            remoteViews.SetImageViewResource((int)global::ELNORO.RalnoRo.Droid.Resource.Id.position, Resource.Drawable.ic_wetter_error);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.position, ViewStates.Visible);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.imgError, ViewStates.Visible);
+            remoteViews.SetViewVisibility(Resource.Id.relativeLayout1, ViewStates.Visible);
+            remoteViews.SetViewVisibility(Resource.Id.warningHintBar, ViewStates.Visible);
+            remoteViews.SetViewVisibility(Resource.Id.progressBar1, ViewStates.Gone);
+            remoteViews.SetImageViewResource(Resource.Id.position, Resource.Drawable.ic_wetter_error);
+            remoteViews.SetViewVisibility(Resource.Id.position, ViewStates.Visible);
+            remoteViews.SetViewVisibility(Resource.Id.imgError, ViewStates.Visible);
 
             // If data was drawn before and a location is known, only the error icon is added. The
             // last forecast stays visible because the update below is partial.
             if (!HaveData(widgetId) || location == null)
             {
                 fullUpdate = true;
-                remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtDate, ViewStates.Gone);
-                remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout2, ViewStates.Gone);
-                remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout3, ViewStates.Gone);
-                remoteViews.SetTextViewText((int)global::ELNORO.RalnoRo.Droid.Resource.Id.errorTextView, errorText);
-                remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.errorTextView, ViewStates.Visible);
+                remoteViews.SetViewVisibility(Resource.Id.txtDate, ViewStates.Gone);
+                remoteViews.SetViewVisibility(Resource.Id.relativeLayout2, ViewStates.Gone);
+                remoteViews.SetViewVisibility(Resource.Id.relativeLayout3, ViewStates.Gone);
+                remoteViews.SetTextViewText(Resource.Id.errorTextView, errorText);
+                remoteViews.SetViewVisibility(Resource.Id.errorTextView, ViewStates.Visible);
 
-                remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.emptyView, ViewStates.Gone);
+                remoteViews.SetViewVisibility(Resource.Id.emptyView, ViewStates.Gone);
             }
 
             RegisterClicks(context, remoteViews, widgetId, typeof(WidgetHeuteUhr), fullUpdate);
@@ -362,19 +362,19 @@ namespace ELNORO.RalnoRo.Droid.Widget
             }
 
             RemoteViews remoteViews = new RemoteViews(context.PackageName, widgetLayout);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.progressBar1, ViewStates.Visible);
+            remoteViews.SetViewVisibility(Resource.Id.progressBar1, ViewStates.Visible);
 
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtDate, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.warningHintBar, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout2, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout3, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.txtDate, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.warningHintBar, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.relativeLayout2, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.relativeLayout3, ViewStates.Gone);
 
-            remoteViews.SetTextViewText((int)global::ELNORO.RalnoRo.Droid.Resource.Id.errorTextView, context.GetString(Resource.String.widget_updating));
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.errorTextView, ViewStates.Visible);
+            remoteViews.SetTextViewText(Resource.Id.errorTextView, context.GetString(Resource.String.widget_updating));
+            remoteViews.SetViewVisibility(Resource.Id.errorTextView, ViewStates.Visible);
 
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.imgError, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.position, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.emptyView, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.imgError, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.position, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.emptyView, ViewStates.Gone);
 
             appWidgetManager.PartiallyUpdateAppWidget(widgetId, remoteViews);
 
@@ -400,15 +400,15 @@ namespace ELNORO.RalnoRo.Droid.Widget
             }
 
             RemoteViews remoteViews = new RemoteViews(context.PackageName, widgetLayout);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.errorTextView, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout1, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout2, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.relativeLayout3, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.warningHintBar, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.position, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.imgError, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.progressBar1, ViewStates.Gone);
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.txtDate, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.errorTextView, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.relativeLayout1, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.relativeLayout2, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.relativeLayout3, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.warningHintBar, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.position, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.imgError, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.progressBar1, ViewStates.Gone);
+            remoteViews.SetViewVisibility(Resource.Id.txtDate, ViewStates.Gone);
 
             Intent intent = new Intent(context, typeof(WidgetFavoritesService));
             intent.SetPackage(context.PackageName);
@@ -429,7 +429,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
 
             // The empty view is shown when the favorites list has no items.
-            remoteViews.SetViewVisibility((int)global::ELNORO.RalnoRo.Droid.Resource.Id.emptyView, ViewStates.Visible);
+            remoteViews.SetViewVisibility(Resource.Id.emptyView, ViewStates.Visible);
 
 
             // update
@@ -441,7 +441,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
             updateIntent.SetData(Uri.WithAppendedPath(Uri.Parse("example_agrarwetter_widget://widget/id/refresh/"), widgetId.ToString()));
 
             PendingIntent pendingIntent = PendingIntent.GetBroadcast(context, 0, updateIntent, MainApplication.GetFlags());
-            remoteViews.SetOnClickPendingIntent((int)global::ELNORO.RalnoRo.Droid.Resource.Id.refreshRL, pendingIntent);
+            remoteViews.SetOnClickPendingIntent(Resource.Id.refreshRL, pendingIntent);
 
 
             // A partial update keeps any views not set here as they were.
