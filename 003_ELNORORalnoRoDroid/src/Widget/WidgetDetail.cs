@@ -49,7 +49,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 					{
 						// Id 0 is skipped. It is also the default the favourites service falls
 						// back to when the intent carries no id.
-						if (widgetId == 0)
+						if (widgetId == AppWidgetManager.InvalidAppwidgetId)
 							continue;
 
 						var location = MainApplication.GetLocation(widgetId);

@@ -49,7 +49,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                     {
                         // An id of 0 is the invalid widget id in AppWidgetManager, so there is
                         // nothing to draw for it.
-                        if (widgetId == 0)
+                        if (widgetId == AppWidgetManager.InvalidAppwidgetId)
                         {
                             continue;
                         }

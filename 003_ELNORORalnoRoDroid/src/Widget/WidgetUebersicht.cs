@@ -64,7 +64,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                     try
                     {
                         // Zero is skipped and never given a state or a view.
-                        if (widgetId == 0)
+                        if (widgetId == AppWidgetManager.InvalidAppwidgetId)
                             continue;
 
                         FavoritesWeatherLocation location = MainApplication.GetLocation(widgetId);
