@@ -226,7 +226,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 				errorText = context.GetString(Resource.String.Widget_Update_Error);
 
 			var appWidgetManager = AppWidgetManager.GetInstance(context);
-			var fullUpdate = false;
+			var onlyReload = false;
 
 			var layout = MainApplication.GetWidgetLayout(widgetId);
 			if (layout == -1)
@@ -243,7 +243,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
 			if (!HaveData(widgetId) || location == null)
 			{
-				fullUpdate = true;
+				onlyReload = true;
 
 				updateViews.SetViewVisibility(Resource.Id.CurrentDate, ViewStates.Gone);
 				updateViews.SetViewVisibility(Resource.Id.Location, ViewStates.Gone);
@@ -255,7 +255,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 				updateViews.SetViewVisibility(Resource.Id.ErrorText, ViewStates.Visible);
 			}
 
-			RegisterClicks(context, updateViews, widgetId, typeof(WidgetDetail), fullUpdate);
+			RegisterClicks(context, updateViews, widgetId, typeof(WidgetDetail), onlyReload);
 			// A partial update merges with the views already shown, which is what lets the old
 			// forecast survive.
 			appWidgetManager.PartiallyUpdateAppWidget(widgetId, updateViews);

@@ -306,7 +306,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 			if (String.IsNullOrEmpty(errorText)) errorText = context.GetString(Resource.String.widget_location_data_error);
 
 			var appWidgetManager = AppWidgetManager.GetInstance(context);
-			var configure = false;
+			var onlyReload = false;
 			var resource = MainApplication.GetWidgetLayout(widgetId);
 			if (resource == -1)
 			{
@@ -323,7 +323,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 			// no location is known. Otherwise only the buttons are added over the old data.
 			if (!HaveData(widgetId) || location == null)
 			{
-				configure = true;
+				onlyReload = true;
 				views.SetViewVisibility(Resource.Id.data2, ViewStates.Gone);
 				views.SetViewVisibility(Resource.Id.data3, ViewStates.Gone);
 				views.SetTextViewText(Resource.Id.error, errorText);
@@ -331,7 +331,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 				views.SetViewVisibility(Resource.Id.favorites, ViewStates.Gone);
 			}
 
-			RegisterClicks(context, views, widgetId, typeof(WidgetHeute), configure);
+			RegisterClicks(context, views, widgetId, typeof(WidgetHeute), onlyReload);
 			// A partial update is used so views not touched here, such as an earlier forecast,
 			// stay as they were.
 			appWidgetManager.PartiallyUpdateAppWidget(widgetId, views);

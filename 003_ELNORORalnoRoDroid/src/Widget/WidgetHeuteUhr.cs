@@ -307,8 +307,8 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
             AppWidgetManager appWidgetManager = AppWidgetManager.GetInstance(context);
 
-            // A full click registration is needed only when the panels are rebuilt below.
-            bool fullUpdate = false;
+            // Only the refresh click is registered when the panels are rebuilt below.
+            bool onlyReload = false;
 
             int widgetLayout = MainApplication.GetWidgetLayout(widgetId);
             if (widgetLayout == -1)
@@ -328,7 +328,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
             // last forecast stays visible because the update below is partial.
             if (!HaveData(widgetId) || location == null)
             {
-                fullUpdate = true;
+                onlyReload = true;
                 remoteViews.SetViewVisibility(Resource.Id.txtDate, ViewStates.Gone);
                 remoteViews.SetViewVisibility(Resource.Id.relativeLayout2, ViewStates.Gone);
                 remoteViews.SetViewVisibility(Resource.Id.relativeLayout3, ViewStates.Gone);
@@ -338,7 +338,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                 remoteViews.SetViewVisibility(Resource.Id.emptyView, ViewStates.Gone);
             }
 
-            RegisterClicks(context, remoteViews, widgetId, typeof(WidgetHeuteUhr), fullUpdate);
+            RegisterClicks(context, remoteViews, widgetId, typeof(WidgetHeuteUhr), onlyReload);
 
 
             // A partial update changes only the views set here and keeps the rest of the current

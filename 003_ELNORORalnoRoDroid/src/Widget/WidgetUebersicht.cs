@@ -272,7 +272,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                 errorText = context.GetString(Resource.String.widget_error);
 
             var manager = AppWidgetManager.GetInstance(context);
-            bool canceled = false;
+            bool onlyReload = false;
             int widgetLayout = MainApplication.GetWidgetLayout(widgetId);
             if (widgetLayout == -1)
                 return;
@@ -288,9 +288,9 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
             if (!HaveData(widgetId) || location == null)
             {
-                // canceled is passed to RegisterClicks to mark the case where no forecast is left
+                // onlyReload is passed to RegisterClicks to mark the case where no forecast is left
                 // on screen.
-                canceled = true;
+                onlyReload = true;
                 view.SetViewVisibility(Resource.Id.lblDateToday, ViewStates.Gone);
                 view.SetViewVisibility(Resource.Id.clDetailWidget2, ViewStates.Gone);
                 view.SetViewVisibility(Resource.Id.clDetailWidget3, ViewStates.Gone);
@@ -299,7 +299,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                 view.SetViewVisibility(Resource.Id.clConfigureWidget, ViewStates.Gone);
             }
 
-            RegisterClicks(context, view, widgetId, typeof(WidgetUebersicht), canceled);
+            RegisterClicks(context, view, widgetId, typeof(WidgetUebersicht), onlyReload);
 
             manager.PartiallyUpdateAppWidget(widgetId, view);
             // Recovery is started on every error, independent of which view was shown.
