@@ -23,9 +23,9 @@ namespace ELNORO.RalnoRo.Droid.Widget.Providers
         private readonly int _appWidgetId;
         private List<FavoritesListItem> _listItemList = new List<FavoritesListItem>();
 
-        public ListProvider(Context contextNew, int appWidgetId)
+        public ListProvider(Context context, int appWidgetId)
         {
-            _context = contextNew;
+            _context = context;
             _appWidgetId = appWidgetId;
             PopulateListItem();
         }
@@ -64,7 +64,7 @@ namespace ELNORO.RalnoRo.Droid.Widget.Providers
             };
 
             // Pseudo row to leave the picker; LocationId -2 is sent as cancel.
-            var cancelName = new WeatherLocation
+            var cancelLocation = new WeatherLocation
             {
                 AdminName = "",
                 CountryCode = "",
@@ -82,7 +82,7 @@ namespace ELNORO.RalnoRo.Droid.Widget.Providers
 
             // Cancel is offered only when the widget already has data to go back to.
             if(MainApplication.Preferences.GetBoolean("widget_" + _appWidgetId + "_haveData", false))
-                favorites.Add(cancelName);
+                favorites.Add(cancelLocation);
 
             _listItemList = new List<FavoritesListItem>();
             foreach (var fav in favorites)
