@@ -41,7 +41,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 				// Materialises the ids once so the sequence is not enumerated again for each
 				// widget.
 				var widgetIdsInt = appWidgetIds as int[] ?? appWidgetIds.ToArray();
-				var offline = DeviceIsOnline(context);
+				var online = DeviceIsOnline(context);
 
 				foreach (var widgetId in widgetIdsInt)
 				{
@@ -49,7 +49,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 					{
 						// Id 0 is skipped. It is also the default the favourites service falls
 						// back to when the intent carries no id.
-						if (widgetId == 0)
+						if (widgetId == AppWidgetManager.InvalidAppwidgetId)
 							continue;
 
 						var location = MainApplication.GetLocation(widgetId);
@@ -65,7 +65,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						// This branch runs when DeviceIsOnline returns false. It redraws only on
 						// the first change into the offline state, so repeated broadcasts do not
 						// start the notifier again.
-						if (!offline)
+						if (!online)
 						{
 							if (GetState(widgetId) != WidgetState.Offline)
 							{
@@ -92,8 +92,8 @@ namespace ELNORO.RalnoRo.Droid.Widget
 							continue;
 						}
 
-						var forecast = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
-						if (forecast == null)
+						var forecasts = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
+						if (forecasts == null)
 						{
 							SetState(context, widgetId, WidgetState.Error);
 							ShowError(context, widgetId, location);
@@ -101,14 +101,14 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						}
 
 						// The result is keyed by widget id.
-						var f = forecast[widgetId];
+						var forecast = forecasts[widgetId];
 						// A location saved without a name takes the name, admin name and country
 						// code from the forecast. The current run still shows the stored, empty
 						// name.
-						if (string.IsNullOrWhiteSpace(location.Name) && f != null)
-							MainApplication.SaveWidgetLocation(location.Latitude, location.Longitude, f.Name, f.AdminName, f.CountryCode, widgetId);
+						if (string.IsNullOrWhiteSpace(location.Name) && forecast != null)
+							MainApplication.SaveWidgetLocation(location.Latitude, location.Longitude, forecast.Name, forecast.AdminName, forecast.CountryCode, widgetId);
 
-						if (f?.Days == null)
+						if (forecast?.Days == null)
 						{
 							SetState(context, widgetId, WidgetState.Error);
 							ShowError(context, widgetId, location);
@@ -122,10 +122,10 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						var now = DateTime.Now;
 						var hour = now.Hour + 1;
 
-						var day = f.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date);
+						var day = forecast.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date);
 						if (now.Hour > 22 || day?.Forecast.Any(c => c.Time.Hour >= hour) == false)
 						{
-							day = f.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date.AddDays(1));
+							day = forecast.Days.FirstOrDefault(f => f.Date.Date == DateTime.Now.Date.AddDays(1));
 							hour = 0;
 						}
 
@@ -226,7 +226,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 				errorText = context.GetString(Resource.String.Widget_Update_Error);
 
 			var appWidgetManager = AppWidgetManager.GetInstance(context);
-			var fullUpdate = false;
+			var onlyReload = false;
 
 			var layout = MainApplication.GetWidgetLayout(widgetId);
 			if (layout == -1)
@@ -243,7 +243,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
 			if (!HaveData(widgetId) || location == null)
 			{
-				fullUpdate = true;
+				onlyReload = true;
 
 				updateViews.SetViewVisibility(Resource.Id.CurrentDate, ViewStates.Gone);
 				updateViews.SetViewVisibility(Resource.Id.Location, ViewStates.Gone);
@@ -255,7 +255,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 				updateViews.SetViewVisibility(Resource.Id.ErrorText, ViewStates.Visible);
 			}
 
-			RegisterClicks(context, updateViews, widgetId, typeof(WidgetDetail), fullUpdate);
+			RegisterClicks(context, updateViews, widgetId, typeof(WidgetDetail), onlyReload);
 			// A partial update merges with the views already shown, which is what lets the old
 			// forecast survive.
 			appWidgetManager.PartiallyUpdateAppWidget(widgetId, updateViews);

@@ -57,7 +57,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
 				var appWidgetManager = AppWidgetManager.GetInstance(context);
 				var widgetIds = appWidgetIds as int[] ?? appWidgetIds.ToArray();
-				var offline = DeviceIsOnline(context);
+				var online = DeviceIsOnline(context);
 
 				// Each widget has its own try block, so a failure in one widget marks only that
 				// widget as errored and the loop moves on to the next.
@@ -80,7 +80,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 							continue;
 						}
 
-						if (!offline)
+						if (!online)
 						{
 							// The offline view and the online notifier start only on the change
 							// into the offline state, so repeated updates while offline do not
@@ -110,8 +110,8 @@ namespace ELNORO.RalnoRo.Droid.Widget
 							continue;
 						}
 
-						var fc = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
-						if (fc == null)
+						var forecasts = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
+						if (forecasts == null)
 						{
 							SetState(context, widgetId, WidgetState.Error);
 							ShowError(context, widgetId, location);
@@ -120,7 +120,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
 						// The repository result is keyed by widget id, so it only holds this
 						// widget's forecast under its own id.
-						var forecast = fc[widgetId];
+						var forecast = forecasts[widgetId];
 						// A location saved without a name is filled in from the place name the
 						// forecast returns, so later updates have a city to show.
 						if (String.IsNullOrWhiteSpace(location.Name) && forecast != null)
@@ -139,9 +139,9 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						// Only today's and tomorrow's days are considered, then every slot after
 						// the current time, earliest first, capped at four. At 22:00, for example,
 						// the later slots come from tomorrow's forecast.
-						var days = forecast.Days.Where(fc => fc.Date.Date >= now.Date).OrderBy(d => d.Date).Take(2)
+						var slots = forecast.Days.Where(fc => fc.Date.Date >= now.Date).OrderBy(d => d.Date).Take(2)
 							.SelectMany(fc => fc.Forecast).Where(fc => fc.Time > now).OrderBy(d => d.Time).Take(4).ToArray();
-						if (days == null || !days.Any())
+						if (slots == null || !slots.Any())
 						{
 							SetState(context, widgetId, WidgetState.Error);
 							ShowError(context, widgetId, location);
@@ -158,7 +158,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 						var views = new RemoteViews(context.PackageName, resource);
 						// The header date comes from the first slot rather than the clock, so it
 						// shows tomorrow's date when every remaining slot lies past midnight.
-						var date = days.Any() ? days.FirstOrDefault().Time : DateTime.Now;
+						var date = slots.Any() ? slots.FirstOrDefault().Time : DateTime.Now;
 						views.SetTextViewText(Resource.Id.city, location.Name);
 						views.SetTextViewText(Resource.Id.date, $"{date:ddd, d/M/yyyy}");
 
@@ -181,18 +181,18 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
 						for (var i = 0; i < 4; i++)
 						{
-							if (days.Length >= (i + 1))
+							if (slots.Length >= (i + 1))
 							{
-								var data = days[i];
+								var data = slots[i];
 								// A missing precipitation or wind value is shown as "--" instead
 								// of an empty text.
-								var qPop = String.IsNullOrEmpty(data.Precipitation?.PoPTextWoUnit) ? "--" : data.Precipitation.PoPTextWoUnit;
-								var qLow = String.IsNullOrEmpty(data.Precipitation?.AmountTextWoUnit) ? "--" : data.Precipitation.AmountTextWoUnit;
+								var pop = String.IsNullOrEmpty(data.Precipitation?.PoPTextWoUnit) ? "--" : data.Precipitation.PoPTextWoUnit;
+								var amount = String.IsNullOrEmpty(data.Precipitation?.AmountTextWoUnit) ? "--" : data.Precipitation.AmountTextWoUnit;
 								time = $"{data.Time:HH:mm}";
 								icon = GetStatusImage(data.StatusSymbol);
 								temp = data.Temperature.TempText + context.GetString(Resource.String.unit_celsius);
 								text = String.IsNullOrEmpty(data.WeatherSymbol?.Description) ? "--" : data.WeatherSymbol?.Description;
-								prec = qPop + context.GetString(Resource.String.unit_percent) + " / " + qLow + context.GetString(Resource.String.unit_ml);
+								prec = pop + context.GetString(Resource.String.unit_percent) + " / " + amount + context.GetString(Resource.String.unit_ml);
 								windIcon = GetWindImage(data.Wind?.WindSymbol);
 								windDir = String.IsNullOrEmpty(data.Wind?.WindDirection?.Direction) ? "--" : data.Wind?.WindDirection?.Direction;
 								wind = String.IsNullOrEmpty(data.Wind?.WindSpeedText) ? "--" : data.Wind?.WindSpeedText;
@@ -306,7 +306,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 			if (String.IsNullOrEmpty(errorText)) errorText = context.GetString(Resource.String.widget_location_data_error);
 
 			var appWidgetManager = AppWidgetManager.GetInstance(context);
-			var configure = false;
+			var onlyReload = false;
 			var resource = MainApplication.GetWidgetLayout(widgetId);
 			if (resource == -1)
 			{
@@ -323,7 +323,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 			// no location is known. Otherwise only the buttons are added over the old data.
 			if (!HaveData(widgetId) || location == null)
 			{
-				configure = true;
+				onlyReload = true;
 				views.SetViewVisibility(Resource.Id.data2, ViewStates.Gone);
 				views.SetViewVisibility(Resource.Id.data3, ViewStates.Gone);
 				views.SetTextViewText(Resource.Id.error, errorText);
@@ -331,7 +331,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
 				views.SetViewVisibility(Resource.Id.favorites, ViewStates.Gone);
 			}
 
-			RegisterClicks(context, views, widgetId, typeof(WidgetHeute), configure);
+			RegisterClicks(context, views, widgetId, typeof(WidgetHeute), onlyReload);
 			// A partial update is used so views not touched here, such as an earlier forecast,
 			// stay as they were.
 			appWidgetManager.PartiallyUpdateAppWidget(widgetId, views);

@@ -56,15 +56,15 @@ namespace ELNORO.RalnoRo.Droid.Widget
                 var manager = AppWidgetManager.GetInstance(context);
                 // Avoids enumerating the incoming sequence twice when it is already an array.
                 int[] idsArray = appWidgetIds as int[] ?? appWidgetIds.ToArray();
-                // The result is used inverted: the offline branch below runs when this is false.
-                bool offline = DeviceIsOnline(context);
+                // The offline branch below runs when this is false.
+                bool online = DeviceIsOnline(context);
 
                 foreach (int widgetId in idsArray)
                 {
                     try
                     {
                         // Zero is skipped and never given a state or a view.
-                        if (widgetId == 0)
+                        if (widgetId == AppWidgetManager.InvalidAppwidgetId)
                             continue;
 
                         FavoritesWeatherLocation location = MainApplication.GetLocation(widgetId);
@@ -78,7 +78,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                             continue;
                         }
 
-                        if (!offline)
+                        if (!online)
                         {
                             // The offline view and the online notifier are set up only on the
                             // first pass into the offline state; later updates while still offline
@@ -111,15 +111,15 @@ namespace ELNORO.RalnoRo.Droid.Widget
                         // The result is keyed by widget id, so the lookup below throws if the
                         // repository leaves this widget out, and the catch below then shows the
                         // error view.
-                        Dictionary<int, ELNORO.RalnoRo.Models.Forecast.Forecast> forecast = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
-                        if (forecast == null)
+                        Dictionary<int, ELNORO.RalnoRo.Models.Forecast.Forecast> forecasts = await repository.GetWidgetForecast(location.Latitude, location.Longitude, location.Name, location.AdminName, location.CountryCode, widgetId);
+                        if (forecasts == null)
                         {
                             SetState(context, widgetId, WidgetState.Error);
                             ShowError(context, widgetId, location);
                             continue;
                         }
 
-                        Models.Forecast.Forecast daily = forecast[widgetId];
+                        Models.Forecast.Forecast daily = forecasts[widgetId];
 
                         // A place saved without a name takes the name, admin name and country code
                         // that came back with the forecast.
@@ -272,7 +272,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                 errorText = context.GetString(Resource.String.widget_error);
 
             var manager = AppWidgetManager.GetInstance(context);
-            bool canceled = false;
+            bool onlyReload = false;
             int widgetLayout = MainApplication.GetWidgetLayout(widgetId);
             if (widgetLayout == -1)
                 return;
@@ -288,9 +288,9 @@ namespace ELNORO.RalnoRo.Droid.Widget
 
             if (!HaveData(widgetId) || location == null)
             {
-                // canceled is passed to RegisterClicks to mark the case where no forecast is left
+                // onlyReload is passed to RegisterClicks to mark the case where no forecast is left
                 // on screen.
-                canceled = true;
+                onlyReload = true;
                 view.SetViewVisibility(Resource.Id.lblDateToday, ViewStates.Gone);
                 view.SetViewVisibility(Resource.Id.clDetailWidget2, ViewStates.Gone);
                 view.SetViewVisibility(Resource.Id.clDetailWidget3, ViewStates.Gone);
@@ -299,7 +299,7 @@ namespace ELNORO.RalnoRo.Droid.Widget
                 view.SetViewVisibility(Resource.Id.clConfigureWidget, ViewStates.Gone);
             }
 
-            RegisterClicks(context, view, widgetId, typeof(WidgetUebersicht), canceled);
+            RegisterClicks(context, view, widgetId, typeof(WidgetUebersicht), onlyReload);
 
             manager.PartiallyUpdateAppWidget(widgetId, view);
             // Recovery is started on every error, independent of which view was shown.
