@@ -109,7 +109,7 @@ namespace ELNORO.RalnoRo
         {
             var lang = FreshIOC.Container.Resolve<IResources>();
 
-            var serviceLangCode = Helper.ServiceLangeCode();
+            var serviceLangCode = Helper.ServiceLangCode();
             if (_settings.LastLangCode == null)
             {
                 _settings.LastLangCode = serviceLangCode;

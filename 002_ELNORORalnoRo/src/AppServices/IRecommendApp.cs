@@ -8,6 +8,6 @@ namespace ELNORO.RalnoRo.AppServices
     /// </summary>
     public interface IRecommendApp
     {
-        void SendAppRecMail(string appId, IBoilerPlate boilerPlate, CommonColor tintColorInt);
+        void SendAppRecMail(string appId, IBoilerPlate boilerPlate, CommonColor tintColor);
     }
 }

@@ -54,12 +54,12 @@ namespace ELNORO.RalnoRo.Classes
         }
 
         //Forecast
-        public CacheData<Forecast> GetForcast(double latitude, double longitude)
+        public CacheData<Forecast> GetForecast(double latitude, double longitude)
         {
             return GetCacheData<Forecast>(ForecastDocumentId);
         }
 
-        public CacheData<Forecast> GetForcast()
+        public CacheData<Forecast> GetForecast()
         {
             return GetCacheData<Forecast>(ForecastDocumentId);
         }

@@ -128,7 +128,7 @@ namespace ELNORO.RalnoRo.Classes
 			return Convert.ToBase64String(Encoding.UTF8.GetBytes(plainText));
 		}
 
-		public static string ServiceLangeCode()
+		public static string ServiceLangCode()
         {
             var currentCultureInfo = DependencyService.Get<IDeviceInfo>().GetCurrentCultureInfo();
             // Only "fr" and "fr-…" cultures get French. Every other culture gets "de".

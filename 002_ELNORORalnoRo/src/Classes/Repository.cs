@@ -44,14 +44,14 @@ namespace ELNORO.RalnoRo.Classes
 
         public CacheData<Forecast> GetForecast()
         {
-            return _cache.GetForcast();
+            return _cache.GetForecast();
         }
 
         public async void UpdateForecast(bool forceUpdate, bool locationUpdate = false)
         {
             try
             {
-                var forecast = _cache.GetForcast();
+                var forecast = _cache.GetForecast();
                 // A missing cache entry, a forced update or an expired timestamp triggers a fetch.
                 // Otherwise screens get "ForecastUpdate" true at once, so they can render from the
                 // cache.
@@ -86,7 +86,7 @@ namespace ELNORO.RalnoRo.Classes
 
         public async Task<bool> ForceUpdateForecast()
         {
-            var forecast = _cache.GetForcast();
+            var forecast = _cache.GetForecast();
             bool result;
             if (forecast?.Value != null)
             {
@@ -102,7 +102,7 @@ namespace ELNORO.RalnoRo.Classes
 
         public async void UpdateForecast(bool forceUpdate, double latitude, double longitude, bool locationUpdate = false)
         {
-            var forecast = _cache.GetForcast(latitude, longitude);
+            var forecast = _cache.GetForecast(latitude, longitude);
             // Fresh cache data for these coordinates skips the fetch. The place names are then
             // resolved by reverse geocoding.
             if (forceUpdate || forecast == null || forecast.DateTime < DateTime.Now.AddMinutes(Settings.ForecastUpdateInterval).ToUniversalTime())
@@ -120,7 +120,7 @@ namespace ELNORO.RalnoRo.Classes
 
         public async void UpdateForecast(bool forceUpdate, double latitude, double longitude, string name, string adminName, string countryCode, bool locationUpdate = false)
         {
-            var forecast = _cache.GetForcast(latitude, longitude);
+            var forecast = _cache.GetForecast(latitude, longitude);
             if (forceUpdate || forecast == null ||
                 forecast.DateTime < DateTime.Now.AddMinutes(Settings.ForecastUpdateInterval).ToUniversalTime())
             {
@@ -301,7 +301,7 @@ namespace ELNORO.RalnoRo.Classes
         {
             try
             {
-                var forecast = _cache.GetForcast();
+                var forecast = _cache.GetForecast();
                 var xlData = _cache.GetXlForecast();
                 if (forecast?.Value != null)
                 {
@@ -409,7 +409,7 @@ namespace ELNORO.RalnoRo.Classes
         {
             try
             {
-                var forecast = _cache.GetForcast();
+                var forecast = _cache.GetForecast();
                 var weatherStations = _cache.GetWeatherStations();
                 if (forecast?.Value != null)
                 {

@@ -20,11 +20,11 @@ namespace ELNORO.RalnoRo.Interfaces
         /// <summary>
         /// Spelling "Forcast" is part of the contract; renaming it breaks every implementer.
         /// </summary>
-        CacheData<Forecast> GetForcast(double latitude, double longitude);
+        CacheData<Forecast> GetForecast(double latitude, double longitude);
         /// <summary>
         /// Without coordinates, returns whichever forecast is cached.
         /// </summary>
-        CacheData<Forecast> GetForcast();
+        CacheData<Forecast> GetForecast();
         bool SaveForecast(Forecast forecast, double latitude, double longitude);
         CacheData<WeatherStations> GetWeatherStations();
         bool SaveWeatherStations(List<Station> stations, double latitude, double longitude);

@@ -9,6 +9,6 @@ namespace ELNORO.RalnoRo.Bestimmer.AppServices
     /// </summary>
     public interface IRateApp
     {
-        void RateApp(string appId, IBoilerPlate boilerPlate, CommonColor tintColorInt);
+        void RateApp(string appId, IBoilerPlate boilerPlate, CommonColor tintColor);
     }
 }
