@@ -13,7 +13,7 @@ namespace ELNORO.RalnoRo.Droid.AppServices
     public class RateAppService : IRateApp
     {
         /// <inheritdoc />
-        public void RateApp(string appId, IBoilerPlate boilerPlate, CommonColor tintColorInt)
+        public void RateApp(string appId, IBoilerPlate boilerPlate, CommonColor tintColor)
         {
             // The dialog needs an activity. Without one the call does nothing.
             var appActivity = CrossCurrentActivity.Current.Activity;

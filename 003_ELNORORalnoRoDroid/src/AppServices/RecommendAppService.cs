@@ -9,7 +9,7 @@ namespace ELNORO.RalnoRo.Droid.AppServices
 {
     public class RecommendAppService : IRecommendApp
     {
-        public void SendAppRecMail(string appId, IBoilerPlate boilerPlate, CommonColor tintColorInt)
+        public void SendAppRecMail(string appId, IBoilerPlate boilerPlate, CommonColor tintColor)
         {
             var emailIntent = new Intent(Intent.ActionSend);
             emailIntent.SetType("text/html");

@@ -20,7 +20,7 @@ namespace ELNORO.RalnoRo.Droid.AppServices
         {
                 // The night bits are masked out of the ui mode, so other mode bits do not affect
                 // the match.
-                if ((int)Build.VERSION.SdkInt >= 8)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Froyo)
             {
                     var uiMode = CrossCurrentActivity.Current.AppContext.Resources.Configuration.UiMode & UiMode.NightMask;
 

@@ -22,7 +22,7 @@ namespace ELNORO.RalnoRo.Droid.Controls
             base.OnElementChanged(e);
 
             // On API 24 and above the search bar gets a fixed height of 42 units.
-            if (Control != null && (int) Android.OS.Build.VERSION.SdkInt >= 24)
+            if (Control != null && Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.N)
                 Element.HeightRequest = 42;
 
             if (Control != null)

@@ -13,6 +13,8 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        Froyo = 8,
+        N = 24,
         Tiramisu = 33
     }
 
