@@ -184,7 +184,7 @@ namespace ELNORO.RalnoRo.PageModels.Maps
         {
             get
             {
-                return _changeMapDateCommand ??= new Command<string>(type =>
+                return _changeMapDateCommand ??= new Command<string>(direction =>
                 {
                     if (Play)
                     {
@@ -192,7 +192,7 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                     }
                     // Any parameter other than "+" steps backwards. Steps past either end are
                     // ignored and do not wrap.
-                    if (type.Equals("+"))
+                    if (direction.Equals("+"))
                     {
                         if (MapLayerIndex + 1 <= MaxLayerIndex)
                             MapLayerIndex++;
@@ -339,10 +339,10 @@ namespace ELNORO.RalnoRo.PageModels.Maps
             if (initData is FENRATRA.Weather.Models.MapType type)
             {
                 _mapType = type;
-                var cd = Repository.GetForecast();
-                if (cd?.Value != null)
+                var forecast = Repository.GetForecast();
+                if (forecast?.Value != null)
                 {
-                    var country = cd.Value.CountryCode.ToLower();
+                    var country = forecast.Value.CountryCode.ToLower();
                     Repository.WeatherMapData(_mapType);
                     Map = new Mapsui.Map()
                     {
@@ -352,9 +352,8 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                     };
                     // The map is in EPSG:3857, so every coordinate below goes through
                     // SphericalMercator. The point takes X = longitude and Y = latitude.
-                    var tileLayer = OpenStreetMap.CreateTileLayer("AgraWetter");
-                    Map.Layers.Add(tileLayer);
-                    Map.Layers.Add(CreatePointLayer(cd.Value.Latitude, cd.Value.Longitude));
+                    Map.Layers.Add(OpenStreetMap.CreateTileLayer("AgraWetter"));
+                    Map.Layers.Add(CreatePointLayer(forecast.Value.Latitude, forecast.Value.Longitude));
 
                     Mapsui.Geometries.Point bb1;
                     Mapsui.Geometries.Point bb2;
@@ -380,7 +379,7 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                             break;
                     }
 
-                    var centerCoordinate = new Mapsui.Geometries.Point(cd.Value.Longitude, cd.Value.Latitude);
+                    var centerCoordinate = new Mapsui.Geometries.Point(forecast.Value.Longitude, forecast.Value.Latitude);
                     var sphericalCoordinate = SphericalMercator.FromLonLat(centerCoordinate.X, centerCoordinate.Y);
                     // Resolutions[7] is both the home zoom and the coarsest zoom allowed. Because
                     // a larger resolution means zoomed out, the user can zoom in freely but never
@@ -413,7 +412,7 @@ namespace ELNORO.RalnoRo.PageModels.Maps
         {
             try
             {
-                var layer = new MemoryLayer()
+                return new MemoryLayer()
                 {
                     Name = "Home",
                     IsMapInfoLayer = true,
@@ -431,7 +430,6 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                         SymbolOffset = new Offset(0, 400)
                     }
                 };
-                return layer;
             }
             catch
             {
