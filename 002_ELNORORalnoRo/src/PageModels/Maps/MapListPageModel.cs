@@ -71,13 +71,13 @@ namespace ELNORO.RalnoRo.PageModels.Maps
         /// </summary>
         public override void Init(object initData)
         {
-            var cd = Repository.GetForecast();
-            if (cd?.Value != null)
+            var forecast = Repository.GetForecast();
+            if (forecast?.Value != null)
             {
-                var sCountry = cd.Value.CountryCode.ToLower();
-                if (System.Enum.TryParse(typeof(CountryCode), sCountry, true, out var en))
+                var sCountry = forecast.Value.CountryCode.ToLower();
+                if (System.Enum.TryParse(typeof(CountryCode), sCountry, true, out var parsedCode))
                 {
-                    _countryCode = (CountryCode)en;
+                    _countryCode = (CountryCode)parsedCode;
                 }
             }
             else
@@ -96,15 +96,15 @@ namespace ELNORO.RalnoRo.PageModels.Maps
         protected override void ViewIsAppearing(object sender, System.EventArgs e)
         {
             base.ViewIsAppearing(sender, e);
-            var cd = Repository.GetForecast();
-            if (cd?.Value != null)
+            var forecast = Repository.GetForecast();
+            if (forecast?.Value != null)
             {
-                var sCountry = cd.Value.CountryCode.ToLower();
-                if (System.Enum.TryParse(typeof(CountryCode), sCountry, true, out var en))
+                var sCountry = forecast.Value.CountryCode.ToLower();
+                if (System.Enum.TryParse(typeof(CountryCode), sCountry, true, out var parsedCode))
                 {
-                    if ((CountryCode)en != _countryCode)
+                    if ((CountryCode)parsedCode != _countryCode)
                     {
-                        _countryCode = (CountryCode)en;
+                        _countryCode = (CountryCode)parsedCode;
                         UpdateData(true, true);
                     }
                     else
@@ -139,8 +139,7 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                 {
                     var videoData = mapItem.VideoData.First().Value;
                     var region = mapItem.VideoData.First().Value.Regions.First();
-                    var v = new MapVideo { Name = Lang.GetString(region), Url = string.Format(videoData.VideoUrl, mapItem.VideoType, region), MapType = mapItem };
-                    CoreMethods.PushPageModel<VideoPageModel>(v);
+                    CoreMethods.PushPageModel<VideoPageModel>(new MapVideo { Name = Lang.GetString(region), Url = string.Format(videoData.VideoUrl, mapItem.VideoType, region), MapType = mapItem });
                 }
                 catch
                 {
@@ -181,13 +180,13 @@ namespace ELNORO.RalnoRo.PageModels.Maps
             // country is ignored.
             MessagingCenter.Subscribe<Repository, bool>(this, "ForecastUpdate", (sender, status) =>
             {
-                var cd = Repository.GetForecast();
-                if (cd?.Value != null)
+                var forecast = Repository.GetForecast();
+                if (forecast?.Value != null)
                 {
-                    var sCountry = cd.Value.CountryCode.ToLower();
-                    if (System.Enum.TryParse(typeof(CountryCode), sCountry, true, out var en) && (CountryCode)en != _countryCode)
+                    var sCountry = forecast.Value.CountryCode.ToLower();
+                    if (System.Enum.TryParse(typeof(CountryCode), sCountry, true, out var parsedCode) && (CountryCode)parsedCode != _countryCode)
                     {
-                        _countryCode = (CountryCode)en;
+                        _countryCode = (CountryCode)parsedCode;
                         UpdateData(true, true);
                     }
                 }
@@ -228,11 +227,10 @@ namespace ELNORO.RalnoRo.PageModels.Maps
         {
             try
             {
-                var mt = Repository.GetMapTypes(_countryCode)?.Value ?? new List<ELNORO.RalnoRo.Models.Maps.MapType>();
+                var mapTypes = Repository.GetMapTypes(_countryCode)?.Value ?? new List<ELNORO.RalnoRo.Models.Maps.MapType>();
                 var order = new List<string> { Lang.GetString("Wetter Radar"), Lang.GetString("Wetterkarten"), Lang.GetString("Premium Wetterkarten") };
-                var data = mt.Where(t => _zoomTypes.Contains(t.Type) || t.VideoData != null).ToList();
-                var list = (from grName in data.Select(t => t.GroupName).Distinct().OrderBy(e => order.IndexOf(e)) let grData = data.Where(f => f.GroupName.Equals(grName)) select new GroupedCollectionData<ELNORO.RalnoRo.Models.Maps.MapType>(grName, grData)).ToList();
-                MapList = new ObservableCollection<GroupedCollectionData<ELNORO.RalnoRo.Models.Maps.MapType>>(list);
+                var data = mapTypes.Where(t => _zoomTypes.Contains(t.Type) || t.VideoData != null).ToList();
+                MapList = new ObservableCollection<GroupedCollectionData<ELNORO.RalnoRo.Models.Maps.MapType>>((from grName in data.Select(t => t.GroupName).Distinct().OrderBy(e => order.IndexOf(e)) let grData = data.Where(f => f.GroupName.Equals(grName)) select new GroupedCollectionData<ELNORO.RalnoRo.Models.Maps.MapType>(grName, grData)).ToList());
             }
             catch
             {
