@@ -253,11 +253,11 @@ namespace ELNORO.RalnoRo.PageModels
             if (ShouldShowWarningBar() == false)
                 return;
 
-            var wt = Repository.GetStormWarnings()?.Value;
+            var stormWarnings = Repository.GetStormWarnings()?.Value;
             // A warning counts while its ValidTo, converted to local time, is now or later. For
             // example, ValidTo 14:00 UTC is 16:00 in UTC+2 and still counts at 15:59 local time. A
             // null cache value gives false.
-            Warnings = wt != null && wt.SelectMany(ws => ws.Warnings).Any(w => w.ValidTo.ToLocalTime() >= DateTime.Now);
+            Warnings = stormWarnings != null && stormWarnings.SelectMany(ws => ws.Warnings).Any(w => w.ValidTo.ToLocalTime() >= DateTime.Now);
         }
 
         /// <summary>
@@ -266,7 +266,7 @@ namespace ELNORO.RalnoRo.PageModels
         /// </summary>
         private bool ShouldShowWarningBar()
         {
-            object _currentPage = CurrentPage;
+            object currentPage = CurrentPage;
             var solutionPages = new List<object>();
             solutionPages.Add(typeof(WeatherStationsPage));
             solutionPages.Add(typeof(WeatherPage));
@@ -279,7 +279,7 @@ namespace ELNORO.RalnoRo.PageModels
 
             foreach (var page in solutionPages)
             {
-                if(_currentPage.GetType() == (Type)page)
+                if(currentPage.GetType() == (Type)page)
                 {
                     return true;
                 }
