@@ -230,7 +230,8 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                 var mapTypes = Repository.GetMapTypes(_countryCode)?.Value ?? new List<ELNORO.RalnoRo.Models.Maps.MapType>();
                 var order = new List<string> { Lang.GetString("Wetter Radar"), Lang.GetString("Wetterkarten"), Lang.GetString("Premium Wetterkarten") };
                 var data = mapTypes.Where(t => _zoomTypes.Contains(t.Type) || t.VideoData != null).ToList();
-                MapList = new ObservableCollection<GroupedCollectionData<ELNORO.RalnoRo.Models.Maps.MapType>>((from grName in data.Select(t => t.GroupName).Distinct().OrderBy(e => order.IndexOf(e)) let grData = data.Where(f => f.GroupName.Equals(grName)) select new GroupedCollectionData<ELNORO.RalnoRo.Models.Maps.MapType>(grName, grData)).ToList());
+                var list = (from grName in data.Select(t => t.GroupName).Distinct().OrderBy(e => order.IndexOf(e)) let grData = data.Where(f => f.GroupName.Equals(grName)) select new GroupedCollectionData<ELNORO.RalnoRo.Models.Maps.MapType>(grName, grData)).ToList();
+                MapList = new ObservableCollection<GroupedCollectionData<ELNORO.RalnoRo.Models.Maps.MapType>>(list);
             }
             catch
             {
