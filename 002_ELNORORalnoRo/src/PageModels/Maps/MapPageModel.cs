@@ -343,7 +343,6 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                 if (forecast?.Value != null)
                 {
                     var country = forecast.Value.CountryCode.ToLower();
-                    Repository.WeatherMapData(_mapType);
                     Map = new Mapsui.Map()
                     {
                         Transformation = new MinimalTransformation(),
@@ -393,6 +392,9 @@ namespace ELNORO.RalnoRo.PageModels.Maps
                         PanLimits = new BoundingBox(bb1, bb2),
                         ZoomLimits = new MinMax(0, Map.Resolutions[7])
                     };
+                    // Asked for once the map stands: an answer that is there at once is handled
+                    // before this returns.
+                    Repository.WeatherMapData(_mapType);
                 }
             }
         }
